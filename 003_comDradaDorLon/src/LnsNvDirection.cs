@@ -1,0 +1,11 @@
+namespace com.DradaDor.Lon
+{
+    /// <summary>
+    /// Values are 0 and 1, so they must match the LNS direction codes.
+    /// </summary>
+    public enum LnsNvDirection
+    {
+        NvDirectionInput = 0,
+        NvDirectionOutput = 1
+    }
+}

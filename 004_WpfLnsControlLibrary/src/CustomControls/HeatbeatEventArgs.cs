@@ -1,0 +1,11 @@
+using System;
+
+namespace WpfLnsControlLibrary.CustomControls
+{
+    /// <summary>
+    /// Value Updated event
+    /// </summary>
+    public class HeatbeatEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace WpfLnsControlLibrary.Registers
+{
+    public partial class ucRegs
+    {
+    }
+}
