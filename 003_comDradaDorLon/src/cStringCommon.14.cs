@@ -2,8 +2,7 @@ namespace com.DradaDor.Lon {
     using System;
     using Echelon.LNS.Interop;
 
-    public class cStringCommon {
-        private Echelon.LNS.Interop.LcaChannels channels;
+    public partial class cStringCommon {
 
         /// <summary>
         /// Reads one configuration property as text. A function-block lookup applies when

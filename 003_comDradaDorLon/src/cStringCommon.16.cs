@@ -3,13 +3,10 @@ using Echelon.LNS.Interop;
 
 namespace com.DradaDor.Lon
 {
-    public class cStringCommon
+    public partial class cStringCommon
     {
 
 
-        private LcaChannels channels;
-        
-        private bool isLicensedForOtherDevices;
 
 
         /// <summary>

@@ -5,7 +5,7 @@ using Echelon.LNS.Interop;
 namespace com.DradaDor.Lon
 {
 
-    public class cStringCommon
+    public partial class cStringCommon
     {
             
         //===================================================================================================
@@ -221,11 +221,5 @@ namespace com.DradaDor.Lon
 
             return configPropValue;
         }
-        /// <summary>
-        /// Must be set before any lookup runs; every method starts by indexing it.
-        /// </summary>
-        private LcaChannels channels;
-
-        private bool isLicensedForOtherDevices;
     }
 }

@@ -3,9 +3,7 @@ using Echelon.LNS.Interop;
 using System.Xml.Linq;
 
 namespace com.DradaDor.Lon {
-    public class cStringCommon {
-        private LcaChannels channels;
-        private bool isLicensedForOtherDevices;
+    public partial class cStringCommon {
 
         /// <summary>
         /// Reads the device's configuration property values into the network database.

@@ -1,5 +1,4 @@
 using System;
-using LNSAddress;
 using Echelon.LNS.Interop;
 using Microsoft.CSharp.RuntimeBinder;
 

@@ -5,13 +5,8 @@ using Echelon.LNS.Interop;
 
 namespace com.DradaDor.Lon
 {
-    public class cStringCommon
+    public partial class cStringCommon
     {
-        LcaChannels channels;
-        LcaSystem activeSystem;
-
-
-        LcaAppDevice AppDevice { get; }
 
         /// <summary>
         /// Walks channel, device, interface and variable list by the stored handles and index.

@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using System.ComponentModel;
 using com.DradaDor.Lon;
 using Echelon.LNS.Interop;
-using Echelon.LNS.Interop.ErrorHandling;
 
 namespace com.DradaDor.Lon
 {

@@ -4,9 +4,8 @@ using System.Windows.Documents;
 
 namespace com.DradaDor.Lon
 {
-    public class cStringCommon
+    public partial class cStringCommon
     {
-        Echelon.LNS.Interop.LcaSystem activeSystem;
         /// <summary>
         /// This returns a document listing the named router's status, identifiers and error
         /// counters for its near and far side. It never returns null.

@@ -4,12 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 namespace com.DradaDor.Lon
 {
-    public class cStringCommon
+    public partial class cStringCommon
     {
-        Echelon.LNS.Interop.LcaChannels channels;
-        Echelon.LNS.Interop.LcaSystem activeSystem;
-        private Echelon.LNS.Interop.LcaAppDevice AppDevice { get; }
-        private bool isLicensedForOtherDevices;
 
         public ObservableCollection<cLnsVariable> GetVariables(bool preLoadVariableValues, int channelHandleDeviceIsOn, int deviceHandle)
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Echelon.LNS.Interop;
 using System.ComponentModel;
-using LonMarkUtilityInterface;
 using LnsCommon;
 using System.Collections.ObjectModel;
 using System.Xml.Linq;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _Main;
 using System.Windows;
 using Microsoft.VisualBasic;
 using Echelon.LNS.Interop;
-using com.Lnworks;
 using System.Xml.Linq;
 
 namespace com.DradaDor.Lon {
