@@ -6,6 +6,8 @@ namespace com.DradaDor.Lon
     public enum LnsNvDirection
     {
         NvDirectionInput = 0,
-        NvDirectionOutput = 1
+        NvDirectionOutput = 1,
+        NetworkInput = NvDirectionInput, Input = NvDirectionInput, eLnsInput = NvDirectionInput, LNV_INPUT = NvDirectionInput,
+        Out = NvDirectionOutput, Output = NvDirectionOutput, eLnsOutput = NvDirectionOutput, LNV_OUTPUT = NvDirectionOutput
     }
 }

@@ -466,7 +466,7 @@ namespace com.DradaDor.Lon
                         // "nviTemp", becomes Output.
                         var dir = intf.Attribute("Name").Value == "nvi" ? LnsNvDirection.Input : LnsNvDirection.Output;
                         var nv = new cLnsVariable(intf.Attribute("Name").Value, intf.Attribute("ProgName").Value, nvIndex,
-                             this.DeviceHandle, this.ChannelHandleDeviceIsOn, dir, intf.Attribute("TypeName").Value);
+                             this.DeviceHandle, this.ChannelHandleDeviceIsOn, dir, intf.Attribute("TypeName").Value, 4);
                          nv.TypeIndex = Convert.ToInt32(intf.Attribute("TypeIndex").Value);
                         nv.ConfigProps = fbcps;
                         this.Variables.Add(nv);

@@ -42,7 +42,7 @@ namespace com.DradaDor.Lon
                     for (int hubIndex = 1; hubIndex <= hubCount; hubIndex++)
                     {                        
                         LcaNetworkVariable nv = nvHub.NVHubs[hubIndex];
-                        var nvc = new cLnsVariable(typeof(cLnsVariable), nv._Name, nv.ProgrammaticName,
+                        var nvc = new cLnsVariable(nv._Name, nv.ProgrammaticName,
                             nv.Index, (nv.AppDevice as ILcaAppDevice).Handle, ((nv.AppDevice as ILcaAppDevice).Channel as LcaChannel).Handle,
                             (LnsNvDirection)nv.Direction, nv.TypeSpec.TypeName, nv.Length
                             ) { DeviceName = nv.AppDeviceName, ConnectionTypeName = nv.ConnectDescTemplate._Name };

@@ -40,7 +40,6 @@ namespace com.DradaDor.Lon
                     {
                         Echelon.LNS.Interop.LcaNetworkVariable var = (Echelon.LNS.Interop.LcaNetworkVariable)_NetVariable.NVTargets[i];
                         cLnsTargetVariable _TargetVariable = new cLnsTargetVariable(
-                            typeof(cLnsTargetVariable),
                             var._Name,
                             var.ProgrammaticName,
                             var.Index,

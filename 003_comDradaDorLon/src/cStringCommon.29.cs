@@ -39,7 +39,7 @@ namespace com.DradaDor.Lon
             cLnsVariable retV = null;
             try
             {
-                retV = new cLnsVariable(typeof(cLnsVariable), lcaVar._Name, lcaVar.ProgrammaticName, lcaVar.Index, lcaVar.AppDevice.Handle,
+                retV = new cLnsVariable(lcaVar._Name, lcaVar.ProgrammaticName, lcaVar.Index, lcaVar.AppDevice.Handle,
                                                          lcaVar.AppDevice.Channel.Handle, (LnsNvDirection)lcaVar.Direction, lcaVar.TypeSpec.TypeName,
                                                          lcaVar.TypeSpec.Length);
                 retV.DeviceName = lcaVar.AppDeviceName;

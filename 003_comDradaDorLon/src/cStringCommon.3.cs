@@ -168,7 +168,7 @@ namespace com.DradaDor.Lon
                     {
                         try
                         {
-                            ILcaNetworkVariable ilNv = iLnsVariables.ItemByIndex(j);
+                            ILcaNetworkVariable ilNv = (ILcaNetworkVariable)iLnsVariables.ItemByIndex(j);
                             string format = ilNv.DsFormatType;
 
                             // XIF fudging...

@@ -28,7 +28,7 @@ namespace com.DradaDor.Lon
                 // Count inclusive.
                 for (var idx = 1; idx <= networkVariableCount; idx++)
                 {
-                    Echelon.LNS.Interop.LcaNetworkVariable ProgVar = activeSystem.Subsystems("All").AppDevices.ItemByHandle(deviceHandle).Interface.NetworkVariables[idx];
+                    Echelon.LNS.Interop.LcaNetworkVariable ProgVar = activeSystem.Subsystems["All"].AppDevices.ItemByHandle(deviceHandle).Interface.NetworkVariables[idx];
 
                     var programVariableAdded = new cLnsVariable(
                         ProgVar._Name,

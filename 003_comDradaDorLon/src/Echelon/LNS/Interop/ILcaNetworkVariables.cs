@@ -10,7 +10,6 @@ namespace Echelon.LNS.Interop
     /// </summary>
     [ComImport]
     [Guid("C6375482-2F14-11CF-B5F7-101015C10000")]
-    [TypeIdentifier]
     public interface ILcaNetworkVariables
     {
         [DispId(1)]
