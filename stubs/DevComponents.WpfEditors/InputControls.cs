@@ -50,6 +50,11 @@ namespace DevComponents.WpfEditors
             set { SetValue(ShowUpDownProperty, value); }
         }
 
+        private bool committing;
+
+        /// <summary>
+        /// Raised when the user's entry changes Value; a Value set from code raises nothing.
+        /// </summary>
         public event RoutedEventHandler ValueChanged
         {
             add { AddHandler(ValueChangedEvent, value); }
@@ -72,7 +77,8 @@ namespace DevComponents.WpfEditors
         {
             InputBaseControl input = (InputBaseControl)d;
             input.Text = input.FormatValue();
-            input.RaiseEvent(new RoutedEventArgs(ValueChangedEvent, input));
+            if (input.committing)
+                input.RaiseEvent(new RoutedEventArgs(ValueChangedEvent, input));
         }
 
         protected static void OnFormatChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -97,13 +103,21 @@ namespace DevComponents.WpfEditors
         private void CommitText()
         {
             string text = Text.Trim();
-            if (text.Length == 0)
+            committing = true;
+            try
             {
-                if (AllowEmptyState)
-                    SetEmpty();
+                if (text.Length == 0)
+                {
+                    if (AllowEmptyState)
+                        SetEmpty();
+                }
+                else
+                    ParseText(text);
             }
-            else
-                ParseText(text);
+            finally
+            {
+                committing = false;
+            }
             Text = FormatValue();
         }
     }
