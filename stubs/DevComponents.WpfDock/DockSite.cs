@@ -1,7 +1,7 @@
 // Stand-in for the DevComponents WPF docking library (DevComponents.WpfDock): the dock site. Its
-// split panels are docked to the sides in the order they were added, the panels with no side set
-// fill what is left, and windows can be floated into their own top-level windows. Layout reads and
-// writes the arrangement as XML.
+// split panels are docked to their sides in the order they were added, the first panel with no
+// side fills what is left, and windows can be floated into top-level windows of their own. Layout
+// reads and writes the arrangement as XML.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -90,10 +90,10 @@ namespace DevComponents.WpfDock
         private void ArrangePanels()
         {
             Children.Clear();
-            // Docked panels first, then the filling ones, so the last filling panel takes the
-            // middle.
+            // Docked panels first, then the ones with no side, latest first, so the first of them
+            // takes the middle and the later ones sit to its left.
             foreach (SplitPanel sp in splitPanels.Where(p => HasSide(p))) Children.Add(sp);
-            foreach (SplitPanel sp in splitPanels.Where(p => !HasSide(p))) Children.Add(sp);
+            foreach (SplitPanel sp in splitPanels.Where(p => !HasSide(p)).Reverse()) Children.Add(sp);
         }
 
         /// <summary>

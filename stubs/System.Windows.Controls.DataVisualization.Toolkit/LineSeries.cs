@@ -19,6 +19,8 @@ namespace System.Windows.Controls.DataVisualization.Charting
 
         internal event EventHandler Changed;
         private readonly List<INotifyPropertyChanged> watched = new List<INotifyPropertyChanged>();
+        // Kept apart from the property so changes raised on another thread can be followed.
+        private IEnumerable items;
 
         public IEnumerable ItemsSource
         {
@@ -45,6 +47,7 @@ namespace System.Windows.Controls.DataVisualization.Charting
             if (old != null) old.CollectionChanged -= s.ItemsChanged;
             INotifyCollectionChanged now = e.NewValue as INotifyCollectionChanged;
             if (now != null) now.CollectionChanged += s.ItemsChanged;
+            s.items = (IEnumerable)e.NewValue;
             s.WatchItems();
             s.OnChanged();
         }
@@ -64,8 +67,8 @@ namespace System.Windows.Controls.DataVisualization.Charting
         {
             foreach (INotifyPropertyChanged item in watched) item.PropertyChanged -= ItemValueChanged;
             watched.Clear();
-            if (ItemsSource == null) return;
-            foreach (object item in ItemsSource)
+            if (items == null) return;
+            foreach (object item in items)
             {
                 INotifyPropertyChanged n = item as INotifyPropertyChanged;
                 if (n != null)
@@ -88,8 +91,8 @@ namespace System.Windows.Controls.DataVisualization.Charting
         internal List<Point> Points()
         {
             List<Point> points = new List<Point>();
-            if (ItemsSource == null) return points;
-            foreach (object item in ItemsSource)
+            if (items == null) return points;
+            foreach (object item in items)
             {
                 double x, y;
                 if (TryRead(item, IndependentValuePath, out x) && TryRead(item, DependentValuePath, out y)) points.Add(new Point(x, y));
