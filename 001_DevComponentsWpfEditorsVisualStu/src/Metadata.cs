@@ -36,6 +36,7 @@ namespace DevComponents.WpfEditors.VisualStudio.Design
             // Selecting a TabNavigation gets its own selection adorner, separate from the
             // SuperTabControl ones.
             builder.AddCustomAttributes(typeof(TabNavigation), new FeatureAttribute(typeof(TabNavigationPrimarySelectionAdorner)));
+            builder.AddCustomAttributes(typeof(TabHeaderControl), new FeatureAttribute(typeof(TabHeaderControlPrimarySelectionAdorner)));
 
             // Adorners
             builder.AddCustomAttributes(typeof(SuperTabControl), new FeatureAttribute(typeof(SuperTabControlPrimarySelectionAdorner)));
