@@ -45,6 +45,7 @@ namespace Echelon.LNS.Interop
         bool HasBeenCommissioned { get; }
         LcaSubsystems Subsystems { get; }
         LcaTestInfo LastTestInfo { get; }
+        object Parent { get; }
         short Test();
         void ClearStatus();
         void DeCommission();
@@ -75,6 +76,7 @@ namespace Echelon.LNS.Interop
             if (subsystem == null) throw new LcaException("Devices are added through a subsystem");
             var device = new LcaAppDevice(name, template, channel);
             AddItem(device);
+            device.Parent = this;
             device.subsystems.items.Add(subsystem);
             if (system.AllSubsystem != subsystem)
             {
@@ -89,13 +91,14 @@ namespace Echelon.LNS.Interop
         {
             LcaAppDevice device = Item(index);
             foreach (LcaSubsystem s in device.subsystems.items) s.AppDevices.items.Remove(device);
-            device.Channel.AppDevices.items.Remove(device);
+            if (device.Channel != null) device.Channel.AppDevices.items.Remove(device);
         }
     }
 
     public class LcaAppDevice : LcaObject, ILcaAppDevice
     {
         internal readonly LcaSubsystems subsystems = new LcaSubsystems(null);
+        private LcaChannel pendingChannel;
 
         internal LcaAppDevice(string name, LcaDeviceTemplate template, LcaChannel channel) : base(name)
         {
@@ -130,6 +133,7 @@ namespace Echelon.LNS.Interop
         public string AppImagePath { get; set; }
         public bool HasBeenCommissioned { get; private set; }
         public LcaTestInfo LastTestInfo { get; private set; }
+        public object Parent { get; internal set; }
 
         /// <summary>
         /// With no device on a wire, the test always finds the in-memory device as recorded: code 0.
@@ -159,6 +163,50 @@ namespace Echelon.LNS.Interop
         {
             ProgramId = DeviceTemplate.ProgramId;
         }
+
+        /// <summary>
+        /// Puts the device on another template: its program ID and interface layout follow it.
+        /// </summary>
+        public LcaUpgradeStatus Upgrade(LcaDeviceTemplate template, int options)
+        {
+            DeviceTemplate = template;
+            ProgramId = template.ProgramId;
+            Interface = template.Interface.CopyFor(this);
+            return new LcaUpgradeStatus();
+        }
+
+        /// <summary>
+        /// Swaps in the physical device with the Neuron ID set before; it is then commissioned.
+        /// </summary>
+        public void ReplaceEx(int options)
+        {
+            HasBeenCommissioned = true;
+        }
+
+        /// <summary>
+        /// A move to another channel is named by PreMove and done by PostMove.
+        /// </summary>
+        public void PreMove(LcaChannel channel, object options)
+        {
+            pendingChannel = channel;
+        }
+
+        public void PostMove()
+        {
+            if (pendingChannel == null) throw new LcaException("PostMove without PreMove");
+            if (Channel != null) Channel.AppDevices.items.Remove(this);
+            Channel = pendingChannel;
+            Channel.AppDevices.items.Add(this);
+            pendingChannel = null;
+        }
+    }
+
+    /// <summary>
+    /// Result 0 is success.
+    /// </summary>
+    public class LcaUpgradeStatus
+    {
+        public int Result { get; internal set; }
     }
 
     public class LcaTestInfo

@@ -13,6 +13,11 @@ namespace Echelon.LNS.Interop
         public int Count { get { return items.Count; } }
 
         /// <summary>
+        /// The object that owns this collection.
+        /// </summary>
+        public object Parent { get; internal set; }
+
+        /// <summary>
         /// A number is a 1-based position, a string is a name (names match without regard to case).
         /// </summary>
         [System.Runtime.CompilerServices.IndexerName("ItemOf")]

@@ -6,29 +6,72 @@ namespace Echelon.LNS.Interop
 {
     public class LcaObjectServer
     {
+        private string customerId = "";
+        private string customerKey = "";
+
         public LcaObjectServer()
         {
             Networks = new LcaNetworks();
             NetworkInterfaces = new LcaNetworkInterfaces();
+            FormatLocales = new LcaFormatLocales();
+            FormatLocales.AddItem(new LcaFormatLocale("Current"));
         }
 
         public LcaNetworks Networks { get; private set; }
 
+        /// <summary>
+        /// The machine's network interfaces; the stand-in has none attached.
+        /// </summary>
         public LcaNetworkInterfaces NetworkInterfaces { get; private set; }
 
+        public LcaFormatLocales FormatLocales { get; private set; }
+
+        public LcaNetworkInterface ActiveRemoteNI { get; set; }
+
+        public bool RemoteFlag { get; set; }
+
+        public bool SingleUserMode { get; set; }
+
         public bool IsOpen { get; private set; }
+
+        public void SetCustomerInfo(string id, string key)
+        {
+            customerId = id;
+            customerKey = key;
+        }
 
         public void Open() { IsOpen = true; }
 
         public void Close() { IsOpen = false; }
     }
 
+    public class LcaFormatLocales : LcaCollection<LcaFormatLocale> { }
+
+    /// <summary>
+    /// MeasurementUnits 0 is metric, 1 imperial.
+    /// </summary>
+    public class LcaFormatLocale : LcaObject
+    {
+        internal LcaFormatLocale(string name) : base(name) { }
+
+        public int MeasurementUnits { get; set; }
+    }
+
+    public enum SKBMgmtType
+    {
+        SKB_MGMT_TYPE_ON_NET = 0
+    }
+
     public class LcaNetworks : LcaCollection<LcaNetwork>
     {
         public LcaNetwork Add(string name, string databasePath, bool createDatabase)
         {
-            return AddItem(new LcaNetwork(name, databasePath));
+            LcaNetwork network = AddItem(new LcaNetwork(name, databasePath));
+            network.Parent = this;
+            return network;
         }
+
+        public void RemoveEx(object index, int options) { RemoveItem(index); }
 
         public void Remove(object index) { RemoveItem(index); }
     }
@@ -38,10 +81,19 @@ namespace Echelon.LNS.Interop
         internal LcaNetwork(string name, string databasePath) : base(name)
         {
             NetworkDatabasePath = databasePath;
-            Channels = new LcaChannels();
-            Systems = new LcaSystems();
-            Systems.AddItem(new LcaSystem(name, this));
+            Channels = new LcaChannels { Parent = this };
+            Systems = new LcaSystems { Parent = this };
+            LcaSystem system = Systems.AddItem(new LcaSystem(name, this));
+            system.Parent = Systems;
+            MyVNI = new LcaAppDevice("LNS Network Interface", system.TemplateLibrary.DeviceTemplates["LNS Network Interface"], null);
         }
+
+        public object Parent { get; internal set; }
+
+        /// <summary>
+        /// The network service device's own interface, as a device on one of the channels.
+        /// </summary>
+        public LcaAppDevice MyVNI { get; private set; }
 
         public string NetworkDatabasePath { get; private set; }
 
@@ -54,6 +106,14 @@ namespace Echelon.LNS.Interop
         public void Open() { IsOpen = true; }
 
         public void Close() { IsOpen = false; }
+
+        /// <summary>
+        /// The database is held in memory, so the backup is the folder it would be written to.
+        /// </summary>
+        public void Backup(string folder)
+        {
+            System.IO.Directory.CreateDirectory(folder);
+        }
     }
 
     public class LcaSystems : LcaCollection<LcaSystem> { }
@@ -61,16 +121,20 @@ namespace Echelon.LNS.Interop
     public class LcaSystem : LcaObject
     {
         private bool inTransaction;
+        private short lastServicePinEvent;
+        private readonly System.Collections.Generic.List<short> servicePinEvents = new System.Collections.Generic.List<short>();
+        private readonly System.Collections.Generic.List<int> sessions = new System.Collections.Generic.List<int>();
 
         internal LcaSystem(string name, LcaNetwork network) : base(name)
         {
             Network = network;
-            Subsystems = new LcaSubsystems(this);
+            Subsystems = new LcaSubsystems(this) { Parent = this };
             // Every system lists all its devices under "ALL"; devices found on the wire but not yet
             // placed go under "Discovered".
             AllSubsystem = Subsystems.Add("ALL");
             Subsystems.Add("Discovered");
             TemplateLibrary = new LcaTemplateLibrary();
+            TemplateLibrary.DeviceTemplates.Add("LNS Network Interface", 0);
             Connections = new LcaConnections();
             CreditInfo = new LcaCreditInfo();
             NetworkServiceDevice = new LcaNetworkServiceDevice();
@@ -80,6 +144,10 @@ namespace Echelon.LNS.Interop
         }
 
         internal LcaNetwork Network { get; private set; }
+
+        public object Parent { get; internal set; }
+
+        public SKBMgmtType MgmtMode { get; set; }
 
         internal LcaSubsystem AllSubsystem { get; private set; }
 
@@ -119,9 +187,36 @@ namespace Echelon.LNS.Interop
             inTransaction = false;
         }
 
+        /// <summary>
+        /// Changes are applied as they are made, so cancelling only ends the transaction.
+        /// </summary>
         public void CancelTransaction()
         {
             inTransaction = false;
+        }
+
+        /// <summary>
+        /// Service-pin messages are only reported between Begin and End; the tag names the request.
+        /// </summary>
+        public short BeginServicePinEvent()
+        {
+            servicePinEvents.Add(++lastServicePinEvent);
+            return lastServicePinEvent;
+        }
+
+        public void EndServicePinEvent(short tag)
+        {
+            if (!servicePinEvents.Remove(tag)) throw new LcaException("No service pin event with tag " + tag);
+        }
+
+        public void BeginSession(int kind)
+        {
+            sessions.Add(kind);
+        }
+
+        public void EndSession(int kind)
+        {
+            if (!sessions.Remove(kind)) throw new LcaException("No open session of kind " + kind);
         }
     }
 
@@ -133,7 +228,9 @@ namespace Echelon.LNS.Interop
 
         public LcaSubsystem Add(string name)
         {
-            return AddItem(new LcaSubsystem(name, system));
+            LcaSubsystem subsystem = AddItem(new LcaSubsystem(name, system));
+            subsystem.Parent = this;
+            return subsystem;
         }
 
         public void Remove(object index) { RemoveItem(index); }
@@ -144,9 +241,11 @@ namespace Echelon.LNS.Interop
         internal LcaSubsystem(string name, LcaSystem system) : base(name)
         {
             System = system;
-            AppDevices = new LcaAppDevices(this, system);
+            AppDevices = new LcaAppDevices(this, system) { Parent = this };
             RouterDevices = new LcaRouters();
         }
+
+        public object Parent { get; internal set; }
 
         internal LcaSystem System { get; private set; }
 
@@ -166,7 +265,9 @@ namespace Echelon.LNS.Interop
     {
         public LcaChannel Add(string name, int channelType)
         {
-            return AddItem(new LcaChannel(name, channelType));
+            LcaChannel channel = AddItem(new LcaChannel(name, channelType));
+            channel.Parent = this;
+            return channel;
         }
 
         public void Remove(object index) { RemoveItem(index); }
@@ -177,10 +278,12 @@ namespace Echelon.LNS.Interop
         internal LcaChannel(string name, int channelType) : base(name)
         {
             ChannelType = channelType;
-            AppDevices = new LcaAppDevices(null, null);
+            AppDevices = new LcaAppDevices(null, null) { Parent = this };
         }
 
         public int ChannelType { get; private set; }
+
+        public object Parent { get; internal set; }
 
         public LcaAppDevices AppDevices { get; private set; }
     }
@@ -255,6 +358,11 @@ namespace Echelon.LNS.Interop
         {
             XifPath = xifPath;
         }
+
+        /// <summary>
+        /// Resource files are not loaded by the stand-in, so there is nothing to re-read.
+        /// </summary>
+        public void ResyncToResources(int options) { }
     }
 
     public class LcaConnectDescTemplates : LcaCollection<LcaConnectDescTemplate>
