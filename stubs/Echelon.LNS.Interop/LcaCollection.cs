@@ -3,6 +3,10 @@
 // or handle.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+// The tests build device interfaces the way an imported interface file would.
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace Echelon.LNS.Interop
 {
