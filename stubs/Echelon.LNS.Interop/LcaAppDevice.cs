@@ -71,7 +71,7 @@ namespace Echelon.LNS.Interop
             this.system = system;
         }
 
-        public LcaAppDevice Add(string name, LcaDeviceTemplate template, LcaChannel channel, object options)
+        public LcaAppDevice Add(string name, LcaDeviceTemplate template, LcaChannel channel, object options = null)
         {
             if (subsystem == null) throw new LcaException("Devices are added through a subsystem");
             var device = new LcaAppDevice(name, template, channel);
@@ -111,7 +111,7 @@ namespace Echelon.LNS.Interop
             NeuronId = "";
             Description = "";
             AppImagePath = "";
-            LastTestInfo = new LcaTestInfo();
+            LastTestInfo = new LcaTestInfo(this);
         }
 
         public LcaDeviceTemplate DeviceTemplate { get; private set; }
@@ -136,12 +136,12 @@ namespace Echelon.LNS.Interop
         public object Parent { get; internal set; }
 
         /// <summary>
-        /// With no device on a wire, the test always finds the in-memory device as recorded: code 0.
+        /// With no device on a wire, the test finds the in-memory device as recorded: code 0.
         /// </summary>
         public short Test()
         {
-            LastTestInfo = new LcaTestInfo();
-            return 0;
+            LastTestInfo = new LcaTestInfo(this);
+            return LastTestInfo.Status;
         }
 
         public void Commission() { HasBeenCommissioned = true; }
@@ -209,11 +209,40 @@ namespace Echelon.LNS.Interop
         public int Result { get; internal set; }
     }
 
+    /// <summary>
+    /// What the last test expected of the device and what it found; the in-memory device is
+    /// always found as recorded.
+    /// </summary>
     public class LcaTestInfo
     {
-        internal LcaTestInfo() { DetailInfo = new LcaDetailInfo(); }
+        internal LcaTestInfo(LcaAppDevice device)
+        {
+            DetailInfo = new LcaDetailInfo();
+            IsDetailInfoValid = true;
+            LcaSubsystem subsystem = device.subsystems.items.Find(s => s.System != null);
+            ExpectedDomainId = ActualDomainId = subsystem == null ? "" : subsystem.System.DomainId;
+            ExpectedNeuronId = ActualNeuronId = device.NeuronId;
+            ExpectedNodeId = ActualNodeId = device.NodeId;
+            ExpectedProgramId = ActualProgramId = device.ProgramId;
+            ExpectedSubnetId = ActualSubnetId = device.SubnetId;
+            AuxResultData = "";
+        }
 
         public LcaDetailInfo DetailInfo { get; private set; }
+        public bool IsDetailInfoValid { get; private set; }
+        public short Status { get; private set; }
+        public int ClassId { get; private set; }
+        public string AuxResultData { get; private set; }
+        public string ActualDomainId { get; private set; }
+        public string ActualNeuronId { get; private set; }
+        public short ActualNodeId { get; private set; }
+        public string ActualProgramId { get; private set; }
+        public short ActualSubnetId { get; private set; }
+        public string ExpectedDomainId { get; private set; }
+        public string ExpectedNeuronId { get; private set; }
+        public short ExpectedNodeId { get; private set; }
+        public string ExpectedProgramId { get; private set; }
+        public short ExpectedSubnetId { get; private set; }
     }
 
     /// <summary>

@@ -243,7 +243,16 @@ namespace Echelon.LNS.Interop
             System = system;
             AppDevices = new LcaAppDevices(this, system) { Parent = this };
             RouterDevices = new LcaRouters();
+            Description = "";
+            Path = name;
         }
+
+        public string Description { get; set; }
+
+        /// <summary>
+        /// Subsystems are not nested in the stand-in, so the path is the name.
+        /// </summary>
+        public string Path { get; private set; }
 
         public object Parent { get; internal set; }
 
@@ -346,7 +355,13 @@ namespace Echelon.LNS.Interop
             Interface = new LcaInterface();
             ProgramId = "";
             XifPath = "";
+            ManufacturerId = "";
+            SelfDocumentation = "";
         }
+
+        public string ManufacturerId { get; internal set; }
+
+        public string SelfDocumentation { get; internal set; }
 
         internal LcaInterface Interface { get; private set; }
 
