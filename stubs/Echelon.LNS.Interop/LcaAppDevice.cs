@@ -87,11 +87,17 @@ namespace Echelon.LNS.Interop
             return device;
         }
 
+        /// <summary>
+        /// Takes the device out of this subsystem; once no subsystem holds it, it leaves its channel
+        /// and so the network.
+        /// </summary>
         public void Remove(object index)
         {
+            if (subsystem == null) throw new LcaException("Devices are removed through a subsystem");
             LcaAppDevice device = Item(index);
-            foreach (LcaSubsystem s in device.subsystems.items) s.AppDevices.items.Remove(device);
-            if (device.Channel != null) device.Channel.AppDevices.items.Remove(device);
+            items.Remove(device);
+            device.subsystems.items.Remove(subsystem);
+            if (device.subsystems.Count == 0 && device.Channel != null) device.Channel.AppDevices.items.Remove(device);
         }
     }
 
@@ -118,7 +124,18 @@ namespace Echelon.LNS.Interop
         public LcaChannel Channel { get; private set; }
         public LcaInterface Interface { get; private set; }
         public LcaExtensions Extensions { get; private set; }
-        public LcaSubsystems Subsystems { get { return subsystems; } }
+        /// <summary>
+        /// The subsystems that hold the device, as they are when read.
+        /// </summary>
+        public LcaSubsystems Subsystems
+        {
+            get
+            {
+                var copy = new LcaSubsystems(null);
+                copy.items.AddRange(subsystems.items);
+                return copy;
+            }
+        }
         public string ProgramId { get; private set; }
         public string NeuronId { get; set; }
         public short SubnetId { get; internal set; }

@@ -66,7 +66,7 @@ namespace Echelon.LNS.Interop
     {
         public LcaNetwork Add(string name, string databasePath, bool createDatabase)
         {
-            LcaNetwork network = AddItem(new LcaNetwork(name, databasePath));
+            LcaNetwork network = AddItem(new LcaNetwork(name));
             network.Parent = this;
             return network;
         }
@@ -78,9 +78,8 @@ namespace Echelon.LNS.Interop
 
     public class LcaNetwork : LcaObject
     {
-        internal LcaNetwork(string name, string databasePath) : base(name)
+        internal LcaNetwork(string name) : base(name)
         {
-            NetworkDatabasePath = databasePath;
             Channels = new LcaChannels { Parent = this };
             Systems = new LcaSystems { Parent = this };
             LcaSystem system = Systems.AddItem(new LcaSystem(name, this));
@@ -94,8 +93,6 @@ namespace Echelon.LNS.Interop
         /// The network service device's own interface, as a device on one of the channels.
         /// </summary>
         public LcaAppDevice MyVNI { get; private set; }
-
-        public string NetworkDatabasePath { get; private set; }
 
         public LcaChannels Channels { get; private set; }
 
@@ -232,8 +229,6 @@ namespace Echelon.LNS.Interop
             subsystem.Parent = this;
             return subsystem;
         }
-
-        public void Remove(object index) { RemoveItem(index); }
     }
 
     public class LcaSubsystem : LcaObject
@@ -274,7 +269,7 @@ namespace Echelon.LNS.Interop
     {
         public LcaChannel Add(string name, int channelType)
         {
-            LcaChannel channel = AddItem(new LcaChannel(name, channelType));
+            LcaChannel channel = AddItem(new LcaChannel(name));
             channel.Parent = this;
             return channel;
         }
@@ -284,13 +279,10 @@ namespace Echelon.LNS.Interop
 
     public class LcaChannel : LcaObject
     {
-        internal LcaChannel(string name, int channelType) : base(name)
+        internal LcaChannel(string name) : base(name)
         {
-            ChannelType = channelType;
             AppDevices = new LcaAppDevices(null, null) { Parent = this };
         }
-
-        public int ChannelType { get; private set; }
 
         public object Parent { get; internal set; }
 

@@ -6,7 +6,7 @@ namespace Echelon.LNS.Interop
     {
         public LcaRouter AddEx(string name, LcaChannel nearChannel, LcaChannel farChannel, short routerType, int options)
         {
-            return AddItem(new LcaRouter(name, nearChannel, farChannel, routerType));
+            return AddItem(new LcaRouter(name, nearChannel, farChannel));
         }
 
         public void RemoveEx(object index, int options)
@@ -17,16 +17,14 @@ namespace Echelon.LNS.Interop
 
     public class LcaRouter : LcaObject
     {
-        internal LcaRouter(string name, LcaChannel nearChannel, LcaChannel farChannel, short routerType) : base(name)
+        internal LcaRouter(string name, LcaChannel nearChannel, LcaChannel farChannel) : base(name)
         {
-            RouterType = routerType;
             NearSide = new LcaRouterSide(nearChannel);
             FarSide = new LcaRouterSide(farChannel);
             Description = "";
             Location = "";
         }
 
-        public short RouterType { get; private set; }
         public LcaRouterSide NearSide { get; private set; }
         public LcaRouterSide FarSide { get; private set; }
         public string Description { get; set; }
