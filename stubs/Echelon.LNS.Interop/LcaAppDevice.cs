@@ -267,6 +267,8 @@ namespace Echelon.LNS.Interop
     /// </summary>
     public class LcaDetailInfo
     {
+        internal LcaDetailInfo() { }
+
         public int ResetCause { get; internal set; }
         public int ErrorLog { get; internal set; }
         public int VersionNumber { get; internal set; }

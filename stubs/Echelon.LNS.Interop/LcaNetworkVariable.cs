@@ -170,7 +170,7 @@ namespace Echelon.LNS.Interop
 
     public class LcaTypeSpec
     {
-        public LcaTypeSpec()
+        internal LcaTypeSpec()
         {
             TypeName = "";
             ProgramId = "";
@@ -291,6 +291,8 @@ namespace Echelon.LNS.Interop
 
     public class LcaFormatSpec
     {
+        internal LcaFormatSpec() { }
+
         public string FormatName { get; set; }
         public int FormatType { get; set; }
     }

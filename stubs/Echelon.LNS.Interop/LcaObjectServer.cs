@@ -291,6 +291,8 @@ namespace Echelon.LNS.Interop
 
     public class LcaCreditInfo
     {
+        internal LcaCreditInfo() { }
+
         public short DaysRemaining { get; internal set; }
 
         public int DeficitCredits { get; internal set; }
@@ -304,6 +306,8 @@ namespace Echelon.LNS.Interop
 
     public class LcaNetworkServiceDevice
     {
+        internal LcaNetworkServiceDevice() { }
+
         public LcaNetworkInterface NetworkInterface { get; set; }
     }
 
