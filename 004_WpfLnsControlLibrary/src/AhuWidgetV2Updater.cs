@@ -9,10 +9,9 @@ using System.Windows.Threading;
 using DevComponents.WpfDock;
 using DevComponents.WpfEditors;
 
-using LNS_DOTNET;
 using com.DradaDor.Lon;
-using QL.Microserver.DotNet.Lib3;
-using Q1 = QL.Microserver.DotNet.Lib3;
+using WELVOBEX;
+using Q1 = WELVOBEX;
 
 namespace WpfLnsControlLibrary
 {

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using WELVOBEX;
 using System.Windows.Threading;
-using LNS;
-using LnsLONComm;
 using DevComponents.WpfDock;
 using WpfLnsControlLibrary.CustomControls;
 using WpfLnsControlLibrary.CustomControls.CustomButtons;

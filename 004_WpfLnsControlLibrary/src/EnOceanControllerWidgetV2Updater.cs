@@ -13,7 +13,6 @@ using System.Windows.Data;
 using WpfLnsControlLibrary.EnOcean;
 using WpfLnsControlLibrary.CustomControls.DeviceBinders.EnOcean;
 using WpfLnsControlLibrary.CustomControls.DeviceBinders.Rotation;
-using WpfLnsControlLibrary.LnsTree;
 using WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting;
 
 namespace WpfLnsControlLibrary

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LogicLinkServerInfo;
 #pragma warning disable
 namespace WpfLnsControlLibrary
 {

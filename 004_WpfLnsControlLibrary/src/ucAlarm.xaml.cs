@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using WpfLnsControlLibrary.CustomControls;
 using WpfLnsControlLibrary.Timers;
 using WpfLnsControlLibrary.Properties;
-using Q1.Alarms;
 using WpfLnsControlLibrary.AlarmProperties;
 
 

@@ -6,8 +6,6 @@ using WELVOBEX;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using Q1.QSystemLibrary.OnWriteTools;
-using LnsCommand;
 using com.DradaDor.Lon;
 
 namespace WpfLnsControlLibrary

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using WELVOBEX;
-using Q1.QSystemLibrary.OnWriteTools;
 using WpfLnsControlLibrary.HeartbeatControls;
-using WpfLnsControlLibrary.LonObjects;
 using WpfLnsControlLibrary.CustomControls;
 
 namespace WpfLnsControlLibrary

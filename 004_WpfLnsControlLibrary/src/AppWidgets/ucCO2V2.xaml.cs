@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DevComponents.WpfDock;
 using WELVOBEX;
-using WpfLnsControlLibrary.CustomControls.DeviceBinders.VAV;
 
 namespace WpfLnsControlLibrary.AppWidgets
 {

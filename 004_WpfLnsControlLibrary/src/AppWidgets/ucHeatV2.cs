@@ -3,7 +3,6 @@ namespace WpfLnsControlLibrary.AppWidgets
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using WpfLnsControlLibrary.ClassFiles;
 
     /// <summary>
     /// Interaction logic for ucHeatV2.xaml

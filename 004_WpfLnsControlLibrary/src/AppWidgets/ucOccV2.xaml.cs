@@ -6,7 +6,6 @@ using DevComponents.WpfDock;
 using WELVOBEX;
 using WpfLnsControlLibrary.CustomControls;
 using WpfLnsControlLibrary.CustomControls.DeviceBinders.AHU;
-using WpfLnsControlLibrary.CustomControls.DeviceBinders.VAV;
 using WpfLnsControlLibrary.HeartbeatControls;
 
 namespace WpfLnsControlLibrary.AppWidgets

@@ -1,7 +1,6 @@
 using System;
 using DevComponents.WpfDock;
 using WELVOBEX;
-using Q1.Win.AO3ALVLib;
 using System.Windows;
 using System.Windows.Controls;
 using WpfLnsControlLibrary.CustomControls;

@@ -7,7 +7,6 @@ using LnsCommon;
 using WELVOBEX;
 using WpfLnsControlLibrary.CustomControls.CustomComboBox;
 using WpfLnsControlLibrary.CustomControls.CustomWindows;
-using WpfLnsControlLibrary.Interfaces;
 
 namespace WpfLnsControlLibrary.CustomControls
 {

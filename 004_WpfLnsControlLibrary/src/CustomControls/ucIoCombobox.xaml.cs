@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using RegistersALLCS;
 
 namespace WpfLnsControlLibrary.CustomControls
 {

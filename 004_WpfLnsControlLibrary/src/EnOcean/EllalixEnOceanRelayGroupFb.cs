@@ -6,12 +6,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-using com.DradaDor.Common;
 using com.DradaDor.Lon;
-using com.DradaDor.QL;
 using WELVOBEX;
 using DevComponents.WpfEditors;
-using WpfLnsControlLibrary.CustomConverters;
 using WpfLnsControlLibrary.CustomControls.CustomWindows;
 
 namespace WpfLnsControlLibrary.EnOcean

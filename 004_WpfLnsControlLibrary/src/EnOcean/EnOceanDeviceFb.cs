@@ -11,7 +11,6 @@ using WpfLnsControlLibrary.CustomControls.CustomWindows;
 using System.Windows;
 using System.Windows.Controls;
 using WpfLnsControlLibrary.CustomControls;
-using WpfLnsControlLibrary.ViewModel;
 using com.DradaDor.Lon;
 
 namespace WpfLnsControlLibrary.EnOcean

@@ -1,7 +1,4 @@
 using WELVOBEX;
-using QCmds;
-using QCmds.Win32Functions;
-using MsgXml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,13 +7,10 @@ using System.Windows.Controls;
 
 using DevComponents.WpfDock;
 
-using CsXml;
 using WpfLnsControlLibrary;
 using WpfLnsControlLibrary.EnOcean.EnOceanVars;
-using WpfLnsControlLibrary.EnOcean.EnOceanVars.LightingController.Switch;
 using WpfLnsControlLibrary.EnOcean.EnOceanVars.LightingController.OccSesnor;
 using WpfLnsControlLibrary.EnOcean.EnOceanVars.LightingController.LuxSensor;
-using WpfLnsControlLibrary.EnOcean.EnOceanVars.LightingController.RelayGroup;
 using com.DradaDor.Lon;
 using WpfLnsControlLibrary.Modbus;
 using WpfLnsControlLibrary.P1.Outputs;

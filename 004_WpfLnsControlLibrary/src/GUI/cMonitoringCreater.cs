@@ -143,9 +143,9 @@ namespace WpfLnsControlLibrary.GUI
 
             // These six controller types share one updater. The same list appears in
             // MakeMonitoringApp and must be kept in step with it.
-            if (dev.WhatProgramType == FB_NAMES.RALNELIO_EO_GATEWAY || dev.WhatProgramType == FB_NAMES.RALNELIO_LIGHT_CONTROLLER
-                || dev.WhatProgramType == FB_NAMES.RALNELIO_LIGHT_CONTROLLER_HVAC || dev.WhatProgramType == FB_NAMES.ELLALIX_EO_GATEWAY
-                || dev.WhatProgramType == FB_NAMES.ELLALIX_LIGHT_CONTROLLER || dev.WhatProgramType == FB_NAMES.RALNELIO_LIGHT_CONTROLLER_DIM)
+            if (dev.WhatProgramType == FB_NAMES.NBIS_EO_GATEWAY || dev.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER
+                || dev.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER_HVAC || dev.WhatProgramType == FB_NAMES.ELLALIX_EO_GATEWAY
+                || dev.WhatProgramType == FB_NAMES.ELLALIX_LIGHT_CONTROLLER || dev.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER_DIM)
             {
                 return new EnOceanControllerWidgetV2Updater(dev);
             }
@@ -249,9 +249,9 @@ namespace WpfLnsControlLibrary.GUI
             {
                 myMon = new Monitoring.ucStageControllerMonitoring();
             }
-            else if (dev.WhatProgramType == FB_NAMES.RALNELIO_EO_GATEWAY || dev.WhatProgramType == FB_NAMES.RALNELIO_LIGHT_CONTROLLER
-                || dev.WhatProgramType == FB_NAMES.RALNELIO_LIGHT_CONTROLLER_HVAC || dev.WhatProgramType == FB_NAMES.ELLALIX_EO_GATEWAY
-                || dev.WhatProgramType == FB_NAMES.ELLALIX_LIGHT_CONTROLLER || dev.WhatProgramType == FB_NAMES.RALNELIO_LIGHT_CONTROLLER_DIM)
+            else if (dev.WhatProgramType == FB_NAMES.NBIS_EO_GATEWAY || dev.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER
+                || dev.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER_HVAC || dev.WhatProgramType == FB_NAMES.ELLALIX_EO_GATEWAY
+                || dev.WhatProgramType == FB_NAMES.ELLALIX_LIGHT_CONTROLLER || dev.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER_DIM)
             {
                 myMon = new Monitoring.ucEnOceanMonitoring();
                 // The window is replaced to use the "Wireless Devices" header for all six wireless

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using com.DradaDor.Collections;
 using System.ComponentModel;
 using WELVOBEX;
 using System.Windows.Threading;
@@ -11,14 +10,10 @@ using System.Xml.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Media.Animation;
 using System.Windows.Automation.Peers;
-using Xceed.Wpf.Toolkit;
 using System.Linq;
 using DevComponents.WPF.Controls;
-using DevComponents.Editors.DateTimeAdv;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
-using DevComponents.Editors;
-using DevComponents.WPF.Shared;
 
 namespace WpfLnsControlLibrary.Inputs
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows;
-using com.DradaDor.Lns;
 using com.DradaDor.Lon;
 using WELVOBEX;
 

@@ -6,7 +6,6 @@ using System.Windows.Threading;
 
 using WpfLnsControlLibrary.Timers;
 using WpfLnsControlLibrary.CustomControls;
-using WpfLnsControlLibrary.Metro;
 
 using WpfLnsControlLibrary.Inputs;
 using WpfLnsControlLibrary.DigitalOutput;

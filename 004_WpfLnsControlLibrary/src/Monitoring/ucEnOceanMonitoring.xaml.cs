@@ -9,8 +9,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Windows.Controls.DataVisualization.Charting;
 using WELVOBEX;
-using Q1.cDD;
-using Q1.Globals;
 using WpfLnsControlLibrary.CustomControls.CustomWindows;
 using WpfLnsControlLibrary.EnOcean;
 using WpfLnsControlLibrary.Timers;

@@ -8,7 +8,6 @@ using DevComponents.WpfDock;
 using com.DradaDor.Lon;
 using WELVOBEX;
 using WpfLnsControlLibrary.Timers;
-using WpfLnsControlLibrary.ApplicationCompoents;
 using WpfLnsControlLibrary.CustomControls;
 
 namespace WpfLnsControlLibrary.Monitoring

@@ -1,11 +1,9 @@
 using WELVOBEX;
 using System;
-using QDialogs;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Animation;
 using WpfLnsControlLibrary.Timers;
 using WpfLnsControlLibrary.CustomControls;
-using ApplicationConstants;
 using DevComponents.WpfDock;
 using System.Windows;
 using System.Windows.Controls;

@@ -298,6 +298,8 @@ namespace WELVOBEX
         public cCommon CommonFunctions;
         public AlraRel.alraRel generics;
         public cLnsDevice LnsDevice;
+        public cStringCommon LnsStringCommon;
+        public com.DradaDor.Lon.cCommon LnsCommon;
         private int _IsEnOceanConnected = -1;
 
         private System.Windows.Media.Color _dockColor;

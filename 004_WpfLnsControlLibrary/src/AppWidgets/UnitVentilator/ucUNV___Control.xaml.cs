@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using com.DradaDor.Lon;
-using WpfLnsControlLibrary.ClassFiles;
 using WpfLnsControlLibrary.HeartbeatControls;
 
 namespace WpfLnsControlLibrary.AppWidgets.UnitVentilator

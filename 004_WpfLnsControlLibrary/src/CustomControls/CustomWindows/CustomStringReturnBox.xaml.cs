@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using WELVOBEX;
-using WpfLnsControlLibrary.CustomControls.CustomTextBoxes;
 
 namespace WpfLnsControlLibrary.CustomControls.CustomWindows
 {

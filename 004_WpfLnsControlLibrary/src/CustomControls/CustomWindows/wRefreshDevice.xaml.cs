@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
-using WpfLnsControlLibrary.CustomControls.CustomTextBoxes;
 using WELVOBEX;
 using System.Windows.Threading;
 using System.Reflection;

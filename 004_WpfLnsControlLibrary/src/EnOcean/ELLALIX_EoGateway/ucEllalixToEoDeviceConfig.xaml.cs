@@ -7,9 +7,7 @@ using System.Windows.Controls;
 using WpfLnsControlLibrary.CustomControls.CustomWindows;
 using WpfLnsControlLibrary.CustomControls.DeviceBinders;
 using WpfLnsControlLibrary.CustomControls.DeviceBinders.EnOcean;
-using WpfLnsControlLibrary.DeviceViewer;
 using WpfLnsControlLibrary.EnOcean.EnOceanVars;
-using WpfLnsControlLibrary.EnOcean.ELLALIX_EoGateway.EllalixToEoPoints;
 
 namespace WpfLnsControlLibrary.EnOcean.ELLALIX_EoGateway
 {

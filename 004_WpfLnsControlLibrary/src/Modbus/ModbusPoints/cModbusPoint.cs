@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.ComponentModel;
-using WpfLnsControlLibrary.Common;
 using WpfLnsControlLibrary.CustomControls.CustomWindows;
 namespace WpfLnsControlLibrary.Modbus.ModbusPoints
 {

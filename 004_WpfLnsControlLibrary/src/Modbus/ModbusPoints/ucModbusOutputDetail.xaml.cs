@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using WELVOBEX;
 using System.Windows.Threading;
 using WpfLnsControlLibrary.CustomControls;
-using WpfLnsControlLibrary.Common;
 
 namespace WpfLnsControlLibrary.Modbus.ModbusPoints
 {

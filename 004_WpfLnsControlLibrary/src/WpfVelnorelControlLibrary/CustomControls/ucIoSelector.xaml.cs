@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace WpfVelnorelControlLibrary.CustomControls
+namespace WpfLnsControlLibrary.CustomControls
 {
     /// <summary>
     /// ucIoSelector.xaml에 대한 상호 작용 논리

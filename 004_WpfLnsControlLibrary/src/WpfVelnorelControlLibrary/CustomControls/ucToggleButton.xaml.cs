@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 
 
-namespace WpfVelnorelControlLibrary.CustomControls
+namespace WpfLnsControlLibrary.CustomControls
 {
     /// <summary>
     /// Interaction logic for ucToggleButton.xaml

@@ -1,6 +1,6 @@
 using System;
 
-namespace WpfVelnorelControlLibrary.DigitalOutput
+namespace WpfLnsControlLibrary.DigitalOutput
 {
     /// <summary>
     /// Settings of a floating-point actuator output, parsed from and written back to one

@@ -3,10 +3,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
 using System.Linq;
-using WpfVelnorelControlLibrary.CustomControls;
-using WpfVelnorelControlLibrary.AppWidgets.AirCompressor;
+using WpfLnsControlLibrary.CustomControls;
+using WpfLnsControlLibrary.AppWidgets.AirCompressor;
 
-namespace WpfVelnorelControlLibrary.Monitoring
+namespace WpfLnsControlLibrary.Monitoring
 {
     public class AirCompStationTileCollection : ObservableCollection<ucEllalixMetroTile>
     {
@@ -36,7 +36,7 @@ namespace WpfVelnorelControlLibrary.Monitoring
                     var DisconnectStateName = nameof(s.DisconnectState);
 
                     // A new BitmapImage is created for every tile rather than shared.
-                    var TileImage = new BitmapImage(new Uri(@"/WpfVelnorelControlLibrary;component/images/Metro/Train.png", UriKind.Relative));
+                    var TileImage = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Train.png", UriKind.Relative));
 
                     // Placeholders carry no ^1 suffix, unlike the numeric fields in the other
                     // collections; fields are comma-separated, so labels must not contain commas.

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
 using System.Linq;
-using WpfVelnorelControlLibrary.CustomControls;
-using WpfVelnorelControlLibrary.AppWidgets.AirCompressor;
+using WpfLnsControlLibrary.CustomControls;
+using WpfLnsControlLibrary.AppWidgets.AirCompressor;
 
-namespace WpfVelnorelControlLibrary.Monitoring
+namespace WpfLnsControlLibrary.Monitoring
 {
     public class AirCompZoneTileCollection : ObservableCollection<ucEllalixMetroTile>
     {
@@ -37,7 +37,7 @@ namespace WpfVelnorelControlLibrary.Monitoring
                     var BranchPressureSetpointName = nameof(az.BranchPressureSetpoint);
                     var BranchValveCmdName = nameof(az.BranchValveCmd);
 
-                    var TileImage = new BitmapImage(new Uri(@"/WpfVelnorelControlLibrary;component/images/Metro/Valve.png", UriKind.Relative));
+                    var TileImage = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Valve.png", UriKind.Relative));
 
                     // Pressure and setpoint take the ^1 suffix and a psi unit, while occupancy and
                     // valve command are plain; the comma is the field separator.

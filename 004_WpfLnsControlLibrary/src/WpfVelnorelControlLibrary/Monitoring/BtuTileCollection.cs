@@ -4,10 +4,10 @@ using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
 using System.Linq;
 using System.Collections.Generic;
-using WpfVelnorelControlLibrary.CustomControls;
-using WpfVelnorelControlLibrary.AppWidgets.BtuMeter;
+using WpfLnsControlLibrary.CustomControls;
+using WpfLnsControlLibrary.AppWidgets.BtuMeter;
 
-namespace WpfVelnorelControlLibrary.Monitoring
+namespace WpfLnsControlLibrary.Monitoring
 {
     public class BtuTileCollection : ObservableCollection<ucEllalixMetroTile>
     {
@@ -46,7 +46,7 @@ namespace WpfVelnorelControlLibrary.Monitoring
                         Title = bu.ZoneName,
                         TileColor = ColorGroup[(i - 1) % ColorGroup.Length],
                         MonitoredValues = monitored_values,
-                        ImageSource = new BitmapImage(new Uri(@"/WpfVelnorelControlLibrary;component/images/Metro/Gauge.png", UriKind.Relative)),
+                        ImageSource = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Gauge.png", UriKind.Relative)),
                         AppType = typeof(ucBtuMeter),
                         updater = bu
                     });

@@ -2,10 +2,9 @@ using DevComponents.WPF.Metro;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
-using WpfVelnorelControlLibrary.CustomControls;
-using WpfVelnorelControlLibrary.AppWidgets.NrgManager;
+using WpfLnsControlLibrary.CustomControls;
 
-namespace WpfVelnorelControlLibrary.Monitoring
+namespace WpfLnsControlLibrary.Monitoring
 {
     /// <summary>
     /// Fixed set of tiles: one time tile, one power tile, then six load-shedding stage tiles, in
@@ -36,7 +35,7 @@ namespace WpfVelnorelControlLibrary.Monitoring
 				Title = "Time",
 				TileColor = MetroTileColor.Magenta,
 				MonitoredValues = "{Time}",
-				ImageSource = new BitmapImage(new Uri(@"/WpfVelnorelControlLibrary;component/images/Metro/Clock.png", UriKind.Relative)),
+				ImageSource = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Clock.png", UriKind.Relative)),
                 AppType = null,
                 Width = 200,
                 updater = updater
@@ -47,7 +46,7 @@ namespace WpfVelnorelControlLibrary.Monitoring
 				Title = "Power",
 				TileColor = MetroTileColor.Orange,
                 MonitoredValues = "Demand: {nvoPwrDemand}" + UNIT_SYMBOL.WATTS.ToString() +  ",Total: {nvoTotalPwrWh}" + UNIT_SYMBOL.WATTS.ToString(),
-				ImageSource = new BitmapImage(new Uri(@"/WpfVelnorelControlLibrary;component/images/Metro/Gauge.png", UriKind.Relative)),
+				ImageSource = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Gauge.png", UriKind.Relative)),
                 AppType = null
 			});
 
@@ -60,7 +59,7 @@ namespace WpfVelnorelControlLibrary.Monitoring
                     Title = "Stage " + i.ToString(),
                     TileColor = ColorGroup[i - 1],
                     MonitoredValues = "Output: {nvoShedding_L" + i.ToString() + "}",
-                    ImageSource = new BitmapImage(new Uri(@"/WpfVelnorelControlLibrary;component/images/Metro/Meter-02.png", UriKind.Relative)),
+                    ImageSource = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Meter-02.png", UriKind.Relative)),
                     AppType = null
                 });
             }

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
 using System.Linq;
-using WpfVelnorelControlLibrary.CustomControls;
-using WpfVelnorelControlLibrary.AppWidgets.UnitVentilator;
+using WpfLnsControlLibrary.CustomControls;
+using WpfLnsControlLibrary.AppWidgets.UnitVentilator;
 
-namespace WpfVelnorelControlLibrary.Monitoring
+namespace WpfLnsControlLibrary.Monitoring
 {
     public class UnitVentTileCollection : ObservableCollection<ucEllalixMetroTile>
     {
@@ -43,7 +43,7 @@ namespace WpfVelnorelControlLibrary.Monitoring
 						Title = uv.ZoneName,
 						TileColor = ColorGroup[(i - 1) % ColorGroup.Length],
 						MonitoredValues = monitored_values,
-						ImageSource = new BitmapImage(new Uri(@"/WpfVelnorelControlLibrary;component/images/Metro/Table-Fan.png", UriKind.Relative)),
+						ImageSource = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Table-Fan.png", UriKind.Relative)),
 						AppType = typeof(ucUNVentControl),
 						updater = uv
                     });

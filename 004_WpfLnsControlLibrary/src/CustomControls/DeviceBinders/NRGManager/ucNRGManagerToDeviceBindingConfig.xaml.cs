@@ -1,5 +1,4 @@
 using com.DradaDor.Lon;
-using ExtendedWPFStuff.Widgets;
 using LnsCommon;
 using WELVOBEX;
 using System;

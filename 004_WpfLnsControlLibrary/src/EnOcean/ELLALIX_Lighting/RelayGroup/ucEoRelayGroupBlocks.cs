@@ -1,4 +1,3 @@
-using Q1.Widgets;
 using System;
 using System.Collections.Generic;
 using System.Linq;

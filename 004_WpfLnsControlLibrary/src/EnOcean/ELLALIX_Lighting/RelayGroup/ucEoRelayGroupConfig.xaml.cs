@@ -1,4 +1,3 @@
-using LNS.GUI.ControlLibrary.CustomControls.DeviceBinders.Lighting;
 using WELVOBEX;
 using System.Windows;
 using System.Windows.Controls;

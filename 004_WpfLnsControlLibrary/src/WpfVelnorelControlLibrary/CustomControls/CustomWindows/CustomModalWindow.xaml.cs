@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
-namespace WpfVelnorelControlLibrary.CustomControls.CustomWindows
+namespace WpfLnsControlLibrary.CustomControls.CustomWindows
 {
 	/// <summary>
 	/// Interaction logic for CustomModalWindow.xaml
