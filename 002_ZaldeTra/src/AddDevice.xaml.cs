@@ -530,11 +530,7 @@ namespace ZaldeTra
                     LcaSubnet subnet = activeSystem.Subnets[1];
                      // currentTemplate and currentChannel come from the SelectionChanged handlers
                      // of their lists.
-                     currentDevice = (LcaAppDevice)ad.Add(deviceName, currentTemplate, currentChannel, null);
-                    currentDevice.DownloadConfigProperties(3);
-                    // The template resync runs after the configuration download, and a failure in
-                    // either step is reported by the catch below.
-                    currentDevice.ResyncToTemplate(5);
+                     currentDevice = AddNewDevice(ad, deviceName, currentTemplate, currentChannel);
 
                     MessageBox.Show("Device added successfully");
                 }
@@ -545,6 +541,20 @@ namespace ZaldeTra
             }
 
             btnAddDevice.Background = saveBrush;
+        }
+
+        /// <summary>
+        /// Adds a device of the template on the channel to the subsystem's devices, then downloads
+        /// its configuration and resyncs it to the template. Shared with AddQ1Device.
+        /// </summary>
+        internal static LcaAppDevice AddNewDevice(LcaAppDevices ad, string deviceName, LcaDeviceTemplate template, LcaChannel channel)
+        {
+            LcaAppDevice newDevice = (LcaAppDevice)ad.Add(deviceName, template, channel, null);
+            newDevice.DownloadConfigProperties(3);
+            // The template resync runs after the configuration download, and a failure in either
+            // step reaches the caller.
+            newDevice.ResyncToTemplate(5);
+            return newDevice;
         }
 
         private void lstSubsystems_SelectionChanged(object sender, SelectionChangedEventArgs e)

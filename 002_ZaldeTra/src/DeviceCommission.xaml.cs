@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Welradex;
 using Echelon.LNS.Interop;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -93,6 +92,18 @@ namespace ZaldeTra
         public DeviceCommission()
         {
             InitializeComponent();          
+        }
+
+        /// <summary>
+        /// Keeps the system, object server, device and list entry the window works on; call it
+        /// before the window is shown.
+        /// </summary>
+        public void initializeApp(ref LcaSystem activeSystem, ref LcaObjectServer LCA, ref LcaAppDevice dev, ref LonAppDevice lonAppDevice)
+        {
+            this.activeSystem = activeSystem;
+            this.LCA = LCA;
+            this.dev = dev;
+            this.lonAppDevice = lonAppDevice;
         }
 
         //What to do when a service pin messgage is available on the network

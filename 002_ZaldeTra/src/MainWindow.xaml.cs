@@ -968,6 +968,7 @@ namespace ZaldeTra
 
         private void mnuAddQ1Device_Click(object sender, RoutedEventArgs e)
         {
+            AddQ1Device_Click(sender, e);
         }
 
         private void btnCopy_Click(object sender, RoutedEventArgs e)
@@ -1068,7 +1069,7 @@ namespace ZaldeTra
             // chosen.
             CustomMessageBoxResult res = cmb.Show("If restore a backup, your entire device will be wiped and reset to the settings contained in the backup. Do you still want to do this?", new string[]{"Yes","No"}, "Upload Template");
 
-            if (res == CustomMessageBoxResult.Yes)
+            if (res == CustomMessageBoxResult.BUTTON1)
             {
             }
             else
@@ -1098,7 +1099,7 @@ namespace ZaldeTra
                 // then stops before writing anything.
                 CustomMessageBox cmbNvi = new CustomMessageBox(null, System.Windows.TextAlignment.Center);
 
-                if (cmbNvi.Show("Do you want to write network variable input values?", new string[]{"Yes","No"}, "Upload Backup") == CustomMessageBoxResult.Yes)
+                if (cmbNvi.Show("Do you want to write network variable input values?", new string[]{"Yes","No"}, "Upload Backup") == CustomMessageBoxResult.BUTTON1)
                 {
                     writeInput = true;
                 }

@@ -30,6 +30,18 @@ namespace ZaldeTra
             bwInitAndMakeTemplates.DoWork += new DoWorkEventHandler(InitAndMakeTemplates);
         }
 
+        /// <summary>
+        /// Keeps the system, object server, device and list entry the window works on; call it
+        /// before the window is shown.
+        /// </summary>
+        public void initializeApp(ref LcaSystem activeSystem, ref LcaObjectServer LCA, ref LcaAppDevice dev, ref LonAppDevice lonAppDevice)
+        {
+            this.activeSystem = activeSystem;
+            this.LCA = LCA;
+            this.dev = dev;
+            this.lonAppDevice = lonAppDevice;
+        }
+
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The service-pin event opened here stays open until a service-pin message arrives or

@@ -30,6 +30,18 @@ namespace ZaldeTra
       this.InitializeComponent();
     }
 
+    /// <summary>
+    /// Finds the named router in the named subsystem of the main window's open system.
+    /// </summary>
+    public void initializeApp(string routerName, string subsystemName)
+    {
+      this.activeSystem = MainWindow.activeSystem;
+      this.LCA = MainWindow.LCA;
+      this.routerName = routerName;
+      this.routers = this.activeSystem.Subsystems[subsystemName].RouterDevices;
+      this.router = this.routers[routerName];
+    }
+
     private void Window_Loaded(object sender, RoutedEventArgs e)
     {
     }

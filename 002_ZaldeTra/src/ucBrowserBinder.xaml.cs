@@ -24,6 +24,7 @@ namespace ZaldeTra
     public partial class ucBrowserBinder : UserControl
     {
         public static cLnsNetwork inetNetwork; 
+        private cStringCommon LonHook;
         public static cLnsDevice currentDevice;
         public StringCollection filterVariables = new StringCollection();
         public StringCollection filterDevices = new StringCollection();
