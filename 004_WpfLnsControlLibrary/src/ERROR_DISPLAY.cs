@@ -19,6 +19,9 @@ public sealed class ERROR_DISPLAY
     public int Value
     { get { return value; } }
 
+    public static implicit operator double(ERROR_DISPLAY error)
+    { return error.value; }
+
 
     public static readonly ERROR_DISPLAY NONE = new ERROR_DISPLAY(0, string.Empty);
     public static readonly ERROR_DISPLAY VAR_COMM = new ERROR_DISPLAY(1, "--");

@@ -10,6 +10,7 @@ namespace WpfLnsControlLibrary
     /// </summary>
     public partial class nciOptions : UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         private WELVOBEX.cQ1Device device;
 
         private WELVOBEX.cCommon cmn;

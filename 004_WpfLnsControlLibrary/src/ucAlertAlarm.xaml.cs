@@ -51,7 +51,7 @@ namespace WpfLnsControlLibrary
                         // severity images keep whatever visibility they already had.
                         if (_Type == ALARM_TYPE.ALARM) img_alarm.Visibility = Visibility.Visible;
                         else if (_Type == ALARM_TYPE.WARNING) img_warning.Visibility = Visibility.Visible;
-                        else if (_Type == ALARM_TYPE.INFORMATIVE) img_info.Visibility = Visibility.Visible;
+                        else if (_Type == ALARM_TYPE.INFO) img_info.Visibility = Visibility.Visible;
                         else img_default.Visibility = Visibility.Visible;
 
 

@@ -19,6 +19,7 @@ namespace WpfLnsControlLibrary
     /// </summary>
     public partial class ucCool : System.Windows.Controls.UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         //Q1 Device
         public cQ1Device device;
 

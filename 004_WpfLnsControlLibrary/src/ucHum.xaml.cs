@@ -9,6 +9,7 @@ namespace WpfLnsControlLibrary
 
     public partial class ucHum : System.Windows.Controls.UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         #region Main
         public ucHum()
         {

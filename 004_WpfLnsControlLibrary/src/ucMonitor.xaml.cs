@@ -15,6 +15,7 @@ namespace WpfLnsControlLibrary
     /// </summary>
     public partial class ucMonitor : UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         /// <summary>
         /// Both timers run at ApplicationIdle priority, so ticks wait until the UI thread has no
         /// pending work; the interval is a minimum, not a fixed period.

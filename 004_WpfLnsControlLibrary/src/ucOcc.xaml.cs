@@ -13,6 +13,7 @@ namespace WpfLnsControlLibrary
     /// </summary>
     public partial class ucOcc : UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         public string ID = "Occ";
         public string DisplayName = "Occupancy";
         public cQ1Device device;

@@ -12,6 +12,7 @@ namespace WpfLnsControlLibrary
 
     public partial class ucOutputSelector : System.Windows.Controls.UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         #region Main
         public ucOutputSelector()
         {

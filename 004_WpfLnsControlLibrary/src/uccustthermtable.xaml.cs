@@ -14,6 +14,7 @@ namespace WpfLnsControlLibrary
     /// </summary>
     public partial class ucCustThermTable : UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         /// <summary>
         /// Holds one resistance string per temperature step; replaced by the split device table in
         /// updateGUI, so its length then follows the device string rather than the initial 21.

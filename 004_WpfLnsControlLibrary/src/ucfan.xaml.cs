@@ -12,6 +12,7 @@ namespace WpfLnsControlLibrary
 {
     public partial class ucFan : UserControl
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         public cQ1Device device;
         public cFan fan;
         WELVOBEX.cCommon cmn = new WELVOBEX.cCommon();

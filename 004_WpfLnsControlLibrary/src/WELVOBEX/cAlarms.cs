@@ -1,5 +1,6 @@
 using com.DradaDor.Lon;
 using System;
+using WpfLnsControlLibrary;
 
 namespace WELVOBEX
 {
@@ -10,6 +11,7 @@ namespace WELVOBEX
     /// </summary>
     public class cAlarms
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         #region Declarations
 
         /// <summary>
@@ -34,8 +36,6 @@ namespace WELVOBEX
 
         public cAlarms()
         {
-            // cmnLns has no declaration in this class, so it must be declared in another part of
-            // the class.
             cmnLns = new com.DradaDor.Lon.cCommon();
             lns = new cLnsCommon();
         }

@@ -8,6 +8,7 @@ namespace WELVOBEX
 
     public partial class cOptionBoardSelector
     {
+        private com.DradaDor.Lon.cCommon cmnLns;
         public bool Loaded;
 
         private cQ1Device device;

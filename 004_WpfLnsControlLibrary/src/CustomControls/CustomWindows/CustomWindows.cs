@@ -341,7 +341,7 @@ namespace WpfLnsControlLibrary.CustomControls.CustomWindows {
         /// The owner may be any element inside a window; without one the main plugin window is
         /// tried, and when neither is found the box centers on screen.
         /// </summary>
-        public CustomMessageBox(DependencyObject owner = null, TextAlignment align = TextAlignment.Center) {
+        public CustomMessageBox(DependencyObject owner = null, TextAlignment alignment = TextAlignment.Center) {
             InitializeComponent();
             try {
                 Owner = Window.GetWindow(owner);
@@ -352,7 +352,7 @@ namespace WpfLnsControlLibrary.CustomControls.CustomWindows {
                 } catch { }
             }
             WindowStartupLocation = (Owner == null) ? WindowStartupLocation.CenterScreen : WindowStartupLocation.CenterOwner;
-            Message.TextAlignment = align;
+            Message.TextAlignment = alignment;
         }
 
         /// <summary>

@@ -1,0 +1,12 @@
+namespace WpfLnsControlLibrary
+{
+    /// <summary>
+    /// Severity of an alarm entry.
+    /// </summary>
+    public enum ALARM_TYPE
+    {
+        ALARM,
+        WARNING,
+        INFO
+    }
+}
