@@ -607,4 +607,14 @@ namespace WpfLnsControlLibrary.EnOcean
             }
         }
     }
+
+    /// <summary>
+    /// Radio protocol of a packet, from its packet type byte.
+    /// </summary>
+    public enum EnOceanPacketType
+    {
+        UNKOWN,
+        ERP1,
+        ERP2
+    }
 }
