@@ -7,6 +7,7 @@ using LnsCommon;
 using WELVOBEX;
 using WpfLnsControlLibrary.CustomControls.CustomComboBox;
 using WpfLnsControlLibrary.CustomControls.CustomWindows;
+using WPF_ControlLibrary;
 
 namespace WpfLnsControlLibrary.CustomControls
 {

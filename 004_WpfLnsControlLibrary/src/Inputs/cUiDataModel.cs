@@ -14,6 +14,7 @@ using System.Linq;
 using DevComponents.WPF.Controls;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
+using WPF_ControlLibrary;
 
 namespace WpfLnsControlLibrary.Inputs
 {

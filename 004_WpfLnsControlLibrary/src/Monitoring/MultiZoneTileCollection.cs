@@ -7,7 +7,6 @@ using WELVOBEX;
 using WpfLnsControlLibrary.CustomControls;
 using DevComponents.WPF.Metro;
 using System.Windows.Media.Imaging;
-using WpfLnsControlLibrary.Helpers;
 
 namespace WpfLnsControlLibrary.Monitoring
 {

@@ -7,7 +7,6 @@ using WpfLnsControlLibrary.DigitalOutput;
 using WpfLnsControlLibrary.Timers;
 using WpfLnsControlLibrary.Inputs;
 using WpfLnsControlLibrary.AnalogOutput;
-using WpfLnsControlLibrary.Helpers;
 
 
 namespace WpfLnsControlLibrary.Monitoring

@@ -222,7 +222,7 @@ namespace WpfLnsControlLibrary.Modbus.ModbusPoints
             {
                 try
                 {
-                    return new cCommon().IsNum(Value);
+                    return new WELVOBEX.cCommon().IsNum(Value);
                 }
                 catch
                 {
