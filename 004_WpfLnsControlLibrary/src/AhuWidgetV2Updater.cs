@@ -2097,7 +2097,7 @@ namespace WpfLnsControlLibrary
                         // For example, if ConvertRawTo returns 0.15 this shows 1.5. The setter
                         // divides by 10 first, so entering 1.5 passes 0.15 to ConvertFrom and the
                         // round trip matches.
-                        return (new cCommon().ConvertRawTo(res, UNIT_SYMBOL.PRESSURE)*10);
+                        return (new WELVOBEX.cCommon().ConvertRawTo(res, UNIT_SYMBOL.PRESSURE)*10);
                     }
                     else
                     {
@@ -2113,7 +2113,7 @@ namespace WpfLnsControlLibrary
                 // device at the moment of the write, not the one the screen showed.
                 if (this.SFanAlarmType.ThirdBit == 1)
                 {
-                    this.device.SetVariableValue("nviSupFanStatus::UCPTfanStatusLimit", new cCommon().ConvertFrom(value/10, UNIT_SYMBOL.PRESSURE));
+                    this.device.SetVariableValue("nviSupFanStatus::UCPTfanStatusLimit", new WELVOBEX.cCommon().ConvertFrom(value/10, UNIT_SYMBOL.PRESSURE));
                 }
                 else
                 {

@@ -37,7 +37,7 @@ namespace WpfLnsControlLibrary.Browser
                 // window's device.
                 if (d != null && d.IsSelected)
                 {
-                    this.device = new cCommon().GetActiveQ1Device(this);
+                    this.device = new WELVOBEX.cCommon().GetActiveQ1Device(this);
 
                     // Variables are sorted by name so the row order stays stable; each variable's
                     // config properties follow right under its own row.

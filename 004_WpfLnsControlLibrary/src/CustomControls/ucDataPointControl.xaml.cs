@@ -1393,10 +1393,10 @@ namespace WpfLnsControlLibrary.CustomControls
             // cQ1Device.
             if (this.rootBorder.DataContext == null || this.rootBorder.DataContext.GetType()!=typeof(cQ1Device)) 
             {
-                childGrid.DataContext = rootBorder.DataContext = (new cCommon().GetActiveQ1Device(this));
+                childGrid.DataContext = rootBorder.DataContext = (new WELVOBEX.cCommon().GetActiveQ1Device(this));
                 if (childGrid.DataContext != null)
                 {
-                    if ((new cCommon().GetActiveQ1Device(this).LnsStringCommon)!= null)
+                    if ((new WELVOBEX.cCommon().GetActiveQ1Device(this).LnsStringCommon)!= null)
                     {
                         // The lookup tries a network variable first, then a config property. Only
                         // a config property gets its value loaded here. A network variable only
@@ -1407,17 +1407,17 @@ namespace WpfLnsControlLibrary.CustomControls
                             // renaming the control in XAML changes which point it binds to.
                             VariableBindingName = this.Name;
                         }
-                        _dataContext = new cCommon().GetActiveQ1Device(this).LnsStringCommon.GetNetworkVariable(VariableBindingName);
+                        _dataContext = new WELVOBEX.cCommon().GetActiveQ1Device(this).LnsStringCommon.GetNetworkVariable(VariableBindingName);
                         if (_dataContext == null)
                         {
-                            _dataContext=new cCommon().GetActiveQ1Device(this).LnsStringCommon.GetConfigProperty(VariableBindingName);
+                            _dataContext=new WELVOBEX.cCommon().GetActiveQ1Device(this).LnsStringCommon.GetConfigProperty(VariableBindingName);
                         }
                         if (_dataContext != null)
                         {
                             DataContext = _dataContext;
                             if (_dataContext is cLnsConfigProp)
                             {
-                                Value = new cCommon().GetActiveQ1Device(this).GetVariableValue(VariableBindingName);
+                                Value = new WELVOBEX.cCommon().GetActiveQ1Device(this).GetVariableValue(VariableBindingName);
                             }
                         }
                     }
@@ -1446,7 +1446,7 @@ namespace WpfLnsControlLibrary.CustomControls
             // means text or read-only text display, and only once a point was found at load.
             if( !IsReadOnly && _dataContext!= null && Value is string)
             {
-                new cCommon().GetActiveQ1Device(this).SetVariableValue(VariableBindingName, (string)Value);
+                new WELVOBEX.cCommon().GetActiveQ1Device(this).SetVariableValue(VariableBindingName, (string)Value);
             }
         }
 
@@ -1507,9 +1507,9 @@ namespace WpfLnsControlLibrary.CustomControls
                 {
                     if (!String.IsNullOrEmpty(InputHeartBeatVariable) || !String.IsNullOrEmpty(OutputThrottleVariable) || !String.IsNullOrEmpty(OutputHeartbeatVariable))
                     {
-                        cQ1Device tempQ1Dev = new cCommon().GetActiveQ1Device(this);
+                        cQ1Device tempQ1Dev = new WELVOBEX.cCommon().GetActiveQ1Device(this);
                         ucNetworkTimingControl ucntc = new ucNetworkTimingControl(tempQ1Dev, InputHeartBeatVariable, OutputThrottleVariable, OutputHeartbeatVariable);
-                        new CustomControls.CustomWindows.CustomModalWindow(new cCommon().GetUcGuiMain(tempQ1Dev.InstanceID), ucntc
+                        new CustomControls.CustomWindows.CustomModalWindow(new WELVOBEX.cCommon().GetUcGuiMain(tempQ1Dev.InstanceID), ucntc
                             , "Network Timing Proprties");
                     }
                 }

@@ -160,7 +160,7 @@ namespace WpfLnsControlLibrary.CustomControls
             string newvarname = txtFlow.Content?.ToString() + _name.Text;
 
             // An empty name makes Substring throw here, since no guard precedes it.
-            if ((new cCommon().IsNum(newvarname.Substring(0, 1))) || // Can't start with a number
+            if ((new WELVOBEX.cCommon().IsNum(newvarname.Substring(0, 1))) || // Can't start with a number
                 newvarname.Contains(' ') || // Can't have whitespaces
                 newvarname.Contains('.') || // Can't have dots
                 newvarname.Contains('/') || // Can't have forward slash

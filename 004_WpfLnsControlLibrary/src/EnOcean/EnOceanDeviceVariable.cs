@@ -183,7 +183,7 @@ namespace WpfLnsControlLibrary.EnOcean
 
             // newName must be non-null and non-empty. Substring(0, 1) throws on an empty string
             // before any check runs.
-            if (new cCommon().IsNum((inputName.Substring(0, 1))) ||
+            if (new WELVOBEX.cCommon().IsNum((inputName.Substring(0, 1))) ||
             inputName.Contains(' ') ||
             inputName.Contains('.') ||
             inputName.Contains('/') ||

@@ -657,7 +657,7 @@ namespace WpfLnsControlLibrary.EnOcean
         if (connectedVar == null)
         {
           cLnsVariable nviSwInput = device.LnsStringCommon.GetNetworkVariable(InputVariableProgrammaticName);
-          nviSwInput.LoadTargets(ref device.LnsStringCommon, true);
+          nviSwInput.LoadTargets(ref device.LnsStringCommon);
           if (nviSwInput.TargetVariables.Count > 0)
           {
             connectedVar = new cLnsVariable(nviSwInput.TargetVariables[0].TargetVariableName,

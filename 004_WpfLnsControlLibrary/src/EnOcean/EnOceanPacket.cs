@@ -218,7 +218,7 @@ namespace WpfLnsControlLibrary.EnOcean
                     {
                         return EnOceanTelegramType.VLD;
                     }
-                    else if (int.Parse(hexBytes[6], System.Globalization.NumberStyles.HexNumber) == (int)EnOceanTelegramType.VLD.Value)
+                    else if (int.Parse(hexBytes[6], System.Globalization.NumberStyles.HexNumber) == (int)EnOceanTelegramType.UNI_TEACH.Value)
                     {
                         return EnOceanTelegramType.UNI_TEACH;
                     }

@@ -27,6 +27,9 @@ namespace WpfLnsControlLibrary.GUI {
 		public static List<Type> ConfigInteractiveTypes(WELVOBEX.cQ1Device q1Device) {
 			try {
 				List<Type> types = new List<Type>();
+				// The browser comes first, so it ends up behind the device's own windows; it starts
+				// collapsed and the Browser button shows it.
+				types.Add(typeof(WpfLnsControlLibrary.Browser.ucBrowser));
 
 
 
@@ -444,6 +447,7 @@ namespace WpfLnsControlLibrary.GUI {
 			if (asDocument) dw = new cGuiItemMaker().CreateConfigDocumentWindow(name);
 			else dw = new cGuiItemMaker().CreateConfigDockWindow(name);
 			dw.Content = dd;
+			if (dd is WpfLnsControlLibrary.Browser.ucBrowser) dw.Visibility = Visibility.Collapsed;
 
 			return dw;
 		}
@@ -494,7 +498,7 @@ namespace WpfLnsControlLibrary.GUI {
 				dw = CreateInstance(what);
 			}
 			// A newly created window always opens floating, sized from the main GUI's float size.
-			dw.FloatingRect = new cCommon().GetUcGuiMain(AppDock).GetFloatWindowSize();
+			dw.FloatingRect = new WELVOBEX.cCommon().GetUcGuiMain(AppDock).GetFloatWindowSize();
 			AppDock.FloatWindow(dw);
 		}
 		public static int GetDockWindowArrayInstance(DockWindow dockwindow) {

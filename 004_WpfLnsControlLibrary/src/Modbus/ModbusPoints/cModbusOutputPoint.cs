@@ -121,7 +121,7 @@ namespace WpfLnsControlLibrary.Modbus.ModbusPoints
             {
                 try
                 {
-                    return new cCommon().IsNum(Value);
+                    return new WELVOBEX.cCommon().IsNum(Value);
                 }
                 catch
                 {

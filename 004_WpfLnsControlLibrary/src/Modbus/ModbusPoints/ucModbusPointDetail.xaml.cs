@@ -51,7 +51,7 @@ namespace WpfLnsControlLibrary.Modbus.ModbusPoints
         {
             if (this.DataContext != null)
             {
-                Ln.ucSnvtChanger snvtchanger = new Ln.ucSnvtChanger();
+                ucSnvtChanger snvtchanger = new ucSnvtChanger();
                 // Opens the type changer on the current point's device and programmatic name, with
                 // null and false as the remaining arguments.
                 snvtchanger.Initialize(ref (DataContext as cModbusPoint).device, (DataContext as cModbusPoint).ProgramaticName, null, false);

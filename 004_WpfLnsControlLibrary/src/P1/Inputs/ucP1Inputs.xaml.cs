@@ -47,11 +47,11 @@ namespace WpfLnsControlLibrary.P1.Inputs
                 DevComponents.WpfDock.DockWindow myDockWindow = this.Parent as DevComponents.WpfDock.DockWindow;
                 if (myDockWindow != null && myDockWindow.IsSelected && device == null)
                 {
-                    device = new cCommon().GetActiveQ1Device(this);
+                    device = new WELVOBEX.cCommon().GetActiveQ1Device(this);
                     // The input point list is rebuilt from the controller's network variables, so
                     // it holds only points found in this pass.
                     device.P1InputPoints = new List<cP1Point>();
-                    updater = new cCommon().GetActiveWidgetUpdater(this) as P1WidgetV2Updater;
+                    updater = new WELVOBEX.cCommon().GetActiveWidgetUpdater(this) as P1WidgetV2Updater;
                     CustomProgressWindow refBox = new CustomProgressWindow().Show("Making Input Points");
                     this.Visibility = Visibility.Visible;
                     // Queued on the dispatcher so the progress window and the visibility change

@@ -140,8 +140,8 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
             Window.GetWindow(this).Closing += ucChildZoneConfig_Closing;
 
             //get the active q1device
-            this.updater = ((new cCommon().GetActiveWidgetUpdater(this)) as AirCompressorMasterWidgetV2Updater).AirStationList[StationIndex];
-            this.device = new cCommon().GetActiveQ1Device(this);
+            this.updater = ((new WELVOBEX.cCommon().GetActiveWidgetUpdater(this)) as AirCompressorMasterWidgetV2Updater).AirStationList[StationIndex];
+            this.device = new WELVOBEX.cCommon().GetActiveQ1Device(this);
 
             // Builds the rows from the station's ManagedCompressors list, chosen by StationIndex
             // from the active updater's AirStationList.

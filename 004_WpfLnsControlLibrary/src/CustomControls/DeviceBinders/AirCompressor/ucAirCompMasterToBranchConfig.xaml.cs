@@ -213,9 +213,9 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
 
             // Throws if the active updater is not an AirCompressorMasterWidgetV2Updater, or if
             // StationIndex is out of range. StationIndex must be set before the control loads.
-            updater = (new cCommon().GetActiveWidgetUpdater(this) as AirCompressorMasterWidgetV2Updater).AirStationList[StationIndex];
+            updater = (new WELVOBEX.cCommon().GetActiveWidgetUpdater(this) as AirCompressorMasterWidgetV2Updater).AirStationList[StationIndex];
             //Set our varibables
-            device = new cCommon().GetActiveQ1Device(this);
+            device = new WELVOBEX.cCommon().GetActiveQ1Device(this);
 
             //Go get the list of already bound zones
             this.Zones = new BoundZones(updater.ManagedBranches);

@@ -36,8 +36,8 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.NRGManager
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             Window.GetWindow(this).Closing += ucChildZoneConfig_Closing;
-            updater = new cCommon().GetActiveWidgetUpdater(this) as EnergyMangerWidgetV2Updater;
-            device = new cCommon().GetActiveQ1Device(this);
+            updater = new WELVOBEX.cCommon().GetActiveWidgetUpdater(this) as EnergyMangerWidgetV2Updater;
+            device = new WELVOBEX.cCommon().GetActiveQ1Device(this);
             device.VariableUpdateComplete += device_VariableUpdateComplete;
             ObservableCollection<cLnsDevice> goGetDevices = new ObservableCollection<cLnsDevice>();
             // The hub is the shedding output of this stage, so StageNumber must be set before the
