@@ -20,19 +20,19 @@ namespace WpfLnsControlLibrary.AppWidgets
       InitializeComponent();
       Visibility = System.Windows.Visibility.Collapsed;
       // The three sensor modes are encoded as two bits: Average 0/0, Maximum 0/1, Minimum 1/1.
-      sensorType.ComboBoxItems = new WELVOBEX.MOTOR_FEEDBACK_TYPES()
+      sensorType.ComboBoxItems = new MOTOR_FEEDBACK_TYPES()
       {
         DisplayName = "Average",
         FirstBit = 0,
         SecondBit = 0
       };
-      sensorType.ComboBoxItems = new WELVOBEX.MOTOR_FEEDBACK_TYPES()
+      sensorType.ComboBoxItems = new MOTOR_FEEDBACK_TYPES()
       {
         DisplayName = "Maximum",
         FirstBit = 0,
         SecondBit = 1
       };
-      sensorType.ComboBoxItems = new WELVOBEX.MOTOR_FEEDBACK_TYPES()
+      sensorType.ComboBoxItems = new MOTOR_FEEDBACK_TYPES()
       {
         DisplayName = "Minimum",
         FirstBit = 1,
