@@ -19,6 +19,10 @@ namespace WpfLnsControlLibrary
         /// </summary>
         private Properties.Settings sett = Properties.Settings.Default;
 
+        public UNIT_SYMBOL() : this(0, String.Empty, String.Empty)
+        {
+        }
+
         public UNIT_SYMBOL(int value, string symbolSI, string symbolUS)
         {
             this.symbolSI = symbolSI;
