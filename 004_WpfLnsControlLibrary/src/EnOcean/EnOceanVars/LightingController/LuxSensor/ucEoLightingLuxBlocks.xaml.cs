@@ -84,7 +84,7 @@ namespace WpfLnsControlLibrary.EnOcean.EnOceanVars.LightingController.LuxSensor
             pickGrid.Children.Remove(backGrounds[0]);
 
             // Selecting the row already shown closes the details panel instead of reloading it.
-            if (detailsView.DataContext == (sender as ucEnOceanAssignment).EnOceanFuncBlock && detailsView.Visibility == Visibility.Visible)
+            if (detailsView.gdMainGrid.DataContext == (sender as ucEnOceanAssignment).EnOceanFuncBlock && detailsView.Visibility == Visibility.Visible)
             {
                 detailsView.Visibility = Visibility.Hidden;
                 detailsView.DataContext = null;
