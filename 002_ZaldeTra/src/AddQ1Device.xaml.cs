@@ -79,7 +79,7 @@ namespace ZaldeTra
                 string templateName = cboDeviceTemplates.SelectedItem.ToString();
                 LcaAppDevices devices = subsystem.AppDevices;
                 int n = 1;
-                while (devices.Count > 0 && Enumerable.Range(1, devices.Count).Any(i => devices[i]._Name == templateName + "_" + n))
+                while (Enumerable.Range(1, devices.Count).Any(i => devices[i]._Name == templateName + "_" + n))
                     n++;
 
                 LcaDeviceTemplate template = activeSystem.TemplateLibrary.DeviceTemplates[templateName];
