@@ -7,11 +7,11 @@ namespace WELVOBEX
     /// Space-separated optimum-start settings: heating flag, cooling flag, heating capacity,
     /// cooling capacity, heating max time, cooling max time.
     /// </summary>
-    public class cUCPToptimumStartConfig
+    public class cOptimumStartConfig
     {
         public string[] optimumStart;
 
-        public cUCPToptimumStartConfig(string ucptOptimumStart)
+        public cOptimumStartConfig(string ucptOptimumStart)
         {
             // Throws on null input; the string is split on single spaces.
             optimumStart = ucptOptimumStart.Split(new char[] { ' ' });
@@ -34,30 +34,30 @@ namespace WELVOBEX
             }
         }
 
-        public bool useInHeating
+        public double UseHeat
         {
             get
             {
                 try
                 {
-                    // Only the exact token "1" counts as true; any other value or a missing token
-                    // is false.
+                    // Only the exact token "1" counts as on (1); any other value or a missing token
+                    // is off (0).
                     if (optimumStart[0] == "1")
                     {
-                        return true;
+                        return 1;
                     }
-                    return false;
+                    return 0;
                 }
                 catch
                 {
-                    return false;
+                    return 0;
                 }
             }
             set
             {
                 try
                 {
-                    optimumStart[0] = (value == true ? "1" : "0");
+                    optimumStart[0] = (value != 0 ? "1" : "0");
                 }
                 catch (Exception)
                 {
@@ -65,7 +65,7 @@ namespace WELVOBEX
                 }
             }
         }
-        public bool useInCooling
+        public double UseCool
         {
             get
             {
@@ -73,20 +73,20 @@ namespace WELVOBEX
                 {
                     if (optimumStart[1] == "1")
                     {
-                        return true;
+                        return 1;
                     }
-                    return false;
+                    return 0;
                 }
                 catch
                 {
-                    return false;
+                    return 0;
                 }
             }
             set
             {
                 try
                 {
-                    optimumStart[1] = (value == true? "1" : "0");
+                    optimumStart[1] = (value != 0 ? "1" : "0");
                 }
                 catch (Exception)
                 {
@@ -94,7 +94,7 @@ namespace WELVOBEX
                 }
             }
         }        
-        public double heatCap
+        public double HeatCapacity
         {
             get
             {
@@ -121,7 +121,7 @@ namespace WELVOBEX
                 }
             }
         }
-        public double coolCap 
+        public double CoolCapacity
         {
             get
             {
@@ -147,7 +147,7 @@ namespace WELVOBEX
                 }
             }
         }
-        public int maxTimeHeat 
+        public double HeatMaxTime
         {
             get
             {
@@ -166,12 +166,12 @@ namespace WELVOBEX
                 {
                     // Unlike the other setters, this one swallows an out-of-range index, so a
                     // short array drops the value silently.
-                    optimumStart[4] = (Math.Max(0, value).ToString());
+                    optimumStart[4] = (Math.Max(0, Convert.ToInt32(value)).ToString());
                 }
                 catch { }
             }
         }
-        public int maxTimeCool
+        public double CoolMaxTime
         {
             get
             {
@@ -188,7 +188,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    optimumStart[5] = (Math.Max(0, value).ToString());
+                    optimumStart[5] = (Math.Max(0, Convert.ToInt32(value)).ToString());
                 }
                 catch (Exception)
                 {
