@@ -50,8 +50,8 @@ namespace WpfLnsControlLibrary.OptionBoard
             {
                 
             }
-            AssignmentSelector.Initialize(IO_TYPE.OPTION_BOARD);
-            (AssignmentSelector.txtLabelContainter as TextBlock).HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+            AssignmentSelector.Initialize(IO_TYPE.OPTION_BOARD, indexId);
+            AssignmentSelector.txtLabelContainter.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
             
             // This runs outside the try, so a null device throws here even after the error label
             // was set.

@@ -89,7 +89,7 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.EnOcean
                     List<cLnsVariable> result = new List<cLnsVariable>();
                     // Variables are loaded only when none are loaded yet.
                     if (thisDevice.Variables.Count < 1)
-                        thisDevice.LoadVariables(ref q1.LnsStringCommon);
+                        thisDevice.LoadVariables(ref q1.LnsStringCommon, false);
 
                     foreach (cLnsVariable d in thisDevice.Variables)
                     {
