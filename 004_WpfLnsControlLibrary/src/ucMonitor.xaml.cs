@@ -113,7 +113,7 @@ namespace WpfLnsControlLibrary
         /// </summary>
         Task<bool> updateVars()
         {
-            return TaskEx.Run(() =>
+            return Task.Run(() =>
             {
                 try
                 {

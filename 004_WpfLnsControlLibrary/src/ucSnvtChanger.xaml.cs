@@ -18,6 +18,7 @@ namespace WpfLnsControlLibrary
         private string nvName2;
         public List<string> DefinedPerferedListOfSNVTNames;
         private string errorMessage;
+        private com.DradaDor.Lon.cCommon lonC;
 
         public ucSnvtChanger()
         {
