@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using WELVOBEX;
+using WpfLnsControlLibrary;
 
 /// <summary>
 /// One instance serves one branch of a device; index picks the branch and every property reads or
