@@ -8,7 +8,7 @@ namespace WELVOBEX
     /// Fields are kept as string tokens split on spaces. An 11-token string carries an extra
     /// leading token, so every field index shifts by one through newTypeAdd.
     /// </summary>
-    public class cPidParameters : INotifyPropertyChanged
+    public class cUNVTpidParameters : INotifyPropertyChanged
     {
         public string[] unvtPid;
         private bool isNewType;
@@ -21,7 +21,7 @@ namespace WELVOBEX
             if (handler != null) handler(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        public cPidParameters(string unvtPid)
+        public cUNVTpidParameters(string unvtPid)
         {
             this.unvtPid = unvtPid.Split(' ');
             // Any other token count, including a short or malformed string, uses the unshifted
@@ -30,55 +30,6 @@ namespace WELVOBEX
             isNewType = this.unvtPid.Length == 11;
             if(isNewType)
                 newTypeAdd = 1;
-        }
-
-        /// <summary>
-        /// What the loop controls; it picks the unit the gain labels are given per.
-        /// </summary>
-        public enum GAIN_FORMAT_TYPE
-        {
-            NULL,
-            TEMPERATURE,
-            AIRSIDE,
-            PRESSURE,
-            PSI,
-            FLOW,
-            PERCENTAGE
-        }
-
-        private GAIN_FORMAT_TYPE format = GAIN_FORMAT_TYPE.NULL;
-
-        public cPidParameters(string unvtPid, GAIN_FORMAT_TYPE format) : this(unvtPid)
-        {
-            this.format = format;
-        }
-
-        /// <summary>
-        /// The gain labels read "PGain %per 1" and the unit, e.g. "PGain %per 1°F" for a
-        /// temperature loop; a loop with no format has no unit.
-        /// </summary>
-        public string PLabel { get { return GainLabel("PGain"); } }
-        public string ILabel { get { return GainLabel("IGain"); } }
-        public string DLabel { get { return GainLabel("DGain"); } }
-
-        private string GainLabel(string gain)
-        {
-            switch (format)
-            {
-                case GAIN_FORMAT_TYPE.TEMPERATURE:
-                case GAIN_FORMAT_TYPE.AIRSIDE:
-                    return gain + " %per 1" + WpfLnsControlLibrary.UNIT_SYMBOL.TEMPERATURE;
-                case GAIN_FORMAT_TYPE.PRESSURE:
-                    return gain + " %per 1" + WpfLnsControlLibrary.UNIT_SYMBOL.PRESSURE;
-                case GAIN_FORMAT_TYPE.PSI:
-                    return gain + " %per 1" + WpfLnsControlLibrary.UNIT_SYMBOL.PRESSURE_HIGH;
-                case GAIN_FORMAT_TYPE.FLOW:
-                    return gain + " %per 1" + WpfLnsControlLibrary.UNIT_SYMBOL.AIR_FLOW;
-                case GAIN_FORMAT_TYPE.PERCENTAGE:
-                    return gain + " %per 1" + WpfLnsControlLibrary.UNIT_SYMBOL.PERCENT;
-                default:
-                    return gain;
-            }
         }
 
         public override string ToString()
@@ -222,7 +173,7 @@ namespace WELVOBEX
             }
         }
 
-        public double Pgain {
+        public double pGain {
             get
             {
                 try
@@ -240,7 +191,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    OnPropertyChange("Pgain");
+                    OnPropertyChange("pGain");
                     // Rounds to whole hundredths with Math.Round's default to-even rule. 1.234 is
                     // stored as "123" and 0.125 as "12".
                     unvtPid[4 + newTypeAdd] = Math.Round(value * 100.0, 0).ToString();
@@ -250,7 +201,7 @@ namespace WELVOBEX
             }
         }
 
-        public double Igain
+        public double iGain
         {
             get
             {
@@ -274,7 +225,7 @@ namespace WELVOBEX
             }
         }
 
-        public double Dgain
+        public double dGain
         {
             get
             {
@@ -298,7 +249,7 @@ namespace WELVOBEX
             }
         }
 
-        public double Time
+        public double time
         {
             get
             {
@@ -322,7 +273,7 @@ namespace WELVOBEX
             }
         }
 
-        public double Minimum
+        public double minimum
         {
             get
             {
@@ -348,7 +299,7 @@ namespace WELVOBEX
             }
         }
 
-        public double Maximum
+        public double maximum
         {
             get
             {
