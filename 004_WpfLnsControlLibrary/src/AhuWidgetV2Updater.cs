@@ -12,6 +12,7 @@ using DevComponents.WpfEditors;
 using com.DradaDor.Lon;
 using WELVOBEX;
 using Q1 = WELVOBEX;
+using WpfLnsControlLibrary.CustomControls.CustomWindows;
 
 namespace WpfLnsControlLibrary
 {
