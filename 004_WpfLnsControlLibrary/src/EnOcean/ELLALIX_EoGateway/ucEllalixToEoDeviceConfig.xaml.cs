@@ -122,7 +122,7 @@ namespace WpfLnsControlLibrary.EnOcean.ELLALIX_EoGateway
             };
         }
 
-        cUcGuiMain GetSlidingPane()
+        ucGuiMain GetSlidingPane()
         {
             cCommon c = new cCommon();
             return c.GetUcGuiMain(q1.InstanceID);
