@@ -1,0 +1,49 @@
+using System;
+using System.Globalization;
+
+namespace WELVOBEX
+{
+    /// <summary>
+    /// An air unit's report to its zones (nvoUnitInfo) in its text form, fields separated by
+    /// spaces: the unit's supply (zone inlet) temperature first, then the zone damper flow
+    /// override; further fields are kept as read.
+    /// </summary>
+    public class cUnitInfo
+    {
+        public enum GAIN_FORMAT_TYPE
+        {
+            NULL,
+            TEMPERATURE,
+            AIRSIDE,
+            PRESSURE,
+            PSI,
+            FLOW,
+            PERCENTAGE
+        }
+
+        private readonly string[] fields;
+
+        public cUnitInfo(string unitInfo, GAIN_FORMAT_TYPE format)
+        {
+            fields = unitInfo.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            FormatType = format;
+        }
+
+        public GAIN_FORMAT_TYPE FormatType { get; private set; }
+
+        public double InTemp
+        {
+            get { return Convert.ToDouble(fields[0], CultureInfo.InvariantCulture); }
+        }
+
+        public double FlowOvr
+        {
+            get { return Convert.ToDouble(fields[1], CultureInfo.InvariantCulture); }
+        }
+
+        public override string ToString()
+        {
+            return String.Join(" ", fields);
+        }
+    }
+}
