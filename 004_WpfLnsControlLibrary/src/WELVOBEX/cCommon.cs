@@ -488,6 +488,24 @@ namespace WELVOBEX
         }
 
         /// <summary>
+        /// Notes in the device window's events when its device is offline or needs attention.
+        /// Touches no control.
+        /// </summary>
+        public void UpdateConnectionStatus()
+        {
+            try
+            {
+                ucGuiMain main = GetUcGuiMain();
+                if (main != null && main.q1Device != null && main.q1Device.LnsStringCommon != null &&
+                    main.q1Device.LnsStringCommon.DeviceCommunicating)
+                {
+                    main.q1Device.UpdateEvents(main.q1Device.Name + " is offline or needs attention");
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
         /// Updates and sets conversion based on raw Q1 coversion fields
         /// </summary>
         /// <param name="raw"></param>
