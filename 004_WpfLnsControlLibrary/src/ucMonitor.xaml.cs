@@ -248,30 +248,30 @@ namespace WpfLnsControlLibrary
                 coolStages[2].Type = type;
             }
 
-            if (device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COOL_STG_2, out type) == -3)
+            if (device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COOL_STG_4, out type) == -1)
             {
-                if (device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.TWO_P_V_STG_2, out type) == -3)
+                if (device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.TWO_P_V_STG_4, out type) == -1)
                 {
-                    if (device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COMP_STG_2, out type) == -3)
+                    if (device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COMP_STG_4, out type) == -1)
                     {
-                        coolStages[3].Index = -3;
+                        coolStages[3].Index = -1;
                         coolStages[3].Type = IO_TYPE.NULL;
                     }
                     else
                     {
-                        heatStages[3].Index = coolStages[3].Index = device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COMP_STG_2, out type);
+                        heatStages[3].Index = coolStages[3].Index = device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COMP_STG_4, out type);
                         heatStages[3].Type = coolStages[3].Type = type;
                     }
                 }
                 else
                 {
-                    heatStages[3].Index = coolStages[3].Index = device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.TWO_P_V_STG_2, out type);
+                    heatStages[3].Index = coolStages[3].Index = device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.TWO_P_V_STG_4, out type);
                     heatStages[3].Type = coolStages[3].Type = type;
                 }
             }
             else
             {
-                coolStages[3].Index = device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COOL_STG_2, out type);
+                coolStages[3].Index = device.PublicOutputSelector.AssignmentIndexByAssignment(UCPToutputAssignment.COOL_STG_4, out type);
                 coolStages[3].Type = type;
             }
 
