@@ -61,14 +61,12 @@ namespace WELVOBEX
             nvoFanSpeed = _nvoFanSpeed;
             DuctPressure = Read("nvoDuctStatPress");
             nvoFanSpeed_SCPTfanOperation = Read("nvoFanSpeed::SCPTfanOperation");
-            short stages;
-            nvoFanSpeed_UCPTStages = short.TryParse(Read("nvoFanSpeed::UCPTStages"), out stages) ? stages : (short)0;
+            nvoFanSpeed_UCPTStages = ReadShort("nvoFanSpeed::UCPTStages");
             isAnalogFan = GetOption(3);
             OffDelay = ReadDouble("nvoFanSpeed::SCPTdelayTime");
             PressureSetpoint = _PressureSetpoint;
             FanProofType = (GetOption(12) ? 2 : 0) + (GetOption(13) ? 1 : 0);
-            short delay;
-            FanAlarmDelay = short.TryParse(Read("nviSupFanStatus::UCPTalarmDelay"), out delay) ? delay : (short)0;
+            FanAlarmDelay = ReadShort("nviSupFanStatus::UCPTalarmDelay");
             FanProofSetpoint = ReadDouble("nviSupFanStatus::UCPTfanStatusLimit");
         }
 

@@ -45,6 +45,16 @@ namespace WELVOBEX
             }
         }
 
+        /// <summary>
+        /// A value out of the short range, or not a number, gives 32767, which the screens'
+        /// inputs show as invalid.
+        /// </summary>
+        protected short ReadShort(string who)
+        {
+            double value = ReadDouble(who);
+            return (value >= short.MinValue && value <= short.MaxValue) ? (short)Math.Round(value) : short.MaxValue;
+        }
+
         protected void Write(string who, object what)
         {
             device.SetVariableValue(who, what.ToString());

@@ -70,8 +70,7 @@ namespace WELVOBEX
             DischargeTemp = Read("nvoDischAirTemp");
             Setpoint = _Setpoint;
             FailOverSetpoint = ReadDouble(SetpointName + "::SCPTdefOutput");
-            short stages;
-            StageCount = short.TryParse(Read(StagesName), out stages) ? stages : (short)0;
+            StageCount = ReadShort(StagesName);
         }
 
         /// <summary>
