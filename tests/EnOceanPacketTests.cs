@@ -85,6 +85,21 @@ namespace Tests
         }
 
         [Fact]
+        public void Erp2UniversalTeachIn_FindsTheVldProfileFromThePayloadTail()
+        {
+            var profiles = Profiles();
+            profiles.Add(new EnOceanProfile { TelegramType = EnOceanTelegramType.VLD, FunctionName = "Multi-Func Sensor", TypeName = "Indoor sensor", FunctionHex = "0x14", TypeHex = "0x41", EEP = "D2-14-41" });
+            // ERP2 header 0x25: four-byte id, universal teach-in; payload ends type 0x41, func 0x14, RORG D2.
+            var packet = new EnOceanPacket("1 85 0 13 2 10 0 37 1 2 3 4 160 255 70 0 65 20 210 0 1 50 0") { EnOceanProfiles = profiles };
+            packet.SetEEPinfo();
+
+            Assert.Same(EnOceanTelegramType.UNI_TEACH, packet.TelegramType);
+            Assert.Equal("A0 FF 46 00 41 14 D2", packet.TeachDataString);
+            Assert.Equal("D2-14-41", packet.EEP);
+            Assert.Equal("Multi-Func Sensor", packet.EEPfuntion);
+        }
+
+        [Fact]
         public void Erp1UniversalTeachIn_IsKnownAsSuch()
         {
             var packet = new EnOceanPacket("1 85 0 13 7 1 0 212 160 2 70 0 18 1 210 1 2 3 4 0 0");
