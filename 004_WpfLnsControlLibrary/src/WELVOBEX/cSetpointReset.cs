@@ -8,6 +8,8 @@ namespace WELVOBEX
     /// input minimum and maximum, output minimum and maximum, linear (1) or stepped (0), and
     /// inverted bump (1 or 0); further fields, the stepped reset's bump settings, are kept as
     /// read. Every change raises Updated.
+    /// The output type the callers pass is theirs (it sets the editors' limits); the record reads the
+    /// same for each.
     /// </summary>
     public class cSetpointReset
     {
@@ -82,10 +84,7 @@ namespace WELVOBEX
         public cSetpointReset(string setpointReset, SETPOINT_OUTPUT_TYPE outputType)
         {
             fields = setpointReset.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            OutputType = outputType;
         }
-
-        public SETPOINT_OUTPUT_TYPE OutputType { get; private set; }
 
         private double Get(int index)
         {

@@ -6,7 +6,8 @@ namespace WELVOBEX
     /// <summary>
     /// An air unit's report to its zones (nvoUnitInfo) in its text form, fields separated by
     /// spaces: the unit's supply (zone inlet) temperature first, then the zone damper flow
-    /// override; further fields are kept as read.
+    /// override.
+    /// The gain format the callers pass is theirs; the values read the same in each.
     /// </summary>
     public class cUnitInfo
     {
@@ -26,10 +27,7 @@ namespace WELVOBEX
         public cUnitInfo(string unitInfo, GAIN_FORMAT_TYPE format)
         {
             fields = unitInfo.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            FormatType = format;
         }
-
-        public GAIN_FORMAT_TYPE FormatType { get; private set; }
 
         public double InTemp
         {
@@ -39,11 +37,6 @@ namespace WELVOBEX
         public double FlowOvr
         {
             get { return Convert.ToDouble(fields[1], CultureInfo.InvariantCulture); }
-        }
-
-        public override string ToString()
-        {
-            return String.Join(" ", fields);
         }
     }
 }

@@ -6,8 +6,8 @@ namespace WELVOBEX
     /// <summary>
     /// A zone's report to its air unit (nvoZoneInfo) in its text form, sixteen fields separated
     /// by spaces. Cooling required, zone flow, heating required, flow setpoint, damper position,
-    /// CO2, occupancy and the dehumidification call sit at fields 0, 1, 3, 4, 6, 9, 10 and 11;
-    /// the other fields are kept as read.
+    /// CO2, occupancy and the dehumidification call sit at fields 0, 1, 3, 4, 6, 9, 10 and 11.
+    /// The gain format the callers pass is theirs; the values read the same in each.
     /// </summary>
     public class cZoneInfo
     {
@@ -27,10 +27,7 @@ namespace WELVOBEX
         public cZoneInfo(string zoneInfo, GAIN_FORMAT_TYPE format)
         {
             fields = zoneInfo.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            FormatType = format;
         }
-
-        public GAIN_FORMAT_TYPE FormatType { get; private set; }
 
         private double Get(int index)
         {
@@ -45,10 +42,5 @@ namespace WELVOBEX
         public double CO2 { get { return Get(9); } }
         public string Occupancy { get { return fields[10]; } }
         public double DeHumidCall { get { return Get(11); } }
-
-        public override string ToString()
-        {
-            return String.Join(" ", fields);
-        }
     }
 }
