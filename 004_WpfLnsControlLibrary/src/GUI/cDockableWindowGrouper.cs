@@ -68,7 +68,7 @@ namespace WpfLnsControlLibrary.GUI {
 					|| q1Device.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER_HVAC
 				){
 				if(q1Device.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER_HVAC) {
-						types.Add(typeof(ucEnOceanFunctionalBlocksHVAC));
+						types.Add(typeof(ucEnOceanFunctionalBlocks));
 
 					}
 					types.Add(typeof(ucRelaySetup));
@@ -79,7 +79,7 @@ namespace WpfLnsControlLibrary.GUI {
 
 					return types;
 				} else if (q1Device.WhatProgramType == FB_NAMES.NBIS_LIGHT_CONTROLLER_DIM) {
-						types.Add(typeof(ucEnOceanFunctionalBlocksHVAC));
+						types.Add(typeof(ucEnOceanFunctionalBlocks));
 					types.Add(typeof(ucDimmingSetup));
 					types.Add(typeof(ucRelaySetup));
 					types.Add(typeof(ucEoRelayGroupBlocks));
