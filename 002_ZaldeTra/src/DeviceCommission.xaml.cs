@@ -102,6 +102,7 @@ namespace ZaldeTra
         {
             this.activeSystem = activeSystem;
             this.LCA = LCA;
+            this.LCA.OnSystemServicePin += LCA_OnSystemServicePin;
             this.dev = dev;
             this.lonAppDevice = lonAppDevice;
         }
@@ -299,6 +300,7 @@ namespace ZaldeTra
         // put the event handler where it needs to be 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            LCA.OnSystemServicePin -= LCA_OnSystemServicePin;
             try
             {
                 // Ends the service-pin session if no pin arrived while the window was open, so no

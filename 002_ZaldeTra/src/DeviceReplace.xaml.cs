@@ -50,6 +50,7 @@ namespace ZaldeTra
         {
             this.activeSystem = activeSystem;
             this.LCA = LCA;
+            this.LCA.OnSystemServicePin += LCA_OnSystemServicePin;
             this.dev = dev;
             this.lonAppDevice = lonAppDevice;
         }
@@ -245,6 +246,7 @@ namespace ZaldeTra
         // put the event handler where it needs to be 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            LCA.OnSystemServicePin -= LCA_OnSystemServicePin;
             try
             {
                 if (eventStillOpen == true)

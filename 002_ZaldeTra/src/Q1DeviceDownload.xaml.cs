@@ -38,6 +38,7 @@ namespace ZaldeTra
         {
             this.activeSystem = activeSystem;
             this.LCA = LCA;
+            this.LCA.OnSystemServicePin += LCA_OnSystemServicePin;
             this.dev = dev;
             this.lonAppDevice = lonAppDevice;
         }
@@ -654,6 +655,7 @@ namespace ZaldeTra
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            LCA.OnSystemServicePin -= LCA_OnSystemServicePin;
             try
             {
                 // Ends the service-pin event if no service-pin message has closed it yet, so the

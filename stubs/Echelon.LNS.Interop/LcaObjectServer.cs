@@ -4,8 +4,16 @@ using System;
 
 namespace Echelon.LNS.Interop
 {
+    public delegate void OnSystemServicePinEventHandler(int NetworkHandle, int SystemHandle, short EventTag, string NeuronId, string ProgramId, string Location, int ChannelHandle, short AuxClassId, int ObjectHandle);
+
     public class LcaObjectServer
     {
+        /// <summary>
+        /// Raised for a device's service-pin message; no device talks to the stand-in, so nothing
+        /// raises it here.
+        /// </summary>
+        public event OnSystemServicePinEventHandler OnSystemServicePin;
+
         private string customerId = "";
         private string customerKey = "";
 
