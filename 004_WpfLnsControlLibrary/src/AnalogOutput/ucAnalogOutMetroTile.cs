@@ -65,7 +65,7 @@ namespace WpfLnsControlLibrary.AnalogOutput
             {
                 // Assigned outputs show their assignment as the title; unassigned ones fall back
                 // to the network output name.
-                if (device.PhysicalAnalogOutputs[IOIndex].Assignment != "Not Assigned")
+                if (device.PhysicalAnalogOutputs[IOIndex].IsAssigned)
                 {
                     Title = device.PublicOutputSelector.ReturnAssignmentDisplayByOutputIndexAndType(IOIndex, IO_TYPE.ANALOG_OUT, false);
                 }
