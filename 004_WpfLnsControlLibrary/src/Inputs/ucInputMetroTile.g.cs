@@ -42,7 +42,7 @@ namespace WpfLnsControlLibrary.Inputs {
 
         private void UpdateTheContent() {
             try {
-                if (device.PhysicalInputs[this.UiIndex].Assignment != "Not Assigned") {
+                if (device.PhysicalInputs[this.UiIndex].Assignment != "IN_NOT_USED") {
                     this.Title = device.PublicInputSelector.ReturnAssignmentDisplayByIONumber(this.UiIndex, false);
                 }
                 else {
