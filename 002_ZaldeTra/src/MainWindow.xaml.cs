@@ -57,6 +57,7 @@ namespace ZaldeTra
 
         public ICollectionView cvLonAppDevices = null;
         private bool LoadedFirstTime = false;
+        private bool fillingChannels = false;
 
       public  bool foundDradaDorDevice = false;
 
@@ -94,6 +95,7 @@ namespace ZaldeTra
 
         private void GetChannels()
         {
+            fillingChannels = true;
             lstChannels.Items.Clear();
 
             try
@@ -116,6 +118,7 @@ namespace ZaldeTra
             }
             catch
             {
+                fillingChannels = false;
                 return; }
 
             foreach (string s in ch)
@@ -131,6 +134,7 @@ namespace ZaldeTra
                 if (saved != "")
                 { lstChannels.SelectedItems.Add( saved); }
             }
+            fillingChannels = false;
         }
 
         /// <summary>
@@ -775,6 +779,9 @@ namespace ZaldeTra
         }
         private void lstChannels_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (fillingChannels) { return; }
+            sett.RememberChannel = string.Join("^", System.Linq.Enumerable.Cast<object>(lstChannels.SelectedItems));
+            sett.Save();
         }
 
         private void dgDevices_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
