@@ -63,7 +63,8 @@ namespace ZaldeTra
 
             try
             {
-                GetTemplates();
+                // Queued so the "Loading" box shows first; the import fills the list on the UI thread.
+                this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => { InitAndMakeTemplates(this, null); bwRefreshConnections_RunWorkerCompleted(this, null); }));
             }
             catch (Exception)
             {
@@ -82,9 +83,8 @@ namespace ZaldeTra
             GetTemplates();
 
             // Templates are imported from the folder only when the library held none apart from
-            // the network interface entry, then the list is read again. DoWork runs off the UI
-            // thread but touches lstDeviceTemplates, and GetTemplates reports its own errors in
-            // message boxes.
+            // the network interface entry, then the list is read again. GetTemplates reports its
+            // own errors in message boxes.
             if (lstDeviceTemplates.Items.Count < 1)
             {
                 MakeDeviceTemplates();
