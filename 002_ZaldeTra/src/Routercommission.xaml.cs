@@ -40,10 +40,13 @@ namespace ZaldeTra
       this.routerName = routerName;
       this.routers = this.activeSystem.Subsystems[subsystemName].RouterDevices;
       this.router = this.routers[routerName];
+      this.LCA.OnSystemServicePin += LCA_OnSystemServicePin;
     }
 
     private void Window_Loaded(object sender, RoutedEventArgs e)
     {
+      this.eventTag = this.activeSystem.BeginServicePinEvent();
+      this.eventStillOpen = true;
     }
 
     /// <summary>
@@ -206,6 +209,7 @@ namespace ZaldeTra
     }
     private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
+      this.LCA.OnSystemServicePin -= LCA_OnSystemServicePin;
       try
       {
         // eventTag names the event to end; the flag is cleared only after the call succeeds.
