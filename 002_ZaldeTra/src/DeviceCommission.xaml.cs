@@ -14,8 +14,9 @@ namespace ZaldeTra
     /// Display model of a device. State holds the text for an LNS state code given as a string;
     /// codes not in the list leave the previous text as it was.
     /// </summary>
-    public class LonAppDevice
+    public class LonAppDevice : INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
 
 
 
@@ -47,6 +48,9 @@ namespace ZaldeTra
                 { state = "Soft Off-line"; }
                 else if (value == "140")
                 { state = "Configured Bypass"; }
+
+                if (PropertyChanged != null)
+                { PropertyChanged(this, new PropertyChangedEventArgs("State")); }
             }
         }
 
