@@ -8,6 +8,7 @@ CREATE TABLE Config (
     InstanceNumber int           NOT NULL,
     PropertyValue  nvarchar(max) NULL
 );
+INSERT INTO Config (PropertyName, InstanceNumber, PropertyValue) VALUES ('LNSNetworkName', 1, ''), ('LNSNetworkInterfaceName', 1, '');
 CREATE TABLE Ddns (
     ID                 int IDENTITY(1,1) PRIMARY KEY,
     IpAddressPrivate   nvarchar(100) NULL,
@@ -76,6 +77,10 @@ CREATE TABLE WhatsMyIp (
     ID             int IDENTITY(1,1) PRIMARY KEY,
     IpAddress      nvarchar(100) NULL,
     URL2           nvarchar(400) NULL,
-    URLDescription2 nvarchar(200) NULL
+    URLDescription2 nvarchar(200) NULL,
+    URL3           nvarchar(400) NULL,
+    URLDescription3 nvarchar(200) NULL,
+    URL4           nvarchar(400) NULL,
+    URLDescription4 nvarchar(200) NULL
 );
 GO
