@@ -510,6 +510,7 @@ namespace WpfLnsControlLibrary
 					// can still be opened floating from the ribbon button created below.
 					if (widgetStates.Show(apps.Name))
 					{
+						ucPidLoop.Initialize(ref this.q1Device, x + 1, true);
 						// horizontal wide pid view app
 						dwg.Items.Add(apps);
 					}
@@ -1157,17 +1158,10 @@ namespace WpfLnsControlLibrary
                     {
                         if (Item.Content.GetType() == typeof(ucOutputSelector))
                         {
-                            // add the active digital outputs to this selector so we can get the correct index
-                            int DoCount = 1;
-                            for (int x = 0; x < q1Device.ActiveDos.Length; x++)
-                            {
-                                if (q1Device.ActiveDos[x])
-                                    DoCount++;
-                            }
-
+                            // analog rows follow all the digital slots, active or not, as the selector places them
                             try
                             {
-                                (Item.Content as ucOutputSelector).btnDetails_Click(indx + DoCount);
+                                (Item.Content as ucOutputSelector).btnDetails_Click(indx + 1 + q1Device.ActiveDos.Length);
                             }
                             catch
                             {
