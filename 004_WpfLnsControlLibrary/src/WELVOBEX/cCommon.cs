@@ -497,7 +497,7 @@ namespace WELVOBEX
             {
                 ucGuiMain main = GetUcGuiMain();
                 if (main != null && main.q1Device != null && main.q1Device.LnsStringCommon != null &&
-                    main.q1Device.LnsStringCommon.DeviceCommunicating)
+                    !main.q1Device.LnsStringCommon.DeviceCommunicating)
                 {
                     main.q1Device.UpdateEvents(main.q1Device.Name + " is offline or needs attention");
                 }

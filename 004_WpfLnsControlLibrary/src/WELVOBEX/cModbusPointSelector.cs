@@ -1,5 +1,6 @@
 namespace WELVOBEX
 {
+    using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -16,15 +17,27 @@ namespace WELVOBEX
         public cModbusPointSelector(ref cQ1Device q1Device)
         {
             this.device = q1Device;
-            XElement element = XElement.Load(cDirectoryInformation.SettingsDirectory + "factoryAssignmentDefaults.xml");
-            this.AllAssignmentList = element.Elements("ModbusPointAssignment").Elements("Assignment")
-                .Select(x => new ModbusPointAssignment(x))
-                .Where(x => x.AllowedPrograms.Contains(device.WhatProgramType.ProgramId))
-                .OrderBy(x => x.DisplayName).ToList();
-            this.AssignmentList = new ObservableCollection<ModbusPointAssignment>(AllAssignmentList);
-            foreach (var point in device.ModbusPoints)
+            this.AssignmentList = new ObservableCollection<ModbusPointAssignment>();
+            this.AllAssignmentList = new List<ModbusPointAssignment>();
+            try
             {
-                SetAsAssigned(point.Assignment);
+                XElement element = XElement.Load(cDirectoryInformation.SettingsDirectory + "factoryAssignmentDefaults.xml");
+                this.AllAssignmentList = element.Elements("ModbusPointAssignment").Elements("Assignment")
+                    .Select(x => new ModbusPointAssignment(x))
+                    .Where(x => x.AllowedPrograms.Contains(device.WhatProgramType.ProgramId))
+                    .OrderBy(x => x.DisplayName).ToList();
+                this.AssignmentList = new ObservableCollection<ModbusPointAssignment>(AllAssignmentList);
+                foreach (var point in device.ModbusPoints)
+                {
+                    SetAsAssigned(point.Assignment);
+                }
+            }
+            catch
+            {
+                if (System.Windows.MessageBox.Show("No I/O assignment information was found. Please check to make sure at least the factoryAssignmentDefaults.xml file is in the C:\\LonWorks\\Apps\\ELLALIX\\Q1PlugInLonMark\\Settings folder and re-open.") == System.Windows.MessageBoxResult.OK)
+                {
+                    WpfLnsControlLibrary.ucGuiMain.ClosePlugin();
+                }
             }
         }
 
@@ -32,12 +45,33 @@ namespace WELVOBEX
 
         public List<ModbusPointAssignment> AllAssignmentList { get; set; }
 
+        public string NotAssignedName
+        {
+            get { return "MBR_NOT_USED"; }
+        }
+
         public void SetAsAssigned(string name)
         {
+            if (name == NotAssignedName)
+                return;
             foreach (var item in AssignmentList.Where(x => x.Name == name).ToList())
             {
                 item.Assigned = true;
                 AssignmentList.Remove(item);
+            }
+        }
+
+        public void ClearAsAssigned(string name)
+        {
+            if (name == NotAssignedName)
+                return;
+            foreach (var item in AllAssignmentList.Where(x => x.Name == name && x.Assigned).ToList())
+            {
+                item.Assigned = false;
+                int i = 0;
+                while (i < AssignmentList.Count && (AssignmentList[i].Name == NotAssignedName || string.Compare(AssignmentList[i].DisplayName, item.DisplayName, StringComparison.CurrentCulture) < 0))
+                    i++;
+                AssignmentList.Insert(i, item);
             }
         }
 

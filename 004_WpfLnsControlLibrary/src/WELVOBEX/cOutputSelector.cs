@@ -60,6 +60,22 @@ namespace WELVOBEX
             get { return UCPToutputAssignment.OUT_NOT_USED.ToString(); }
         }
 
+        public const string USER_DEF_DESCRIPTION_KEY = "ELLALIX_USER_DEFINED_OUTPUTS";
+
+        /// <summary>
+        /// Blanks the custom name kept for output index (0 based) in the device's '^'-separated
+        /// list, so the output goes back to its default name.
+        /// </summary>
+        public void ClearCustomAssignmentDisplayNameByIONumber(int index)
+        {
+            List<string> descriptions = device.LnsStringCommon.GetExtension(USER_DEF_DESCRIPTION_KEY).Split('^').ToList();
+            if (index < descriptions.Count && descriptions[index] != string.Empty)
+            {
+                descriptions[index] = string.Empty;
+                device.LnsStringCommon.SetExtension(USER_DEF_DESCRIPTION_KEY, string.Join("^", descriptions));
+            }
+        }
+
         /// <summary>
         /// Reads every output's assignment from the device, then rebuilds AssignmentList.
         /// </summary>
