@@ -216,7 +216,7 @@ namespace com.DradaDor.Lon
         /// <returns>device alias use count</returns>
         public string GetAliasUseCount(ref cStringCommon LonHook)
         {
-            return LonHook.GetAliasCapacity(this.ChannelHandleDeviceIsOn, this.DeviceName);
+            return LonHook.GetAliasUseCount(this.ChannelHandleDeviceIsOn, this.DeviceName);
         }
 
         /// <summary>
@@ -462,9 +462,8 @@ namespace com.DradaDor.Lon
                     }
                     else if (intf.Name == "Nv")
                     {
-                        // Input only when the name is exactly "nvi". Any other name, such as
-                        // "nviTemp", becomes Output.
-                        var dir = intf.Attribute("Name").Value == "nvi" ? LnsNvDirection.Input : LnsNvDirection.Output;
+                        // Input when the Direction is "nvi".
+                        var dir = intf.Attribute("Direction").Value == "nvi" ? LnsNvDirection.Input : LnsNvDirection.Output;
                         var nv = new cLnsVariable(intf.Attribute("Name").Value, intf.Attribute("ProgName").Value, nvIndex,
                              this.DeviceHandle, this.ChannelHandleDeviceIsOn, dir, intf.Attribute("TypeName").Value, 4);
                          nv.TypeIndex = Convert.ToInt32(intf.Attribute("TypeIndex").Value);

@@ -98,9 +98,8 @@ namespace com.DradaDor.Lon
                             }
                             else if (xe.Name == "Nv")
                             {
-                                // The variable is an input only when its Name is exactly "nvi".
-                                // Every other name gives an output.
-                                LnsNvDirection dir = (xe.Attribute("Name").Value == "nvi" ? LnsNvDirection.eLnsInput : LnsNvDirection.eLnsOutput);
+                                // The variable is an input when its Direction is "nvi".
+                                LnsNvDirection dir = (xe.Attribute("Direction").Value == "nvi" ? LnsNvDirection.eLnsInput : LnsNvDirection.eLnsOutput);
                                 cLnsVariable nv = new cLnsVariable(xe.Attribute("Name").Value, xe.Attribute("ProgName").Value, nv_ndx, DeviceHandle, ChannelHandle, dir, xe.Attribute("TypeName").Value, 4);
                                 nv.TypeIndex = Convert.ToInt32(xe.Attribute("TypeIndex").Value);
                                 nv.ConfigProps = config_props;

@@ -111,9 +111,8 @@ namespace com.DradaDor.Lon
                             }
                             else if (el.Name == "Nv")
                             {
-                                // The direction is input only when the Name attribute is exactly
-                                // "nvi"; every other name is treated as an output.
-                                LnsNvDirection dir = el.Attribute("Name").Value == "nvi" ? LnsNvDirection.LNV_INPUT : LnsNvDirection.LNV_OUTPUT;
+                                // The direction is input when the Direction attribute is "nvi".
+                                LnsNvDirection dir = el.Attribute("Direction").Value == "nvi" ? LnsNvDirection.LNV_INPUT : LnsNvDirection.LNV_OUTPUT;
                                 cLnsVariable var = new cLnsVariable(el.Attribute("Name").Value, el.Attribute("ProgName").Value, netVarIndex, DeviceHandle, ChannelHandle, dir, el.Attribute("TypeName").Value, 4);
                                 var.TypeIndex = Convert.ToInt32(el.Attribute("TypeIndex").Value);
                                 var.ConfigProps = cps;
