@@ -14,10 +14,10 @@ namespace com.DradaDor.Lon
                 LcaAppDevices appDevices = (LcaAppDevices)channel.AppDevices;
                 ILcaAppDevice appDevice = (LcaAppDevice) appDevices[deviceName];
 		 
-                // Only program IDs whose text from index 4 begins with "C3" need the other-devices
-                // licence. An ID shorter than 4 characters makes Substring throw, which comes back
-                // as error text.
-                if ((isLicensedForOtherDevices == false ) && (appDevice.ProgramId.Substring(4).StartsWith("C3")) ) 
+                // Without the other-devices licence, only program IDs whose text from index 4 begins
+                // with "C3" are served. An ID shorter than 4 characters makes Substring throw, which
+                // comes back as error text.
+                if ((isLicensedForOtherDevices == false ) && (appDevice.ProgramId.Substring(4).StartsWith("C3") == false) ) 
                     return "Invalid License";
                  
                 // Members of m are bound at runtime, so a missing member throws here rather than
