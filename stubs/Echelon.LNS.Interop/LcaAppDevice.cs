@@ -307,7 +307,7 @@ namespace Echelon.LNS.Interop
         {
             NetworkVariables = new LcaNetworkVariables();
             LonMarkObjects = new LcaLonMarkObjects(this);
-            ConfigProperties = new LcaConfigProperties();
+            ConfigProperties = new LcaConfigProperties { Interface = this };
         }
 
         internal LcaAppDevice AppDevice { get; private set; }

@@ -44,7 +44,7 @@ namespace Echelon.LNS.Interop
             return items[position - 1];
         }
 
-        public T ItemByHandle(int handle)
+        public virtual T ItemByHandle(int handle)
         {
             T found = items.Find(i => i.Handle == handle);
             if (found == null) throw new LcaException("No object with handle " + handle + " in the collection");

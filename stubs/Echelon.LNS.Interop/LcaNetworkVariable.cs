@@ -2,6 +2,7 @@
 // their connections, configuration properties, type specs and data points, held in memory.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Echelon.LNS.Interop
 {
@@ -191,6 +192,21 @@ namespace Echelon.LNS.Interop
 
     public class LcaConfigProperties : LcaCollection<LcaConfigProperty>
     {
+        internal LcaInterface Interface;
+
+        /// <summary>
+        /// On an interface's collection a handle finds any property of that interface, also one
+        /// that sits on its LonMark objects or network variables.
+        /// </summary>
+        public override LcaConfigProperty ItemByHandle(int handle)
+        {
+            if (Interface == null) return base.ItemByHandle(handle);
+            LcaConfigProperty found = items.Concat(Interface.LonMarkObjects.items.SelectMany(o => o.ConfigProperties.items))
+                .Concat(Interface.NetworkVariables.items.SelectMany(v => v.ConfigProperties.items)).FirstOrDefault(cp => cp.Handle == handle);
+            if (found == null) throw new LcaException("No configuration property with handle " + handle + " on the interface");
+            return found;
+        }
+
         internal LcaConfigProperty Add(string name, int dimension, string typeName)
         {
             return AddItem(new LcaConfigProperty(name, dimension, typeName));
