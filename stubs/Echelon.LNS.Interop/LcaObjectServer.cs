@@ -21,6 +21,7 @@ namespace Echelon.LNS.Interop
         {
             Networks = new LcaNetworks();
             NetworkInterfaces = new LcaNetworkInterfaces();
+            NetworkInterfaces.AddItem(new LcaNetworkInterface("LON1"));
             FormatLocales = new LcaFormatLocales();
             FormatLocales.AddItem(new LcaFormatLocale("Current"));
         }
@@ -28,7 +29,8 @@ namespace Echelon.LNS.Interop
         public LcaNetworks Networks { get; private set; }
 
         /// <summary>
-        /// The machine's network interfaces; the stand-in has none attached.
+        /// The machine's network interfaces: one, LON1, stands in for the LON adapter; nothing is sent
+        /// through it.
         /// </summary>
         public LcaNetworkInterfaces NetworkInterfaces { get; private set; }
 
