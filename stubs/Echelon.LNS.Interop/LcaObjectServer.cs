@@ -394,9 +394,25 @@ namespace Echelon.LNS.Interop
         }
     }
 
+    /// <summary>
+    /// How a connection that uses the template is made; the values set are kept.
+    /// </summary>
     public class LcaConnectDescTemplate : LcaObject
     {
-        internal LcaConnectDescTemplate(string name) : base(name) { }
+        internal LcaConnectDescTemplate(string name) : base(name)
+        {
+            Description = "";
+        }
+
+        public string Description { get; set; }
+
+        public int AliasOptions { get; set; }
+
+        public int BroadcastOptions { get; set; }
+
+        public int ServiceType { get; set; }
+
+        public int PropertyOptions { get; set; }
     }
 
     /// <summary>
