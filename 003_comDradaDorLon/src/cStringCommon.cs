@@ -220,7 +220,7 @@ namespace com.DradaDor.Lon
             }
         }
         /// <summary>
-        /// Returns whether the AppDevice is offline or needs attention.
+        /// Returns whether the AppDevice is configured on line or soft off line.
         /// 
         /// Relies upon a valid value for the AppDevice property of the active
         /// cStringCommon object.
@@ -231,19 +231,12 @@ namespace com.DradaDor.Lon
             {
                 /*
                     State 	LcaAppDevice.State
-                    0 	lcaAppDeviceUnknown
-                    1 	lcaAppDeviceUnconfigured
-                    2 	lcaAppDeviceConfigured
-                    3 	lcaAppDeviceOnline
-                    4 	lcaAppDeviceOffline
-                    5 	lcaAppDeviceNewConfigPending
-                    6 	lcaAppDeviceUpdatePending
-                    7 	lcaAppDeviceUpgradePending
-                    8 	lcaAppDeviceNewConfigInProgress
-                    9 	lcaAppDeviceUpdateInProgress
-                    10 	lcaAppDeviceUpgradeInProgress
-                    11 	lcaAppDeviceOperational
-                    12 	lcaAppDeviceAttentionNeeded */
+                    2 	lcaAppDeviceUnconfigured
+                    3 	lcaAppDeviceNoApplicationUnconfigured
+                    4 	lcaAppDeviceConfiguredOnline
+                    6 	lcaAppDeviceConfiguredOffline
+                    12 	lcaAppDeviceSoftOffline
+                    140 	lcaAppDeviceConfiguredBypass */
                 try
                 {
                     if (AppDevice == null)
@@ -251,11 +244,11 @@ namespace com.DradaDor.Lon
                         return false;
                     }
                     int state = AppDevice.State;
-                    // True only for offline (4) or attention needed (12); every other state, a
+                    // True only for configured on line (4) or soft off line (12); every other state, a
                     // missing device and any thrown error all give false, so callers cannot tell a
                     // healthy device from one that could not be read.
-                    return (state==(int)lcaAppDeviceStatus.lcaAppDeviceOffline) ||
-                        (state==(int)lcaAppDeviceStatus.lcaAppDeviceAttentionNeeded);
+                    return (state==(int)lcaAppDeviceStatus.lcaAppDeviceConfiguredOnline) ||
+                        (state==(int)lcaAppDeviceStatus.lcaAppDeviceSoftOffline);
                 }
                 catch { return false; }
             }

@@ -6,21 +6,18 @@ using System.Linq;
 
 namespace Echelon.LNS.Interop
 {
+    /// <summary>
+    /// Device states as the project reads them: 003 writes 4 to put a device on line and 12 to put
+    /// it off line, and 002's device grid names the codes.
+    /// </summary>
     public enum lcaAppDeviceStatus
     {
-        lcaAppDeviceUnknown = 0,
-        lcaAppDeviceUnconfigured = 1,
-        lcaAppDeviceConfigured = 2,
-        lcaAppDeviceOnline = 3,
-        lcaAppDeviceOffline = 4,
-        lcaAppDeviceNewConfigPending = 5,
-        lcaAppDeviceUpdatePending = 6,
-        lcaAppDeviceUpgradePending = 7,
-        lcaAppDeviceNewConfigInProgress = 8,
-        lcaAppDeviceUpdateInProgress = 9,
-        lcaAppDeviceUpgradeInProgress = 10,
-        lcaAppDeviceOperational = 11,
-        lcaAppDeviceAttentionNeeded = 12
+        lcaAppDeviceUnconfigured = 2,
+        lcaAppDeviceNoApplicationUnconfigured = 3,
+        lcaAppDeviceConfiguredOnline = 4,
+        lcaAppDeviceConfiguredOffline = 6,
+        lcaAppDeviceSoftOffline = 12,
+        lcaAppDeviceConfiguredBypass = 140
     }
 
     public enum EnlsDataPointSourceOptions
