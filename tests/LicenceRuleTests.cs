@@ -22,6 +22,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Unlicensed_LastTestInfo_RefusesADeviceWithoutC3_AndServesOneWithC3()
+        {
+            LcaNetwork network = LnsTestNetwork.Build();
+            var unlicensed = new cStringCommon(ref network, false);
+
+            Assert.Equal("Invalid License", unlicensed.GetDeviceLastTestInfo("Ch2", "Other1"));
+            Assert.StartsWith("Actual Domain Id=", unlicensed.GetDeviceLastTestInfo("Ch2", "Ctrl2"));
+        }
+
+        [Fact]
         public void Unlicensed_StillWritesADeviceWithC3()
         {
             LcaNetwork network = LnsTestNetwork.Build();
