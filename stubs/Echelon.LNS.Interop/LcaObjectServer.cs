@@ -21,6 +21,7 @@ namespace Echelon.LNS.Interop
         {
             Networks = new LcaNetworks();
             NetworkInterfaces = new LcaNetworkInterfaces();
+            NetworkInterfaces.AddItem(new LcaNetworkInterface("LON1"));
             FormatLocales = new LcaFormatLocales();
             FormatLocales.AddItem(new LcaFormatLocale("Current"));
         }
@@ -28,7 +29,8 @@ namespace Echelon.LNS.Interop
         public LcaNetworks Networks { get; private set; }
 
         /// <summary>
-        /// The machine's network interfaces; the stand-in has none attached.
+        /// The machine's network interfaces: one, LON1, stands in for the LON adapter; nothing is sent
+        /// through it.
         /// </summary>
         public LcaNetworkInterfaces NetworkInterfaces { get; private set; }
 
@@ -392,9 +394,25 @@ namespace Echelon.LNS.Interop
         }
     }
 
+    /// <summary>
+    /// How a connection that uses the template is made; the values set are kept.
+    /// </summary>
     public class LcaConnectDescTemplate : LcaObject
     {
-        internal LcaConnectDescTemplate(string name) : base(name) { }
+        internal LcaConnectDescTemplate(string name) : base(name)
+        {
+            Description = "";
+        }
+
+        public string Description { get; set; }
+
+        public int AliasOptions { get; set; }
+
+        public int BroadcastOptions { get; set; }
+
+        public int ServiceType { get; set; }
+
+        public int PropertyOptions { get; set; }
     }
 
     /// <summary>
