@@ -26,6 +26,26 @@ namespace WpfLnsControlLibrary.CustomControls
                 if (ShrinkButtonSpace)
                     mainGrid.ColumnDefinitions[1].Width = GridLength.Auto;
             };
+            // A settled drag hands both ends to the bound source, as the data point controls hand
+            // on their value when their download timer ticks.
+            slider.DownloadValue += (s, e) => { LowerValue = slider.LowerValue; UpperValue = slider.UpperValue; };
+        }
+
+        public static readonly DependencyProperty LowerValueProperty = DependencyProperty.Register("LowerValue", typeof(double), typeof(ucDataPointControlRangeSlider),
+            new UIPropertyMetadata(0.0, (o, a) => ((ucDataPointControlRangeSlider)o).slider.LowerValue = (double)a.NewValue));
+        public static readonly DependencyProperty UpperValueProperty = DependencyProperty.Register("UpperValue", typeof(double), typeof(ucDataPointControlRangeSlider),
+            new UIPropertyMetadata(0.0, (o, a) => ((ucDataPointControlRangeSlider)o).slider.UpperValue = (double)a.NewValue));
+
+        public double LowerValue
+        {
+            get { return (double)GetValue(LowerValueProperty); }
+            set { SetValue(LowerValueProperty, value); }
+        }
+
+        public double UpperValue
+        {
+            get { return (double)GetValue(UpperValueProperty); }
+            set { SetValue(UpperValueProperty, value); }
         }
 
         public string Label
