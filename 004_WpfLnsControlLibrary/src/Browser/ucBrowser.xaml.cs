@@ -43,7 +43,7 @@ namespace WpfLnsControlLibrary.Browser
                     // config properties follow right under its own row.
                     foreach (cLnsVariable v in this.device.LnsStringCommon.LnsNetworkVariables.OrderBy(n => n.VariableName).ToList())
                     {
-                        ucDataPointControl dp = new ucDataPointControl() { Name = v.VariableName, Label = v.VariableName, ToolTip = v.ProgrammaticName };
+                        ucDataPointControl dp = new ucDataPointControl() { Name = v.ProgrammaticName, Label = v.VariableName, ToolTip = v.ProgrammaticName };
                         Binding b = new Binding() { Path = new PropertyPath("VariableValue") };
 
                         if (v.Direction == LnsNvDirection.Out)
