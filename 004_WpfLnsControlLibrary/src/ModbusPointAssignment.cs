@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using WpfLnsControlLibrary.Modbus.ModbusPoints;
 
-public class ModbusPointAssignment
+public class ModbusPointAssignment : WELVOBEX.IAssignment
 {
     public UCPTmbRegisterInfo Registerinfo { get; set; }
     public string ToolTip { get; set; }
@@ -11,7 +11,7 @@ public class ModbusPointAssignment
     public string Name { get; set; }
     public string SnvtName { get; set; }
     public List<string> AllowedPrograms { get; set; }
-    public bool Assigned;
+    public bool Assigned { get; set; }
     public string SnvtType_Name { get; set; }
     public short SnvtType_index { get; set; }
 

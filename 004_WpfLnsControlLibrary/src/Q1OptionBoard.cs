@@ -37,7 +37,7 @@ public class OptionBoardAssignment
     public override string ToString()
     { return DisplayName; }
 }
-public class OutputAssignment
+public class OutputAssignment : WELVOBEX.IAssignment
 {
 
     public bool UseAsDigital { get; set; }
@@ -123,7 +123,7 @@ public class OutputAssignment
     private double _0to10Min;
     private double _2to10Max;
     private double _0to10Max;
-    public bool Assigned;
+    public bool Assigned { get; set; }
 
     /// <summary>
     /// Every element and attribute read here must exist and parse, or the constructor throws.

@@ -11,7 +11,7 @@ namespace WELVOBEX
     /// The input assignments the device's program allows, read from factoryAssignmentDefaults.xml.
     /// An assignment taken by an input leaves AssignmentList until it is released again.
     /// </summary>
-    public class cInputSelector
+    public class cInputSelector : cAssignmentSelector<InputAssignment>
     {
         private cQ1Device device;
 
@@ -43,16 +43,12 @@ namespace WELVOBEX
             }
         }
 
-        public ObservableCollection<InputAssignment> AssignmentList { get; set; }
-
-        public List<InputAssignment> AllAssignmentList { get; set; }
-
         /// <summary>
         /// The assignment name of each input, input 1 at index 0.
         /// </summary>
         public List<string> InputAsignmentArray { get; set; }
 
-        public string NotAssignedName
+        public override string NotAssignedName
         {
             get { return "IN_NOT_USED"; }
         }
@@ -86,57 +82,6 @@ namespace WELVOBEX
             {
                 SetAsAssigned(name);
             }
-        }
-
-        public void SetAsAssigned(string name)
-        {
-            if (name == NotAssignedName)
-                return;
-            foreach (var item in AssignmentList.Where(x => x.Name == name).ToList())
-            {
-                item.Assigned = true;
-                AssignmentList.Remove(item);
-            }
-        }
-
-        public void ClearAsAssigned(string name)
-        {
-            if (name == NotAssignedName)
-                return;
-            foreach (var item in AllAssignmentList.Where(x => x.Name == name && x.Assigned).ToList())
-            {
-                item.Assigned = false;
-                int i = 0;
-                while (i < AssignmentList.Count && (AssignmentList[i].Name == NotAssignedName || string.Compare(AssignmentList[i].DisplayName, item.DisplayName, StringComparison.CurrentCulture) < 0))
-                    i++;
-                AssignmentList.Insert(i, item);
-            }
-        }
-
-        /// <summary>
-        /// Returns -1 when no assignment in AssignmentList has the name.
-        /// </summary>
-        public int ConvertNameToIndex(string name)
-        {
-            for (int i = 0; i < AssignmentList.Count; i++)
-            {
-                if (AssignmentList[i].Name == name)
-                    return i;
-            }
-            return -1;
-        }
-
-        /// <summary>
-        /// An unknown name is shown as it is.
-        /// </summary>
-        public string ConvertNameToDisplayName(string name)
-        {
-            foreach (var item in AllAssignmentList)
-            {
-                if (item.Name == name)
-                    return item.DisplayName;
-            }
-            return name;
         }
 
         /// <summary>

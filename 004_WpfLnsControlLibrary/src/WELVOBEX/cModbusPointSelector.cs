@@ -1,6 +1,5 @@
 namespace WELVOBEX
 {
-    using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -10,7 +9,7 @@ namespace WELVOBEX
     /// The Modbus point assignments the device's program allows, read from
     /// factoryAssignmentDefaults.xml. An assignment taken by a point leaves AssignmentList.
     /// </summary>
-    public class cModbusPointSelector
+    public class cModbusPointSelector : cAssignmentSelector<ModbusPointAssignment>
     {
         private cQ1Device device;
 
@@ -41,58 +40,14 @@ namespace WELVOBEX
             }
         }
 
-        public ObservableCollection<ModbusPointAssignment> AssignmentList { get; set; }
-
-        public List<ModbusPointAssignment> AllAssignmentList { get; set; }
-
-        public string NotAssignedName
+        public override string NotAssignedName
         {
             get { return "MBR_NOT_USED"; }
         }
 
-        public void SetAsAssigned(string name)
-        {
-            if (name == NotAssignedName)
-                return;
-            foreach (var item in AssignmentList.Where(x => x.Name == name).ToList())
-            {
-                item.Assigned = true;
-                AssignmentList.Remove(item);
-            }
-        }
-
-        public void ClearAsAssigned(string name)
-        {
-            if (name == NotAssignedName)
-                return;
-            foreach (var item in AllAssignmentList.Where(x => x.Name == name && x.Assigned).ToList())
-            {
-                item.Assigned = false;
-                int i = 0;
-                while (i < AssignmentList.Count && (AssignmentList[i].Name == NotAssignedName || string.Compare(AssignmentList[i].DisplayName, item.DisplayName, StringComparison.CurrentCulture) < 0))
-                    i++;
-                AssignmentList.Insert(i, item);
-            }
-        }
-
-        /// <summary>
-        /// Returns -1 when no assignment in AssignmentList has the name.
-        /// </summary>
-        public int ConvertNameToIndex(string name)
-        {
-            for (int i = 0; i < AssignmentList.Count; i++)
-            {
-                if (AssignmentList[i].Name == name)
-                    return i;
-            }
-            return -1;
-        }
-
         public string ReturnAssignmentDisplayByIONumber(int index, bool readDevice)
         {
-            string name = device.ModbusPoints[index].Assignment;
-            var item = AllAssignmentList.FirstOrDefault(x => x.Name == name);
-            return item == null ? name : item.DisplayName;
+            return ConvertNameToDisplayName(device.ModbusPoints[index].Assignment);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace WELVOBEX
     /// factoryAssignmentDefaults.xml, shared by the digital and the analog outputs. An assignment
     /// taken by an output leaves AssignmentList until it is released again.
     /// </summary>
-    public class cOutputSelector
+    public class cOutputSelector : cAssignmentSelector<OutputAssignment>
     {
         private cQ1Device device;
 
@@ -45,17 +45,13 @@ namespace WELVOBEX
             }
         }
 
-        public ObservableCollection<OutputAssignment> AssignmentList { get; set; }
-
-        public List<OutputAssignment> AllAssignmentList { get; set; }
-
         /// <summary>
         /// The assignment names of the digital and of the analog outputs, output 1 at index 0.
         /// </summary>
         public List<string> DigitalAsignmentArray { get; set; }
         public List<string> AnalogAsignmentArray { get; set; }
 
-        public string NotAssignedName
+        public override string NotAssignedName
         {
             get { return UCPToutputAssignment.OUT_NOT_USED.ToString(); }
         }
@@ -110,57 +106,6 @@ namespace WELVOBEX
             {
                 SetAsAssigned(name);
             }
-        }
-
-        public void SetAsAssigned(string name)
-        {
-            if (name == NotAssignedName)
-                return;
-            foreach (var item in AssignmentList.Where(x => x.Name == name).ToList())
-            {
-                item.Assigned = true;
-                AssignmentList.Remove(item);
-            }
-        }
-
-        public void ClearAsAssigned(string name)
-        {
-            if (name == NotAssignedName)
-                return;
-            foreach (var item in AllAssignmentList.Where(x => x.Name == name && x.Assigned).ToList())
-            {
-                item.Assigned = false;
-                int i = 0;
-                while (i < AssignmentList.Count && (AssignmentList[i].Name == NotAssignedName || string.Compare(AssignmentList[i].DisplayName, item.DisplayName, StringComparison.CurrentCulture) < 0))
-                    i++;
-                AssignmentList.Insert(i, item);
-            }
-        }
-
-        /// <summary>
-        /// Returns -1 when no assignment in AssignmentList has the name.
-        /// </summary>
-        public int ConvertNameToIndex(string name)
-        {
-            for (int i = 0; i < AssignmentList.Count; i++)
-            {
-                if (AssignmentList[i].Name == name)
-                    return i;
-            }
-            return -1;
-        }
-
-        /// <summary>
-        /// An unknown name is shown as it is.
-        /// </summary>
-        public string ConvertNameToDisplayName(string name)
-        {
-            foreach (var item in AllAssignmentList)
-            {
-                if (item.Name == name)
-                    return item.DisplayName;
-            }
-            return name;
         }
 
         /// <summary>

@@ -7,11 +7,11 @@ namespace WPF_ControlLibrary
 {
 
 
-    public class InputAssignment : INotifyPropertyChanged
+    public class InputAssignment : INotifyPropertyChanged, WELVOBEX.IAssignment
     {
         public bool AllowUserChanges { get; set; }
         public string ToolTip { get; set; }
-        public bool Assigned;
+        public bool Assigned { get; set; }
         public string DisplayName { get; set; }
         public string Name { get; set; }
         public string SnvtName { get; set; }
