@@ -342,7 +342,7 @@ namespace ZaldeTra
                             // the catch below ends the APB scan for this XIF.
                             string name = fi.Name.Substring(0, fi.Name.Length - (fi.Name.Length - fi.Name.IndexOf("_V")));
 
-                            if (apb.Name.StartsWith(name))
+                            if (apb.Name.StartsWith(name + "_V"))
                             {
                                 // TrimEnd removes any trailing characters found in ".apb", not the
                                 // extension as a whole. This works here because the names end in
@@ -455,7 +455,7 @@ namespace ZaldeTra
                             }
                             catch (System.Exception err1e)
                             {
-                                errtxt = err1e.Message;
+                                errtxt = errtxt + " " + err1e.Message;
                                 MessageBox.Show("Error1e: " + err1e.ToString());
                             }
 
