@@ -111,7 +111,8 @@ namespace ZaldeTra
                     }
                     catch (Exception ex)
                     {
-                        retString = ex.Message;
+                        if (!retString.Contains("LNS, #3"))
+                            retString = ex.Message;
                         MessageBox.Show(ex.ToString());
                     }
 
