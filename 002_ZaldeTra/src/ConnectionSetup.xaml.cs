@@ -87,15 +87,15 @@ namespace ZaldeTra
             try
             {
 
-                // After a failure the transaction is committed rather than rolled back, so steps
-                // that already ran are kept. Errors from this commit are swallowed.
+                // After a failure the transaction is cancelled, so steps that already ran are
+                // rolled back. Errors from this cancel are reported.
                 if (rollbackCount > 0)
-                    MainWindow.activeSystem.CommitTransaction();
+                    MainWindow.activeSystem.CancelTransaction();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show("Error: " + ex.ToString());
             }
         }
 
