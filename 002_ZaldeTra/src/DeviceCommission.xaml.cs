@@ -190,10 +190,10 @@ namespace ZaldeTra
                 MessageBox.Show("Error40: " + xcp.ToString());
             }
 
-            // A transaction left open by a failure is committed, not rolled back, so partial
-            // changes remain; any exception from this commit is swallowed.
-            try { if (errorCount > 0) activeSystem.CommitTransaction(); }
-            catch (Exception ex1) { }
+            // A transaction left open by a failure is cancelled, so partial changes are
+            // discarded; any exception from this cancel is reported.
+            try { if (errorCount > 0) activeSystem.CancelTransaction(); }
+            catch (Exception ex1) { MessageBox.Show("Error45: " + ex1.ToString()); }
 
             tbProgressCommission.Visibility = System.Windows.Visibility.Collapsed;
 
@@ -283,7 +283,7 @@ namespace ZaldeTra
                     }
                 }
             }
-            catch (Exception xcp) { MessageBox.Show("Error100: " + xcp.ToString()); }
+            catch (Exception xcp) { MessageBox.Show("Error100: " + xcp.ToString()); errorCount += 1; }
 
 
             // Progress and buttons are restored before the optional commission, so Commission
@@ -292,9 +292,8 @@ namespace ZaldeTra
             btnLoad.Visibility = System.Windows.Visibility.Visible;
             btnComission.Visibility = System.Windows.Visibility.Visible;
 
-            // Commission runs even if the load failed, since this check does not look at
-            // errorCount.
-            if (chkCommissionAfterLoad.IsChecked == true)
+            // Commission runs only if the load succeeded.
+            if (chkCommissionAfterLoad.IsChecked == true && errorCount == 0)
             {
                 Commission();               
             }
