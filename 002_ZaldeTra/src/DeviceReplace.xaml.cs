@@ -110,7 +110,7 @@ namespace ZaldeTra
                     {
                         // Replace and the config-property download are grouped into one
                         // transaction, so a failure in either leaves the transaction open until
-                        // the commit further down.
+                        // the cancel further down.
                         activeSystem.StartTransaction();
                         dev.ReplaceEx(1);
                         dev.DownloadConfigProperties(5);
@@ -138,9 +138,9 @@ namespace ZaldeTra
                 MessageBox.Show("Error40: " + xcp.ToString());
             }
 
-            // After any failure the still-open transaction is committed, not cancelled, so changes
-            // made before the failing step are kept; errors from this commit are ignored.
-            try { if (errorCount > 0) activeSystem.CommitTransaction(); }
+            // After any failure the still-open transaction is cancelled, so changes
+            // made before the failing step are discarded; errors from this cancel are ignored.
+            try { if (errorCount > 0) activeSystem.CancelTransaction(); }
             catch (Exception ex1) { }
 
             tbProgressReplace.Visibility = System.Windows.Visibility.Hidden;
@@ -229,11 +229,11 @@ namespace ZaldeTra
                     }
                 }
             }
-            catch (Exception xcp) { MessageBox.Show("Error100: " + xcp.ToString()); }
+            catch (Exception xcp) { MessageBox.Show("Error100: " + xcp.ToString()); errorCount += 1; }
 
-            // Replace runs even when the load failed, because this check ignores errorCount; the
+            // Replace runs only when no earlier step failed; the
             // buttons come back only after the replace has finished.
-            if (chkCommissionAfterLoad.IsChecked == true)
+            if (chkCommissionAfterLoad.IsChecked == true && errorCount == 0)
             {
                 ReplaceDevice();
             }
