@@ -506,12 +506,12 @@ namespace ZaldeTra
 
             LcaAppDevice device = null;
 
-            currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
-            LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
-            device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
-
             try
             {
+                currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
+                LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
+                device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
+
                 DeviceCommission dc = new DeviceCommission();
                 LonAppDevice appD = LonAppDevices[currentLonDeviceIndex];
                 dc.initializeApp(ref activeSystem, ref LCA, ref device, ref appD);
@@ -692,6 +692,17 @@ namespace ZaldeTra
             // Each loop pass either returns on a match or resets the selection. The final state is
             // a match, or -1 with the action buttons disabled when nothing matches or the list is
             // empty.
+            currentLonDeviceIndex = -1;
+            btnCommission.IsEnabled = false;
+            btnDeCommission.IsEnabled = false;
+            btnCopy.IsEnabled = false;
+            btnPaste.IsEnabled = false;
+            btnReset.IsEnabled = false;
+            btnPutOnline.IsEnabled = false;
+            btnReplace.IsEnabled = false;
+            btnUpgrade.IsEnabled = false;
+            btnRemove.IsEnabled = false;
+            btnLaunchPlugin.IsEnabled = false;
             for (int i = 0; i < LonAppDevices.Count; i++)
             {
                 if (LonAppDevices[i].Channel == strChannel && LonAppDevices[i].Name == strDevice)
@@ -799,12 +810,12 @@ namespace ZaldeTra
 
             LcaAppDevice device = null;
            
-            currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
-            LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
-            device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
-
             try
             {
+                currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
+                LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
+                device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
+
                 DeviceCommission dc = new DeviceCommission();
                 LonAppDevice appD = LonAppDevices[currentLonDeviceIndex];
                 dc.initializeApp(ref activeSystem, ref LCA, ref device, ref appD);
@@ -823,11 +834,11 @@ namespace ZaldeTra
         {
             // The device is added to the channel selected in the channel list; with nothing
             // selected, SelectedItem is null and this throws.
-            currentChannel = (LcaChannel)channels[lstChannels.SelectedItem.ToString()];
-            LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
-
             try
             {
+                currentChannel = (LcaChannel)channels[lstChannels.SelectedItem.ToString()];
+                LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
+
                 AddQ1Device addQ1Device = new AddQ1Device();
 
                 addQ1Device.initializeApp(ref activeSystem, ref currentChannel);
@@ -851,12 +862,12 @@ namespace ZaldeTra
 
             LcaAppDevice device = null;
 
-            currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
-            LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
-            device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
-
             try
             {
+                currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
+                LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
+                device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
+
                 DeviceReplace dc = new DeviceReplace();
                 LonAppDevice appD = LonAppDevices[currentLonDeviceIndex];
                 dc.initializeApp(ref activeSystem, ref LCA, ref device, ref appD);
@@ -884,13 +895,12 @@ namespace ZaldeTra
 
             LcaAppDevice device = null;
 
-            currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
-            LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
-            device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
-
             try
             {
-                
+                currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
+                LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
+                device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
+
                 device.Reset();
               
             }
@@ -929,12 +939,12 @@ namespace ZaldeTra
 
             LcaAppDevice device = null;
 
-            currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
-            LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
-            device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
-
             try
             {
+                currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
+                LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
+                device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
+
                 DeviceReplace dc = new DeviceReplace();
 
                 LonAppDevice appD = LonAppDevices[currentLonDeviceIndex];
@@ -1051,6 +1061,7 @@ namespace ZaldeTra
                         {
                             cpw.Close();
                         }                    
+                        MessageBox.Show("Error: " + ex.ToString());
                     }
                 }
                 catch (Exception ex)
@@ -1261,12 +1272,12 @@ namespace ZaldeTra
 
             LcaAppDevice device = null;
 
-            currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
-            LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
-            device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
-
             try
             {
+                currentChannel = (LcaChannel)channels[LonAppDevices[currentLonDeviceIndex].Channel];
+                LcaAppDevices devsInChannel = (LcaAppDevices)currentChannel.AppDevices;
+                device = (LcaAppDevice)devsInChannel[LonAppDevices[currentLonDeviceIndex].Name];
+
                 DeviceUpgrade du = new DeviceUpgrade();
                 LonAppDevice appD = LonAppDevices[currentLonDeviceIndex];
                 du.initializeApp(ref activeSystem, ref LCA, ref device, ref appD);
