@@ -490,7 +490,7 @@ namespace ZaldeTra
                                         try
                                         {
                                             sc.Stop();
-                                            while (sc.Status == System.ServiceProcess.ServiceControllerStatus.Running)
+                                            while (sc.Status != System.ServiceProcess.ServiceControllerStatus.Stopped)
                                             {
                                                 Thread.Sleep(1000);
                                                 sc.Refresh();
@@ -502,7 +502,7 @@ namespace ZaldeTra
                                             }
                                             catch (Exception)
                                             {
-                                                
+                                                System.Windows.MessageBox.Show("Failed to restart qLNSDriverService, try running the plugin As Administrator");
                                             }
                                         }
                                         catch (Exception)
@@ -702,7 +702,7 @@ namespace ZaldeTra
                             selectedPath = folderBrowserDlg.SelectedPath;
                         }
 
-                        if (selectedPath == @"C:\LM\Db")
+                        if (string.Equals(selectedPath, @"C:\LM\Db", StringComparison.OrdinalIgnoreCase))
                         {
                             throw new Exception("Need a sub directory for the database.");
                         }
