@@ -145,6 +145,7 @@ namespace ZaldeTra
                 FileInfo[] xifList = Q1APBDirectory.GetFiles("*.xif", SearchOption.TopDirectoryOnly);
                 foreach (FileInfo xifFile in xifList)
                 {
+                    Err = "";
                     try
                     {
                         FileInfo[] apbList = Q1APBDirectory.GetFiles("*.apb", SearchOption.TopDirectoryOnly);
@@ -412,11 +413,11 @@ namespace ZaldeTra
             }
             try
             {
-                // After an exception the transaction may still be open, so a commit is attempted.
+                // After an exception the transaction may still be open, so it is cancelled.
                 // The empty catch covers the case where no transaction is open.
                 if (errorCount > 0)
                 {
-                    activeSystem.CommitTransaction();
+                    activeSystem.CancelTransaction();
                 }
             }
             catch
@@ -640,10 +641,10 @@ namespace ZaldeTra
             try
             {
                 // This mirrors Upgrade. An exception after StartTransaction leaves the transaction
-                // open, so it is committed here and any error from that commit is ignored.
+                // open, so it is cancelled here; the empty catch covers no open transaction.
                 if (errorCount > 0)
                 {
-                    activeSystem.CommitTransaction();
+                    activeSystem.CancelTransaction();
                 }
             }
             catch
