@@ -136,7 +136,7 @@ namespace ZaldeTra
       {
         if (counter > 0)
         {
-          this.activeSystem.CommitTransaction();
+          this.activeSystem.CancelTransaction();
         }
       }
       catch (Exception ex) { }
