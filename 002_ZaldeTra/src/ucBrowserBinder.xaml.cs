@@ -42,6 +42,7 @@ namespace ZaldeTra
         cLnsVariable targetVariable;
         cLnsVariable currentVariable;
         cLnsLonMarkObject selectedLmObject;
+        private bool handlersRegistered;
 
         private delegate void UpdateProgressBarDelegate(DependencyProperty dp, object value);
 
@@ -83,18 +84,22 @@ namespace ZaldeTra
 
             tmrMonitor.Tick += new EventHandler(tmrMonitor_Tick);
 
-            bwRefreshVariables.DoWork += RefreshVariables;
-            bwExpandTree.DoWork += ExpandTree;
-            bwRefreshConnections.DoWork += new DoWorkEventHandler(RefreshConnections);
-            bwRefreshConnections2.DoWork += new DoWorkEventHandler(RefreshConnections2);
+            if (!handlersRegistered)
+            {
+                handlersRegistered = true;
+                bwRefreshVariables.DoWork += RefreshVariables;
+                bwExpandTree.DoWork += ExpandTree;
+                bwRefreshConnections.DoWork += new DoWorkEventHandler(RefreshConnections);
+                bwRefreshConnections2.DoWork += new DoWorkEventHandler(RefreshConnections2);
 
-            bwRefreshVariables.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bw_RunWorkerCompleted);
-            bwExpandTree.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwExpandTree_RunWorkerCompleted);
-            bwRefreshConnections.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwRefreshConnections_RunWorkerCompleted);
-            bwRefreshConnections2.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwRefreshConnections2_RunWorkerCompleted);
+                bwRefreshVariables.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bw_RunWorkerCompleted);
+                bwExpandTree.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwExpandTree_RunWorkerCompleted);
+                bwRefreshConnections.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwRefreshConnections_RunWorkerCompleted);
+                bwRefreshConnections2.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwRefreshConnections2_RunWorkerCompleted);
 
-            EventManager.RegisterClassHandler(typeof(cCheckBoxHubVariable), ToggleButton.CheckedEvent, new RoutedEventHandler(chkVarHubSelected_Checked));
-            EventManager.RegisterClassHandler(typeof(cCheckBoxTargetVariable), ToggleButton.CheckedEvent, new RoutedEventHandler(chkVarTargetSelected_Checked));
+                EventManager.RegisterClassHandler(typeof(cCheckBoxHubVariable), ToggleButton.CheckedEvent, new RoutedEventHandler(chkVarHubSelected_Checked));
+                EventManager.RegisterClassHandler(typeof(cCheckBoxTargetVariable), ToggleButton.CheckedEvent, new RoutedEventHandler(chkVarTargetSelected_Checked));
+            }
             #endregion
 
             lblInfo.Content = "Network: " + inetNetwork.NetworkName + "  |  Interface: " + inetNetwork.NetInterfaceName + "  |  SecurityLevel: " +
@@ -480,23 +485,28 @@ namespace ZaldeTra
              
         }
 
+        private List<T> SnapshotOnUiThread<T>(System.Collections.IEnumerable source)
+        {
+            return (List<T>)Dispatcher.Invoke(new Func<List<T>>(() => source.Cast<T>().ToList()));
+        }
+
         /// <summary>
-        /// Runs on the worker thread yet enumerates treeView1.Items and the UI-bound collections.
-        /// Any change that adds or removes devices or variables during a scan will break the
-        /// enumeration.
+        /// Runs on the worker thread. treeView1.Items and the UI-bound collections are copied on
+        /// the UI thread before each level is enumerated, so devices or variables added or removed
+        /// during a scan do not break the enumeration.
         /// </summary>
         private void RefreshVariables(object sender, DoWorkEventArgs e)
         {
              // Only visible devices and visible variables are polled, so the filters also limit
              // network traffic while monitoring.
-             foreach (cLnsChannel myCh in  treeView1.Items)
+             foreach (cLnsChannel myCh in SnapshotOnUiThread<cLnsChannel>(treeView1.Items))
             
              {
-                 foreach (cLnsDevice myDev in myCh.Devices)
+                 foreach (cLnsDevice myDev in SnapshotOnUiThread<cLnsDevice>(myCh.Devices))
                  {
                      if (myDev.IsDeviceVisible)
                      {
-                         foreach (cLnsVariable myVar in myDev.Variables)
+                         foreach (cLnsVariable myVar in SnapshotOnUiThread<cLnsVariable>(myDev.Variables))
                          {
                              // Cancellation is checked per variable, so unchecking Monitor stops
                              // the scan after the current read. Setting e.Cancel makes the
@@ -1048,7 +1058,8 @@ namespace ZaldeTra
             char[] charSeparators = new char[] { '.' };
                      
             // NewValue is null when the selection is cleared, for example when the tree source
-            // changes. This line then throws.
+            // changes. There is nothing to show then.
+            if (e.NewValue == null) { return; }
             string[] str = e.NewValue.ToString().Split(charSeparators);
 
             string aType = str[str.Length - 1];
@@ -1923,14 +1934,14 @@ namespace ZaldeTra
 
         private void tabChannels_Loaded(object sender, RoutedEventArgs e)
         {
-            this.TransceiverId.Add("TP_FT_10", 4);
-            this.TransceiverId.Add("TP_XF_1250", 3);
-            this.TransceiverId.Add("IP_10L", 25);
+            this.TransceiverId["TP_FT_10"] = 4;
+            this.TransceiverId["TP_XF_1250"] = 3;
+            this.TransceiverId["IP_10L"] = 25;
             // The tree's items are matched by the last dot-separated segment of the header's
             // ToString(). For example, "X.cLnsDevice" gives "cLnsDevice". This depends on these
             // types not overriding ToString; renaming a class or its namespace changes which
             // branch runs.
-            this.TransceiverId.Add("IP_10W", 26);
+            this.TransceiverId["IP_10W"] = 26;
             // The list shows the dictionary keys. Their values are passed to AddChannel as
             // transceiver ids.
             lstChannelTypes_Channels.ItemsSource = TransceiverId.Keys;
@@ -2242,11 +2253,12 @@ namespace ZaldeTra
         }
 
         /// <summary>
-        /// Runs on mouse-down over the Connect tab, so every click there starts a refresh. If a
-        /// refresh is still running, RunWorkerAsync throws.
+        /// Runs on mouse-down over the Connect tab, so every click there starts a refresh. A
+        /// click while a refresh is still running is ignored.
         /// </summary>
         private void tabConnect_MouseDown(object sender, MouseButtonEventArgs e)
         {
+            if (this.bwRefreshConnections2.IsBusy) { return; }
             LonHook.MakeConnectionTemplates();
             this.rtxtConnectionDetails.Visibility = Visibility.Hidden;
             this.lblLoadingConnections2.Visibility = Visibility.Visible;
