@@ -148,7 +148,7 @@ namespace com.DradaDor.Lon
                         {
                             networkVariable.Name = newVarName;
                             networkVariable._Name = newVarName;
-                            return setterHasSucceeded;
+                            return "";
                         }
                         catch (Exception ex)
                         {
@@ -255,7 +255,7 @@ namespace com.DradaDor.Lon
                         // bare name.
                         if (typeName.StartsWith("UNVT"))
                         {
-                            networkVariable.DsFormatType = "#" + programId + "["+ typeScope.ToString() + "]." + typeName; ;
+                            networkVariable.DsFormatType = "#" + (programId == "" ? device.ProgramId : programId) + "["+ typeScope.ToString() + "]." + typeName; ;
                         }
                         else
                         {
@@ -563,6 +563,7 @@ namespace com.DradaDor.Lon
                         }
                         else
                         {
+                            setterHasSucceeded = "";
                             for (int j = 1; j <= configProperty.Dimension; j++)
                             {
                                 setterHasSucceeded = setterHasSucceeded + "^" + configProperty.GetElement(j);
@@ -624,6 +625,7 @@ namespace com.DradaDor.Lon
                                         }
                                         else
                                         {
+                                            setterHasSucceeded = "";
                                             for (int dimensionCntr = configProperty.Dimension, i2 = 1; i2 <= dimensionCntr; i2++)
                                             {
                                                 setterHasSucceeded = setterHasSucceeded + "^" + configProperty.GetElement(i2);
