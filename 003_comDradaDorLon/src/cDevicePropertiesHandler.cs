@@ -175,7 +175,7 @@ namespace com.DradaDor.Lon
                     {
                         if (!LonHook.UpdateVariablePublicName(variable.ProgrammaticName, prop.Attribute("Name").Value))
                         {
-                            results = variable.VariableName + " name change failed";
+                            results += Environment.NewLine + variable.VariableName + " name change failed";
                         }
                         
                     }
@@ -186,7 +186,7 @@ namespace com.DradaDor.Lon
                         // this variable and the loop continues.
                         if (!LonHook.UpdateVariableType(variable.ProgrammaticName, prop.Attribute("TypeName").Value, Convert.ToInt32(prop.Attribute("TypeIndex").Value)))
                         {
-                            results = variable.VariableName + " type change failed";
+                            results += Environment.NewLine + variable.VariableName + " type change failed";
                         }
                     }
                 }
