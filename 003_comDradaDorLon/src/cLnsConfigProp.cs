@@ -80,9 +80,11 @@ namespace com.DradaDor.Lon
                 catch (Exception ex)
                 {
                     configPropValue = ex.ToString();
+                    OnPropertyChanged(new PropertyChangedEventArgs("ConfigPropValue"));
+                    return;
                 }
 
-                // Whether the write above succeeded, threw or was skipped, the field ends up
+                // When the write above succeeded or was skipped, the field ends up
                 // holding the assigned value and listeners are notified.
                 configPropValue = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("ConfigPropValue"));
