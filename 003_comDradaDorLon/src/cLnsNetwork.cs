@@ -119,7 +119,7 @@ namespace com.DradaDor.Lon
         public void BindPending(ref cStringCommon LonHook, string strConnectionTemplateName)
         {
 
-            bindingsPending = LonHook.BindPending(BindingsPending, strConnectionTemplateName);
+            BindingsPending = LonHook.BindPending(BindingsPending, strConnectionTemplateName);
 
         }
 
@@ -165,7 +165,7 @@ namespace com.DradaDor.Lon
             set
             {
                 connections = value;
-                OnPropertyChanged(new PropertyChangedEventArgs("Connections"));
+                OnPropertyChanged(new PropertyChangedEventArgs("ConnectionHubs"));
             }
 
         }
