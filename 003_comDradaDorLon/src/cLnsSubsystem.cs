@@ -6,7 +6,7 @@ namespace com.DradaDor.Lon
     /// Name, description, path and handle of one subsystem. The handle starts at -1 until it is
     /// set.
     /// </summary>
-    public class cLnsSubsystem
+    public class cLnsSubsystem : INotifyPropertyChanged
     {
 
         private string subsystemName = "";
