@@ -167,7 +167,7 @@ namespace com.DradaDor.Lon
             }
             catch (Exception e)
             {
-                variableValue = e.ToString();
+                VariableValue = e.ToString();
             }
 
         }
