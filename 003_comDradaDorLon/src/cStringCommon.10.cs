@@ -237,6 +237,7 @@ namespace com.DradaDor.Lon
                 Echelon.LNS.Interop.LcaLonMarkObject lonMarkObject = null;
                 // Only the first object with a matching name is changed, since every path inside
                 // the match leaves the loop with break.
+                ret = "Error, object not found.";
                 for (int i = 1; i <= lonMarkObjects.Count; i++)
                 {
                     lonMarkObject = (Echelon.LNS.Interop.LcaLonMarkObject)lonMarkObjects[i];
@@ -282,8 +283,8 @@ namespace com.DradaDor.Lon
 
 
                             // Clearing ret marks success with the empty string; when no object
-                            // matches, the loop ends with ret still empty, so a missing object
-                            // also reads as success.
+                            // matches, the loop ends with ret still holding the error set before
+                            // the loop.
                             ret = "";
                             break;
 
