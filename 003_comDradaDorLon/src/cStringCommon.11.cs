@@ -42,6 +42,10 @@ namespace com.DradaDor.Lon
 				System.Threading.Thread.Sleep(30);
 				//get back the value
 				string valueAsString = GetVariableValue(channelName, deviceName, "nviSetReg");
+				if (valueAsString.StartsWith("Error"))
+				{
+					return valueAsString;
+				}
 				// The returned text keeps the leading space; if the read-back holds no space,
 				// IndexOf gives -1, Substring throws and the catch returns error text.
 				str = valueAsString.Substring(valueAsString.IndexOf(" "));
