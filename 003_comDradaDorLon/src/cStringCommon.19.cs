@@ -32,6 +32,7 @@ namespace com.DradaDor.Lon
                 LcaLonMarkObjects lonMarkObjects = (LcaLonMarkObjects)appInterface.LonMarkObjects;
                 LcaLonMarkObject lcaLonMarkObject = null;
                 int theObjCt = lonMarkObjects.Count;
+                result = "Error LonMark object not found: " + lonMarkObject_ProgName;
                 // Lca collections are 1-based, so the loop runs from 1 to Count inclusive; an
                 // index of 0 would fail.
                 for (int i = 1; i <= theObjCt; i++)
@@ -39,7 +40,7 @@ namespace com.DradaDor.Lon
                     lcaLonMarkObject = (LcaLonMarkObject)lonMarkObjects[i];
                     // Every object with a matching programmatic name gets the value written, not
                     // just the first; if none match, nothing is written and the result stays
-                    // empty, which looks the same as success.
+                    // an error.
                     if (lcaLonMarkObject.ProgrammaticName == lonMarkObject_ProgName)
                     {
                         //Some devices can have the same program ID.  Therefore,
