@@ -185,6 +185,8 @@ namespace com.DradaDor.Lon
             this.DeviceHandle = deviceHandle;
             this.fixUcptPid = fixPid;
 
+            this.bw.DoWork -= new System.ComponentModel.DoWorkEventHandler(MakeLnsObjects);
+            this.bw.ProgressChanged -= new System.ComponentModel.ProgressChangedEventHandler(bw_LnsObjects_ProgressChanged);
             this.bw.DoWork += new System.ComponentModel.DoWorkEventHandler(MakeLnsObjects);
             this.bw.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(bw_LnsObjects_ProgressChanged);
 
