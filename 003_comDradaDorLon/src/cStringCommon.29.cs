@@ -79,6 +79,7 @@ namespace com.DradaDor.Lon
         public string RemoveConnection(cLnsTargetVariable targetVariable)
         {
             string s = "";
+            bool transactionStarted = false;
             try
             {
                 // Figure out which NV is the Target
@@ -95,9 +96,10 @@ namespace com.DradaDor.Lon
                 vs = (LcaNetworkVariables)ad.Interface.NetworkVariables;
                 LcaNetworkVariable subV = vs.ItemByIndex((short)targetVariable.VariableIndex);
                 // Start, target setup and disconnect run in one transaction, so they commit
-                // together. If any call throws, the commit is skipped and the error text is
-                // returned.
+                // together. If any call throws, the transaction is cancelled and the error text
+                // is returned.
                 activeSystem.StartTransaction();
+                transactionStarted = true;
                 // The hub variable is given the member as its only target before Disconnect, so
                 // the disconnect is applied to that hub-member pair.
                 targV.AddTarget(subV);
@@ -107,6 +109,10 @@ namespace com.DradaDor.Lon
             catch (Exception ex)
             {
                 s = "Error: " + ex.ToString();
+                if (transactionStarted)
+                {
+                    try { activeSystem.CancelTransaction(); } catch (Exception) { }
+                }
             }
             return s;
         }
