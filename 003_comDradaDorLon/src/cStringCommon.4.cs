@@ -205,12 +205,12 @@ namespace com.DradaDor.Lon
                         LcaConfigProperty cp = ((AppDevice.Interface as LcaInterface).ConfigProperties as LcaConfigProperties).ItemByHandle((res as cLnsConfigProp).ConfigPropHandle);
                         string typeName = "";
                         string formattedName = cp.FormatName; // if empty, DevStudio sets a datapoint
-                        // The psi correction changes only cp.FormatName; formattedName keeps the
-                        // #US value unless it is overwritten by the inheriting type below.
+                        // The psi correction changes both cp.FormatName and formattedName, unless
+                        // formattedName is overwritten by the inheriting type below.
                         if (formattedName == "UCPTpressDrop#US")
-                            cp.FormatName = "UCPTpressDrop#US_psi";
+                            formattedName = cp.FormatName = "UCPTpressDrop#US_psi";
                         else if (formattedName == "UCPTpressAlarmThreshold#US")
-                            cp.FormatName = "UCPTpressAlarmThreshold#US_psi";
+                            formattedName = cp.FormatName = "UCPTpressAlarmThreshold#US_psi";
 
                         if ((res as cLnsConfigProp).LonMarkObjectIndex == -1) // network variable
                         {
