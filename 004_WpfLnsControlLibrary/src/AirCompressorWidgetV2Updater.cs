@@ -181,7 +181,11 @@ public class AirCompressorWidgetV2Updater : INotifyPropertyChanged
     public void AddManagedCompressorDevice(com.DradaDor.Lon.cLnsDevice compressorDevice)
     {
         bool alreadyAdded = false;
-        if (compressorDevice.DeviceHandle != device.LnsDevice.DeviceHandle && compressorDevice.ChannelHandleDeviceIsOn != device.LnsDevice.ChannelHandleDeviceIsOn)
+        if (compressorDevice.DeviceHandle == device.LnsDevice.DeviceHandle && compressorDevice.ChannelHandleDeviceIsOn == device.LnsDevice.ChannelHandleDeviceIsOn)
+        {
+            alreadyAdded = true;
+        }
+        else
         {
             // Iterates a snapshot, so the collection can change without breaking the enumeration.
             foreach (com.DradaDor.Lon.cLnsDevice managedCompressor in _managedCompressors.ToList())
