@@ -69,6 +69,7 @@ namespace WpfLnsControlLibrary.AnalogOutput
         {
             // Only Value is re-raised here. Other bound properties refresh only when their own
             // setters raise them.
+            if (!IsOemFormat) { returnValue = -1; }
             OnPropertyChange("Value");
         }
         
@@ -593,6 +594,7 @@ namespace WpfLnsControlLibrary.AnalogOutput
                 else
                 {
                     try { device.SetVariableValue(FBProgramaticName + "::UCPTioOverrideCmd", value ? "1" : "0"); } catch { }
+                    returnValue = -1;
                 }
                 // Raised on both paths, because ShowOverrideValue and Value both depend on
                 // InOverride.
