@@ -98,18 +98,23 @@ namespace WpfLnsControlLibrary.AppWidgets
         {
             for (int i = 0; i < iiArray.Length; i++)
             {
+                string raw = null;
                 try
                 {
                     // The device value is parsed as a double first so a decimal string such as
                     // "15.0" still becomes 15 minutes.
-                    iiArray[i].Value = Convert.ToInt32(Convert.ToDouble(cmnLns.GetConfigValue(ref device.AppDevice, "SCPTdriveTime", "nvoZone" + (i + 1).ToString())));
+                    raw = cmnLns.GetConfigValue(ref device.AppDevice, "SCPTdriveTime", "nvoZone" + (i + 1).ToString());
+                    iiArray[i].Value = Convert.ToInt32(Convert.ToDouble(raw));
                 }
                 catch 
                 {
                     iiArray[i].Value = 0;
                     // The raw device string is shown so the unparsable value is visible; the zone
                     // input has already been set to 0.
-                    MessageBox.Show(cmnLns.GetConfigValue(ref device.AppDevice, "SCPTdriveTime", "nvoZone" + (i + 1).ToString()));
+                    if (raw != null)
+                    {
+                        MessageBox.Show(raw);
+                    }
                 }
             }
             try
