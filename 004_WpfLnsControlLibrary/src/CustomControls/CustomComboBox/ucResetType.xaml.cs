@@ -25,6 +25,10 @@ namespace WpfLnsControlLibrary.CustomControls.CustomComboBox
         /// not raise the public event.
         /// </summary>
         private bool holdUpdate = true;
+        /// <summary>
+        /// True while FillBox clears the items, so that clearing does not write to ValueBinding.
+        /// </summary>
+        private bool filling;
      
         /// <summary>
         /// Registered under the name "ValueBinding", so bindings must use that name rather than
@@ -74,7 +78,9 @@ namespace WpfLnsControlLibrary.CustomControls.CustomComboBox
         /// </summary>
         private void FillBox()
         {
+            filling = true;
             cmb.Items.Clear();
+            filling = false;
 
             for (int i = 0; i < types.enumDisplayArray.GetLength(0); i++)
             {
@@ -149,7 +155,7 @@ namespace WpfLnsControlLibrary.CustomControls.CustomComboBox
         #region Private Methods
 
         /// <summary>
-        /// Items are only added on Loaded, so a Value set before this finds no items to select.
+        /// Items are only added on Loaded; the bound value is applied again once they are filled.
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
@@ -162,6 +168,7 @@ namespace WpfLnsControlLibrary.CustomControls.CustomComboBox
 
             }
             FillBox();
+            Value = ValueBinding;
 
     
         }
@@ -170,15 +177,19 @@ namespace WpfLnsControlLibrary.CustomControls.CustomComboBox
 
         /// <summary>
         /// Writes the new selection back to ValueBinding, which calls ValuePropertyCallback and
-        /// sets Value again; that re-entry sets holdUpdate to true before the check below.
+        /// sets Value again; holdUpdate is read before that re-entry sets it to true.
         /// </summary>
         private void cmb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (filling)
+                return;
+
+            bool hold = holdUpdate;
             ValueBinding = Value;
 
             // The event is raised only when holdUpdate was false, meaning a user change after the
             // first one; its EventArgs is null.
-            if (SelectionChanged != null && holdUpdate == false)
+            if (SelectionChanged != null && hold == false)
             {
                 SelectionChanged(this, null);
             }
