@@ -310,10 +310,10 @@ namespace WpfLnsControlLibrary.CustomControls.CustomWindows {
         private void Window_Loaded(object sender, RoutedEventArgs e) {
             DeviceAndPluginInfo();
             // When content overflows the fixed height, the image is shrunk by the overflow plus a
-            // 10 unit margin. Example: grid 460, window 400, image 200 gives 200 - (60 + 10) =
-            // 130.
+            // 10 unit margin, but not below zero. Example: grid 460, window 400, image 200 gives
+            // 200 - (60 + 10) = 130.
             if(mainGrid.ActualHeight > this.Height) {
-                bgImage.Height = bgImage.ActualHeight - ((mainGrid.ActualHeight - this.Height) + 10);
+                bgImage.Height = Math.Max(0, bgImage.ActualHeight - ((mainGrid.ActualHeight - this.Height) + 10));
             }
         }
         #endregion        
