@@ -134,8 +134,8 @@ namespace WpfLnsControlLibrary.CustomControls.CustomWindows
         }
 
         /// <summary>
-        /// Stops all network variable reads before rebuilding objects; they are restarted only when
-        /// the timer sees the rebuild finish.
+        /// Stops all network variable reads before rebuilding objects; they are restarted when the
+        /// timer sees the rebuild finish, or straight away when there is nothing to rebuild or setup fails.
         /// </summary>
         public void StartRefresh(cQ1Device q)
         {
@@ -147,14 +147,29 @@ namespace WpfLnsControlLibrary.CustomControls.CustomWindows
                 if (this.q1Device.LnsStringCommon != null)
                 {
                     this.q1Device.LnsStringCommon.MakeLnsObjects();
+                    eventTmr.Interval = TimeSpan.FromMilliseconds(100);
+                    eventTmr.Tick += new EventHandler(eventTmr_Tick);
+                    eventTmr.Start();
                 }
-                eventTmr.Interval = TimeSpan.FromMilliseconds(100);
-                eventTmr.Tick += new EventHandler(eventTmr_Tick);
-                eventTmr.Start();
+                else
+                {
+                    this.q1Device.StartAllNvRead();
+                    this.Close();
+                }
             }
-            catch
+            catch (Exception ex)
             {
-                // If setup fails the window closes without restarting network variable reads.
+                // If setup fails network variable reads are restarted before the window closes.
+                eventTmr.Stop();
+                if (this.q1Device != null)
+                {
+                    try
+                    {
+                        this.q1Device.UpdateEvents("Device Refresh Failed: " + ex.Message);
+                        this.q1Device.StartAllNvRead();
+                    }
+                    catch { }
+                }
                 this.Close();
             }
         }
