@@ -260,11 +260,11 @@ namespace WpfLnsControlLibrary.CustomControls.CustomWindows
     {
 
       DeviceAndPluginInfo();
-      // If the content is taller than the window, the image shrinks by the overflow plus 10. For
-      // example, a grid of 450 in a 400 window takes 60 off the image.
+      // If the content is taller than the window, the image shrinks by the overflow plus 10, but
+      // not below zero. For example, a grid of 450 in a 400 window takes 60 off the image.
       if (mainGrid.ActualHeight > this.Height)
       {
-        bgImage.Height = bgImage.ActualHeight - (mainGrid.ActualHeight - this.Height + 10);
+        bgImage.Height = Math.Max(0, bgImage.ActualHeight - (mainGrid.ActualHeight - this.Height + 10));
       }
     }
 
