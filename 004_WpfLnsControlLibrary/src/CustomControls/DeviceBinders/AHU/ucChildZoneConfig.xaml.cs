@@ -222,6 +222,7 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AHU
         }
         private void StopUpdates()
         {
+            bwTimer.Enabled = false;
             bw.CancelAsync();
         }
 
@@ -635,6 +636,7 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AHU
         {
             this.runningDisplay.Visibility = System.Windows.Visibility.Hidden;
             this.IsEnabled = true;
+            this.bwTimer.Enabled = true;
             this.bwTimer_Elapsed(null, null);
         }
         #endregion
