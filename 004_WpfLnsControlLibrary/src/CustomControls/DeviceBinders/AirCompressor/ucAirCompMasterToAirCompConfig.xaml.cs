@@ -49,18 +49,18 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
         }
 
         /// <summary>
-        /// Only asks the running poll to stop; the timer keeps its state, so the window Closing
-        /// handler turns the timer off as well.
+        /// Asks the running poll to stop and turns the timer off so no new poll starts.
         /// </summary>
         void StopUpdates()
         {
+            bwTimer.Enabled = false;
             bw.CancelAsync();
         }
 
         /// <summary>
-        /// The timer is created disabled and only turned on here after a poll that was not
-        /// cancelled, so polling is a chain of 8 second gaps after each finished poll rather than a
-        /// fixed rate.
+        /// The timer is created disabled and turned on here after a poll that was not cancelled,
+        /// and by DoneRunningLong, so polling is a chain of 8 second gaps after each finished poll
+        /// rather than a fixed rate.
         /// </summary>
         void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -616,6 +616,7 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
         {
             runningDisplay.Visibility = Visibility.Collapsed;
             IsEnabled = true;
+            bwTimer.Enabled = true;
             bwTimer_Elapsed(null, null);
         }
         #endregion
