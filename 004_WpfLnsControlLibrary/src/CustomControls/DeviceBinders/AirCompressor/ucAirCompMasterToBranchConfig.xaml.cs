@@ -118,7 +118,7 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
             }
         }
         private AirCompressorStationWidgetV2Updater updater;
-        private void StopUpdates() { bw.CancelAsync(); }//This will stop them from happening
+        private void StopUpdates() { bwTimer.Enabled = false; bw.CancelAsync(); }//This will stop them from happening
 
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -599,10 +599,10 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
 
         private void DoneRunningLong()
         {
-            // Re-enables the control and starts a poll pass at once. The timer is re-armed when
-            // that pass completes.
+            // Re-enables the control and the timer, and starts a poll pass at once.
             runningDisplay.Visibility = System.Windows.Visibility.Hidden;
             this.IsEnabled = true;
+            bwTimer.Enabled = true;
             bwTimer_Elapsed(null, null);
         }
     }
