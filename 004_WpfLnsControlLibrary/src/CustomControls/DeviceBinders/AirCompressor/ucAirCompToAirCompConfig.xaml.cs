@@ -61,12 +61,13 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
         }
 
         /// <summary>
-        /// This only asks for cancellation. A pass that is running stops before its next
-        /// compressor, and the timer is not disabled here. Because the pass then reports Cancelled,
-        /// RunWorkerCompleted leaves the timer as it is.
+        /// This asks for cancellation and turns the timer off. A pass that is running stops before
+        /// its next compressor. Because the pass then reports Cancelled, RunWorkerCompleted leaves
+        /// the timer as it is.
         /// </summary>
         private void StopUpdates()
         {
+            bwTimer.Enabled = false;
             bw.CancelAsync();
         }
 
@@ -676,7 +677,8 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
             IsEnabled = true;
 
             // This restarts the status refresh right away. If a cancelled pass is still running,
-            // IsBusy skips the call, and refreshing waits until the next call of this method.
+            // IsBusy skips the call, and refreshing waits until the next timer tick.
+            bwTimer.Enabled = true;
             bwTimer_Elapsed(null, null);
         }
         #endregion
