@@ -43,6 +43,10 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.EnOcean
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (AllDevices == null)
+            {
+                return;
+            }
             if (AllDevices.BwWorker.IsBusy)
             {
                 this.RunLong("Finding all the devices that fit the bill. This could take a bit.");
