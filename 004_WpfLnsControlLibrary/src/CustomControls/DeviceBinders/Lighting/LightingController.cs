@@ -130,9 +130,9 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting
             DisplayConnections = new TreeViewItem() { Header = thisDevice.DeviceName, Focusable = false };
             foreach (Connection theConn in AvailableConnections)
             {
-                if (theConn.type == connT)
+                if (theConn.type == connT && theConn.connectionVar != null)
                 {
-                    // A connection whose connectionVar is null throws here.
+                    // A connection whose connectionVar is null is not shown.
                     DisplayConnections.Items.Add(new TreeViewItem() { Header = theConn.connectionVar.VariableName, DataContext = theConn });
                 }
             }
