@@ -377,12 +377,12 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting
 
         private void Bw_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
+            // New lists are filled here and assigned only when the scan ends, so a reader holding
+            // the old lists is not changed under it while the scan runs.
+            List<Controller> scannedDevices = new List<Controller>();
+            List<Controller> scannedAll = new List<Controller>();
             try
             {
-                // New lists are assigned rather than cleared, so a reader holding the old lists is
-                // not changed under it while the scan runs.
-                this.Devices = new List<Controller>();
-                this.AllDevices = new List<Controller>();
                 // Both LNS calls return names joined by '^'.
                 string[] channelNames = this.device.LnsStringCommon.GetChannels().Split('^');
                 for (int c = 0; c < channelNames.Length; c++)
@@ -396,10 +396,10 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting
                             int channelHandle = this.device.LnsStringCommon.GetChannelHandleFromName(channelNames[c]);
                             int deviceHandle = this.device.LnsStringCommon.GetDeviceHandle(channelHandle, devices[d]);
                             Controller newDevice = new Controller(new cLnsDevice(devices[d], channelNames[c], deviceHandle, channelHandle), this.device);
-                            this.AllDevices.Add(newDevice);
+                            scannedAll.Add(newDevice);
                             if (newDevice.CanConnect)
                             {
-                                this.Devices.Add(newDevice);
+                                scannedDevices.Add(newDevice);
                             }
                         }
                     }
@@ -409,6 +409,8 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting
             {
 
             }
+            this.Devices = scannedDevices;
+            this.AllDevices = scannedAll;
         }
         public void MoveToCanConnect(Controller c)
         {
