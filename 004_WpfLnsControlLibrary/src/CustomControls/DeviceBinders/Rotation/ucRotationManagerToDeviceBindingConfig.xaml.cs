@@ -48,6 +48,10 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Rotation
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (AllDevices == null)
+            {
+                return;
+            }
             if (AllDevices.BwWorker.IsBusy)
             {
                 RunLong("Finding all the devices that fit the bill. This could take a bit.");
@@ -138,13 +142,18 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Rotation
                     // Existing links are removed before the new one is made, so the outputs end up
                     // linked to at most one controller. If removal fails, BindDevice is never
                     // called and the old links that were already removed stay removed.
-                    if (RemoveDevice() && BindDevice(res))
+                    bool removed = RemoveDevice();
+                    if (removed && BindDevice(res))
                     {
                         ConnectedDevice = res.DeviceName;
                         Get_Zones_Button_Click(null, null);
                     }
                     else
                     {
+                        if (removed)
+                        {
+                            ConnectedDevice = "Not Connected";
+                        }
                         DoneRunningLong();
                     }
                 }
