@@ -217,10 +217,10 @@ namespace WpfLnsControlLibrary.CustomControls
                     device.PhysicalInputs[Index].SetAssignment(item as InputAssignment, defaultValues);
                     break;
                 case IO_TYPE.DIGITAL_OUT:
-                    device.PhysicalDigitalOutputs[Index].SetAssignment((OutputAssignment)item, true);
+                    device.PhysicalDigitalOutputs[Index].SetAssignment((OutputAssignment)item, defaultValues);
                     break;
                 case IO_TYPE.ANALOG_OUT:
-                    device.PhysicalAnalogOutputs[Index].SetAssignment((OutputAssignment)item, true);
+                    device.PhysicalAnalogOutputs[Index].SetAssignment((OutputAssignment)item, defaultValues);
                     break;
                 case IO_TYPE.OPTION_BOARD:
                     device.PhysicalOptionBoard.Assignment = (item as OptionBoardAssignment).Name;
