@@ -830,9 +830,9 @@ namespace WpfLnsControlLibrary.CustomControls
             {
                 try
                 {
-                    // If NewValue is null, Equals throws here and the value is silently dropped. A
-                    // null binding therefore never reaches the null branch of the Value setter.
-                    if (!args.NewValue.Equals(temp.Value))
+                    // A null NewValue compares unequal to the value shown, so a null binding
+                    // reaches the null branch of the Value setter.
+                    if (!object.Equals(args.NewValue, temp.Value))
                     {
                         temp.Value = args.NewValue;
                     }
