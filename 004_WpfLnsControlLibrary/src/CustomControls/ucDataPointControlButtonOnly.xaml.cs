@@ -75,12 +75,12 @@ namespace WpfLnsControlLibrary.CustomControls
         }
 
         public static readonly DependencyProperty EnableUiProperty =
-            DependencyProperty.Register("EnableUi", typeof(bool), typeof(ucDataPointControlButtonOnly), new UIPropertyMetadata(true));
+            DependencyProperty.Register("EnableUi", typeof(bool), typeof(ucDataPointControlButtonOnly), new UIPropertyMetadata(true, (d, e) => ((ucDataPointControlButtonOnly)d).EnableDisableUi()));
         public bool EnableUi
         {
             get { return ((bool)GetValue(EnableUiProperty)); }
-            // Only the CLR setter applies the enabled state, so a value set through binding or
-            // SetValue does not reach the button.
+            // The change callback also applies the enabled state, so a value set through binding
+            // or SetValue reaches the button too.
             set { SetValue(EnableUiProperty, value); EnableDisableUi(); }
         }
 
