@@ -377,17 +377,18 @@ namespace WpfLnsControlLibrary.CustomControls
                 // value must not be null and must expose DisplayMemberPath; the exceptions are not
                 // caught here.
                 object OldDisplayObj = value.GetType().GetProperty(DisplayMemberPath).GetValue(value, null);
-                // Selects index 0 first, so the first item is chosen when no item matches. Both
-                // assignments can raise SelectionChanged and fire ValueUpdated.
-                comboBox.SelectedIndex = 0;
+                // Starts from index 0, so the first item is chosen when no item matches. The single
+                // assignment can raise SelectionChanged and fire ValueUpdated.
+                int index = 0;
                 for (int i = 0; i < comboBox.Items.Count; i++)
                 {
                     if (OldDisplayObj.Equals(comboBox.Items[i].GetType().GetProperty(DisplayMemberPath).GetValue(comboBox.Items[i], null)))
                     {
-                        comboBox.SelectedIndex = i;
+                        index = i;
                         break;
                     }
                 }
+                comboBox.SelectedIndex = index;
                 // Reapplies EnableUi after every programmatic selection.
                 EnableDisableUi();
             }
