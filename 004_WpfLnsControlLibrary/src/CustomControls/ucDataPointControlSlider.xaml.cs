@@ -14,6 +14,8 @@ namespace WpfLnsControlLibrary.CustomControls
     {
         private WELVOBEX.cQ1Device device;
 
+        private bool settingFromSource;
+
         private Timers.cAutoDownloadTimer autoDownloadClick;
         public ucDataPointControlSlider()
         {
@@ -300,7 +302,15 @@ namespace WpfLnsControlLibrary.CustomControls
             if (!args.NewValue.Equals(tempvar.Value))
             {//assign the incoming binding (source) value to the existing
              //control setting value
-                tempvar.Value = (double)args.NewValue;
+                tempvar.settingFromSource = true;
+                try
+                {
+                    tempvar.Value = (double)args.NewValue;
+                }
+                finally
+                {
+                    tempvar.settingFromSource = false;
+                }
             }
         }
 
@@ -471,7 +481,7 @@ namespace WpfLnsControlLibrary.CustomControls
         /// </summary>
         private void slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (this.autoDownloadClick != null)
+            if (this.autoDownloadClick != null && !this.settingFromSource)
                 this.autoDownloadClick.Restart();
         }
 
