@@ -103,6 +103,7 @@ namespace WpfLnsControlLibrary.CustomControls
                 cbRoundDuct.Visibility = System.Windows.Visibility.Collapsed;
                 squarePanel.Visibility = System.Windows.Visibility.Visible;
             }
+            Size = 0.000;
             }
             catch { }
         }
