@@ -173,8 +173,8 @@ namespace WpfLnsControlLibrary.CustomControls
             try
             {
                 string valDisplay = string.Empty;
-                // val is declared outside the loop; if the reflection read fails, the previous
-                // variable's value is shown again.
+                // val is declared outside the loop; if the reflection read fails, the error-flag
+                // value is shown for that variable.
                 string val = "";
                 if (Variables == null) return;
 
@@ -186,7 +186,7 @@ namespace WpfLnsControlLibrary.CustomControls
                     else
                     {
                         try { val = updater.GetType().GetProperty(Variables[i].monitoredVar).GetValue(updater, null).ToString(); }
-                        catch { }
+                        catch { val = ERROR_DISPLAY.ERROR_FLAG_NUMBER.Value.ToString(); }
                     }
                     // The error-flag value shows the communication-error text; a null value shows
                     // the null placeholder; both are shown without the suffix.
