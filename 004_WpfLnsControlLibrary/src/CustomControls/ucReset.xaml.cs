@@ -121,11 +121,12 @@ namespace WpfLnsControlLibrary.CustomControls
             }
             set
             {
-                // Only the first assignment subscribes to Updated, sets the grid's DataContext and
-                // draws once; later assignments just replace the field, so the new object is not
-                // subscribed and the grid stays bound to the first one.
-                if (_reset == null)
+                // Each new object replaces the previous subscription to Updated, becomes the grid's
+                // DataContext and is drawn once.
+                if (_reset != value)
                 {
+                    if (_reset != null)
+                        _reset.Updated -= ResetWasUpdated;
                     _reset = value;
                     _reset.Updated += ResetWasUpdated;
                     mainGrid.DataContext = Reset;
@@ -198,15 +199,14 @@ namespace WpfLnsControlLibrary.CustomControls
             {
                 if (sendTimer == null)
                 {
-                    // The first update starts a 500 ms timeout that calls SendValue; a second
-                    // update before it fires stops and drops the timer, so no write follows from
-                    // that pair.
+                    // The first update starts a 500 ms timeout that calls SendValue; a later
+                    // update stops the timer and starts a new one, so one write follows.
                     sendTimer = new cTimeOut(500, SendValue, this.Dispatcher);
                 }
                 else
                 {
                     sendTimer.Stop();
-                    sendTimer = null;
+                    sendTimer = new cTimeOut(500, SendValue, this.Dispatcher);
                 }
             }
         }
@@ -339,6 +339,8 @@ namespace WpfLnsControlLibrary.CustomControls
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
+            if ((_q1Device == null) || (Reset == null))
+                return;
             _q1Device.SetVariableValue(_resetName, Reset.ToString());
         }
         
