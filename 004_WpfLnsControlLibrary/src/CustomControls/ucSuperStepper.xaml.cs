@@ -147,13 +147,14 @@ namespace WpfLnsControlLibrary.CustomControls
                 {
                     // Without AllowIntMaxValue the error flag number is never stored; the display
                     // shows the comm error text and _Value keeps its previous value.
-                    if (_OldValue != ERROR_DISPLAY.ERROR_FLAG_NUMBER.Value)
+                    if (value != ERROR_DISPLAY.ERROR_FLAG_NUMBER.Value)
                     {
                         PushValue(_OldValue);
                     }
                     else
                     {
                         displayBox.Content = ERROR_DISPLAY.VAR_COMM.ToString();
+                        return;
                     }
                 }
                 else
