@@ -25,15 +25,17 @@ namespace WpfLnsControlLibrary.CustomControls
             get { return _SNVT_hvac_overid; }
             set
             {
+                // An empty stored string keeps the selection handlers from reporting while the
+                // controls are being set.
+                _SNVT_hvac_overid = string.Empty;
                 try
                 {
                     // Expected layout is "type,position,flow"; HVO_FLOW_PERCENT is handled as
                     // "type,flow" with the percentage in the second field.
                     string[] values = value.Split(',');
                     
-                    // Setting the type first selects the radio button and combo index, and those
-                    // selection handlers may raise ValueUpdated before the numeric fields below
-                    // are written.
+                    // Setting the type first selects the radio button and combo index; those
+                    // selection handlers report nothing while the stored string is empty.
                     HvacOveridT = values[0];
                     if (values[0] == "HVO_FLOW_PERCENT")
                     {
@@ -52,8 +54,7 @@ namespace WpfLnsControlLibrary.CustomControls
                     FlowValueOverride = 0;
                     DamperPositionOverride = 0.0;
                 }
-                // Stored after the controls are set, so any event raised during parsing is
-                // compared against the previous string, not this one.
+                // Stored after the controls are set, so no event is raised during parsing.
                 _SNVT_hvac_overid = value;
             }
         }
