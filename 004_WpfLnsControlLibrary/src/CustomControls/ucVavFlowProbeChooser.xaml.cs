@@ -54,6 +54,7 @@ namespace WpfLnsControlLibrary.CustomControls
                     
                    
                 }
+                incomming = false;
                 // The index is stored even when no matching item exists, so Area, K and Nominal
                 // may then return -1.
                 _indx = value;
