@@ -98,9 +98,9 @@ namespace WpfLnsControlLibrary.CustomControls
             if (SaveAndCloseClicked != null)
             {
                 ucKCalcEventArgs args = new ucKCalcEventArgs();
-                // Sends the last computed _k, which is only refreshed when K is read, as in
-                // ssFlow_ValueUpdated.
-                args.Value = _k;
+                // Reads K, as in ssFlow_ValueUpdated, so the value matches the currently
+                // checked method and flow.
+                args.Value = K;
                 SaveAndCloseClicked(this, args);
             }
             // Closes the hosting window even when no handler is attached.
