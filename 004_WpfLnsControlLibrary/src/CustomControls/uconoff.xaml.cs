@@ -12,11 +12,11 @@ namespace WpfLnsControlLibrary.CustomControls
     {
         public static readonly DependencyProperty OnLabelProperty =
             DependencyProperty.Register("OnLabel", typeof(string), typeof(ucOnOff),
-                new UIPropertyMetadata("ON"));
+                new UIPropertyMetadata("ON", OnLabelPropertyCallback));
 
         public static readonly DependencyProperty OffLabelProperty =
             DependencyProperty.Register("OffLabel", typeof(string), typeof(ucOnOff),
-                new UIPropertyMetadata("OFF"));
+                new UIPropertyMetadata("OFF", OffLabelPropertyCallback));
 
         public static readonly DependencyProperty OffValueProperty =
             DependencyProperty.Register("OffValue", typeof(double), typeof(ucOnOff),
@@ -58,8 +58,8 @@ namespace WpfLnsControlLibrary.CustomControls
             get { return (string)GetValue(OnLabelProperty); }
             set
             {
-                // Only the CLR setter forwards to the toggle; values set through XAML binding or
-                // SetValue skip this and do not reach ucToggleButton1.
+                // The CLR setter forwards to the toggle; values set through XAML binding or
+                // SetValue reach ucToggleButton1 through the property callback.
                 ucToggleButton1.OnLabel = value;
                 SetValue(OnLabelProperty, value);
             }
@@ -73,6 +73,18 @@ namespace WpfLnsControlLibrary.CustomControls
                 ucToggleButton1.OffLabel = value;
                 SetValue(OffLabelProperty, value);
             }
+        }
+
+        private static void OnLabelPropertyCallback(
+        DependencyObject controlInstance, DependencyPropertyChangedEventArgs args)
+        {
+            ((ucOnOff)controlInstance).ucToggleButton1.OnLabel = (string)args.NewValue;
+        }
+
+        private static void OffLabelPropertyCallback(
+        DependencyObject controlInstance, DependencyPropertyChangedEventArgs args)
+        {
+            ((ucOnOff)controlInstance).ucToggleButton1.OffLabel = (string)args.NewValue;
         }
 
         public double OnValue
