@@ -62,6 +62,10 @@ namespace WpfLnsControlLibrary
                 lblDeviceName.Content = "ERROR: Device is NULL";
             }
 
+            if (device == null)
+            {
+                return;
+            }
             if (device.WhatProgramType != FB_NAMES.AIR_HANDLER)
             {
                 // The Economizer Config button is only offered for air-handler program types.
