@@ -39,7 +39,7 @@ namespace WpfLnsControlLibrary.EnOcean.ELLALIX_Lighting.RelayGroup
             try
             {
                 // The setter swallows an out-of-range index, so a value set before the buttons
-                // exist selects nothing.
+                // exist is applied when Loaded builds them.
                 instance.SelectedIndex = (int)args.NewValue;
             }
             catch
@@ -125,6 +125,8 @@ namespace WpfLnsControlLibrary.EnOcean.ELLALIX_Lighting.RelayGroup
                         SetDisplayNameBinding(sen, rb);
                         buttonPanel.Children.Add(MakeBorder(rb));
                     }
+
+                    SelectedIndex = LuxSelect;
                 }
                 catch
                 {
