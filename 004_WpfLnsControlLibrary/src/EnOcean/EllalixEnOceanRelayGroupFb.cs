@@ -483,7 +483,7 @@ namespace WpfLnsControlLibrary.EnOcean
                 {
                     if (value != device.GetVariableValue(this.ProgramaticName + "::SCPTdefltBehave"))
                     {
-                        device.SetVariableValue(this.GroupOutputName + "::SCPTdefltBehave", value);
+                        device.SetVariableValue(this.ProgramaticName + "::SCPTdefltBehave", value);
                     }
                 }
                 else
