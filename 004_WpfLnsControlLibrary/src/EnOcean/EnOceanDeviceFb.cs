@@ -256,7 +256,7 @@ namespace WpfLnsControlLibrary.EnOcean
         void _regEoDevices_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             MakeRegDeviceList();
-            OnPropertyChange("SelectedEoDevices");
+            OnPropertyChange("SelectedEoDevice");
         }
 
         public GENERIC_ENUM SelectedEoDevice
