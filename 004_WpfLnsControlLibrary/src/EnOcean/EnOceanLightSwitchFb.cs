@@ -286,7 +286,7 @@ namespace WpfLnsControlLibrary.EnOcean
       }
       catch { }
       MakeRegDeviceList();
-      OnPropertyChange("SelectedEoDevices");
+      OnPropertyChange("SelectedEoDevice");
     }
     public GENERIC_ENUM SelectedEoDevice
     {
