@@ -96,6 +96,16 @@ namespace WpfLnsControlLibrary.EnOcean
                 return;
             }
             deviceIsDirty = false;
+            if (string.IsNullOrEmpty(_DeviceID))
+            {
+                try
+                {
+                    _DeviceID = DeviceID;
+                }
+                catch
+                {
+                }
+            }
             // The last eight characters of the ID are taken in pairs from the right, and any
             // missing pair stays "00". For "0185A3F2" the pairs are "01","85","A3","F2"; for
             // "A3F2" they are "00","00","A3","F2".
