@@ -304,7 +304,7 @@ namespace WpfLnsControlLibrary.Inputs
                         }
                     }
                 }
-                return cachedAssignment.AllowUserChanges;
+                return cachedAssignment != null && cachedAssignment.AllowUserChanges;
             }
         }
         public string Assignment
