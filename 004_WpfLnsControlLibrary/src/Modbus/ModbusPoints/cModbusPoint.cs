@@ -89,11 +89,10 @@ namespace WpfLnsControlLibrary.Modbus.ModbusPoints
                     // info as it was.
                     if (assToUse.Registerinfo != null)
                     {
-                        // Assignment is read back from the device here. "MBR_NOT_USED" writes 255
+                        // The requested assignment name is tested here. "MBR_NOT_USED" writes 255
                         // to field 0, marking the point inactive; anything else writes this
-                        // point's index, marking it active. On the gateway program the getter
-                        // always returns "MBR_NULL", so the point is marked active.
-                        if (Assignment != "MBR_NOT_USED")
+                        // point's index, marking it active.
+                        if (assToUse.Name != "MBR_NOT_USED")
                         {
                             UCPTmbRegisterInfoValue = assToUse.Registerinfo.SetValue(0, index.ToString());
                         }
