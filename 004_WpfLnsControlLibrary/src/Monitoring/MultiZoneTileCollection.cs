@@ -20,8 +20,8 @@ namespace WpfLnsControlLibrary.Monitoring
         {
             if (updater is List<MultiZoneWidgetV2Updater>)
             {
-                // Zone tiles take these colours in order. A ninth zone would index past the end of
-                // the array and throw.
+                // Zone tiles take these colours in order. A ninth zone starts again from the first
+                // colour.
                 MetroTileColor[] colors = new MetroTileColor[] { MetroTileColor.Red, MetroTileColor.Lime, MetroTileColor.Yellow, 
                     MetroTileColor.Cyan, MetroTileColor.Pink, MetroTileColor.Gold, MetroTileColor.Magenta, MetroTileColor.Green };
 
@@ -52,7 +52,7 @@ namespace WpfLnsControlLibrary.Monitoring
                     Add(new ucEllalixMetroTile()
                     {
                         Title = zoneUpdater.ZoneName,
-                        TileColor = colors[i-1],
+                        TileColor = colors[(i-1) % colors.Length],
                         MonitoredValues = monitoredValues,
                         ImageSource = new BitmapImage(new Uri(@"/WpfLnsControlLibrary;component/images/Metro/Sun.png", UriKind.Relative)),
                         AppType = typeof(ucMzTLoad),
