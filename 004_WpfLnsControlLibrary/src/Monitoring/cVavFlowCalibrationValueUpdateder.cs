@@ -98,6 +98,7 @@ namespace WpfLnsControlLibrary.Monitoring
                 _SCPTgainVAV = device.GetVariableValue(device.WhatProgramType.ToString() + "::SCPTgainVAV");
                 _BoxType = device.GetVariableValue(device.WhatProgramType.ToString() + "::UCPTboxType");
                 _SCPTmaxFlowHeat = device.GetVariableValue(device.WhatProgramType.ToString() + "::SCPTmaxFlowHeat");
+                _SCPTnomAirFlow = device.GetVariableValue(device.WhatProgramType.ToString() + "::SCPTnomAirFlow");
 
                 try
                 {
