@@ -189,6 +189,7 @@ namespace WpfLnsControlLibrary.Monitoring
                 maxFlowStepper.Value = valueUpdater.SCPTmaxFlow;
                 kStepper.Value = valueUpdater.SCPTgainVAV;
                 areaStepper.Value = valueUpdater.SCPTductArea;
+                ss_UpdatedEvent(kStepper, null);
                 minDmperStepper.Value = valueUpdater._pid.Minimum;
                 maxDmprStepper.Value = valueUpdater._pid.Maximum;
                 // This loads every configuration value into the controls, then rebuilds the chart
