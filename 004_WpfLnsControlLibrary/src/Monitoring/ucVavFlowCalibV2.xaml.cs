@@ -240,6 +240,7 @@ namespace WpfLnsControlLibrary.Monitoring
                 maxHeatFlowStepper.Value = valueUpdater.SCPTmaxFlowHeat;
                 kStepper.Value = valueUpdater.SCPTgainVAV;
                 areaStepper.Value = valueUpdater.SCPTductArea;
+                ss_UpdatedEvent(kStepper, null);
                 minDmperStepper.Value = valueUpdater._pid.Minimum;
                 maxDmprStepper.Value = valueUpdater._pid.Maximum;
                 flowProbeChooser.SelectedProbe = valueUpdater.BoxType;
