@@ -497,7 +497,9 @@ namespace WpfLnsControlLibrary
                 // The setter rewrites all four fields: fields 0 and 2 are forced to 0, and the
                 // cool field is read back from the device. Setting 0.5 while cool is 0.75 writes
                 // "0 1000 0 1500".
-                string strengthString = "0 " + (value * 2000).ToString() + " 0 " + (CoolStrength * 2000.0).ToString();
+                double cool = CoolStrength;
+                if (cool == (double)ERROR_DISPLAY.ERROR_FLAG_NUMBER) return;
+                string strengthString = "0 " + (value * 2000).ToString() + " 0 " + (cool * 2000.0).ToString();
                 device.SetVariableValue(device.WhatProgramType + "[" + index + "]::UCPTzoneLoadRanges", strengthString);
             }
         }
@@ -523,7 +525,9 @@ namespace WpfLnsControlLibrary
             {
                 // This mirrors the HeatStrength setter. The heat field is read back from the
                 // device before the whole string is written.
-                string strengthString = "0 " + (HeatStrength * 2000).ToString() + " 0 " + (value*2000.0).ToString();
+                double heat = HeatStrength;
+                if (heat == (double)ERROR_DISPLAY.ERROR_FLAG_NUMBER) return;
+                string strengthString = "0 " + (heat * 2000).ToString() + " 0 " + (value*2000.0).ToString();
                 device.SetVariableValue(device.WhatProgramType + "[" + index + "]::UCPTzoneLoadRanges", strengthString);
             }
         }
