@@ -9,12 +9,13 @@ namespace WpfLnsControlLibrary.OptionBoard
     using WpfLnsControlLibrary.CustomControls.CustomWindows;
 
     /// <summary>
-    /// The device is held in a static field, so every call shares it. A new calibration replaces
-    /// the device used by one still running.
+    /// The device is held in a static field, so every call shares it. Calibrations run one at a
+    /// time, and each sets the device when it starts.
     /// </summary>
     public class cPressureZero
     {
         private static WELVOBEX.cQ1Device device;
+        private static readonly object calibrationLock = new object();
 
         private static double Value() { return Convert.ToDouble(device.GetVariableValue("nvoPlugInData_1")); }
         /// <summary>
@@ -59,11 +60,13 @@ namespace WpfLnsControlLibrary.OptionBoard
         {
             if (d == null) { return; }
 
-            device = d;
             CustomProgressWindow refBox = new CustomProgressWindow().Show("Calibrating Pressure Sensor");
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += (object sender, DoWorkEventArgs e) =>
             {
+              lock (calibrationLock)
+              {
+                device = d;
                 try
                 {
                     short tmpOffset5016, tmpOffset5017;
@@ -118,6 +121,7 @@ namespace WpfLnsControlLibrary.OptionBoard
                     device.UpdateEvents("Onboard pressure sensor calibrated");
                 }
                 catch (Exception ex) { device.UpdateEvents(ex.ToString()); }
+              }
             };
             // Runs after both success and failure, because DoWork catches its own exceptions.
             worker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) =>
