@@ -44,17 +44,17 @@ public class OutputAssignment : WELVOBEX.IAssignment
     private WpfLnsControlLibrary.DigitalOutput.cFloatingPointConfig floatConfigAsDig = new WpfLnsControlLibrary.DigitalOutput.cFloatingPointConfig(null);
     private WpfLnsControlLibrary.DigitalOutput.cFloatingPointConfig floatConfigAsAnl = new WpfLnsControlLibrary.DigitalOutput.cFloatingPointConfig(null);
     /// <summary>
-    /// The setter discards its value; the returned config depends on IsFloating, not on
-    /// UseAsDigital.
+    /// The setter discards its value; the returned config depends on UseAsDigital, not on
+    /// IsFloating.
     /// </summary>
     public WpfLnsControlLibrary.DigitalOutput.cFloatingPointConfig floatConfig
     {
         get
         {
-            if (IsFloating)
-                return floatConfigAsAnl;
-            else
+            if (UseAsDigital)
                 return floatConfigAsDig;
+            else
+                return floatConfigAsAnl;
         }
         set { }
     }
