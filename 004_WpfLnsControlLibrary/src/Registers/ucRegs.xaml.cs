@@ -238,9 +238,8 @@ namespace WpfLnsControlLibrary.Registers
             {
                 int id = 0;
 
-                // An id that fails to parse stays 0, so a bad id cell targets register 0 (or 10000
-                // with the chip box checked) rather than being skipped.
-                int.TryParse(((XElement)item).Element("id").Value, out id);
+                // A row whose id cell fails to parse is skipped.
+                if (!int.TryParse(((XElement)item).Element("id").Value, out id)) continue;
 
                 if (bChipBox.IsChecked.Value)
                 {
@@ -262,12 +261,11 @@ namespace WpfLnsControlLibrary.Registers
                     if (sReadWrite.Contains('w'))
                     {
                         // Check for good error value
-                        Int16.TryParse(sValue, out value);
-                        // Values of 32760 and above are refused. A value that fails to parse
-                        // leaves value at 0 and passes this check, so a non-numeric cell writes 0.
+                        bool parsed = Int16.TryParse(sValue, out value);
+                        // Values of 32760 and above are refused, as is a value that fails to parse.
                         // Parsing fails, for example, on "40000", which lies outside the Int16
                         // range.
-                        if (value < 32760)
+                        if (parsed && value < 32760)
                         {
                             try
                             {
