@@ -63,8 +63,8 @@ namespace WpfLnsControlLibrary
                 case 10: return UNIT_SYMBOL.MILLI_AMPERES;
                 case 11: return UNIT_SYMBOL.ANGLE;
                 case 12: return UNIT_SYMBOL.AREA;
-                case 13: return UNIT_SYMBOL.VOLTS_AC; ;
-                case 14: return UNIT_SYMBOL.VOLTS_DC; ;
+                case 13: return UNIT_SYMBOL.VOLTS_DC; ;
+                case 14: return UNIT_SYMBOL.VOLTS_AC; ;
                 case 15: return UNIT_SYMBOL.VOLTS;
                 case 16: return UNIT_SYMBOL.MILLI_VOLTS;
                 case 17: return UNIT_SYMBOL.VOLUME;
@@ -136,7 +136,7 @@ namespace WpfLnsControlLibrary
         public static readonly UNIT_SYMBOL KILO_WATTS= new UNIT_SYMBOL(22, " kW", " kW");
         public static readonly UNIT_SYMBOL LENGTH_M_FEET= new UNIT_SYMBOL(23, " m", " '");
         public static readonly UNIT_SYMBOL LENGTH_KILO_MILES= new UNIT_SYMBOL(24, " km", " mile");
-        public static readonly UNIT_SYMBOL VELOCITY= new UNIT_SYMBOL(25, " l/s", " fpm");
+        public static readonly UNIT_SYMBOL VELOCITY= new UNIT_SYMBOL(25, " m/s", " fpm");
         public static readonly UNIT_SYMBOL PRESSURE_HIGH = new UNIT_SYMBOL(26, " Kpa", " psi");
         public static readonly UNIT_SYMBOL TIME_SEC= new UNIT_SYMBOL(27, " Sec(s)", " Sec(s)");
         public static readonly UNIT_SYMBOL TIME_MIN= new UNIT_SYMBOL(28, " Min(s)", " Min(s)");
