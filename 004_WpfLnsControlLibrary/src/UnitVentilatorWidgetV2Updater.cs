@@ -56,6 +56,7 @@ public class UnitVentilatorWidgetV2Updater : INotifyPropertyChanged
         device.LnsStringCommon.AddToUpdateList("nvoFanSpeed_" + displayNumber); //fan speed
         device.LnsStringCommon.AddToUpdateList("nvoUnitAlarms_" + displayNumber); //space trip alarms, unit alarms
         device.LnsStringCommon.AddToUpdateList("nvoOADamper_" + displayNumber); //OA damper
+        device.LnsStringCommon.AddToUpdateList("nvoFanRunTime_" + displayNumber); //fan run time
     }
 
     //when an update is completed, we're going to notify widget we need to map all the widgets,
