@@ -24,8 +24,8 @@ namespace WELVOBEX
         /// </summary>
         private cSNVT_State_64BitString UnitAlarms;
         /// <summary>
-        /// Cached by the UseSetpointForDischargeTempAlarm getter. The setter edits this cached
-        /// copy, so the getter must run before the setter.
+        /// Cached by the UseSetpointForDischargeTempAlarm getter. The setter reads it again
+        /// before editing it.
         /// </summary>
         private cSNVT_State_64BitString UCPTlmoOptions;
         private cLnsCommon lns;
@@ -192,6 +192,7 @@ namespace WELVOBEX
             {
                 //update
                 int bitLocation = device.WhatProgramType == FB_NAMES.AIR_HANDLER ? 22 : 16;
+                UCPTlmoOptions = new cSNVT_State_64BitString(cmnLns.GetConfigValue("UCPTlmoOptions", ref device.AppDevice, lns.ProgramIdToLonmarkName(device.ProgramID).ToString()));
                 // SetBit changes the cached string and returns the whole string, so all other
                 // option bits are written back as they were last read.
                 cmnLns.SetConfigValue("UCPTlmoOptions", ref device.AppDevice, lns.ProgramIdToLonmarkName(device.ProgramID).ToString(), UCPTlmoOptions.SetBit(bitLocation, value));
