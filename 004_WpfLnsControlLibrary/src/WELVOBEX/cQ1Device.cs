@@ -924,6 +924,9 @@ namespace WELVOBEX
 
             // CancellationPending stays set after a run ends until the next RunWorkerAsync. So a
             // stop requested late in a pass, after the per-item check, still ends the cycle here.
+            // The timer acts as a one-shot. Its interval is the pause between the end of one pass
+            // and the start of the next, not a fixed period.
+            tmr.Enabled = false;
             if (!bw.CancellationPending)
             {
                 if (!bw.IsBusy)
@@ -932,9 +935,6 @@ namespace WELVOBEX
                 }
 
             }
-            // The timer acts as a one-shot. Its interval is the pause between the end of one pass
-            // and the start of the next, not a fixed period.
-            tmr.Enabled = false;
         }
 
         private void BackgroundReadComplete(object sender, RunWorkerCompletedEventArgs e)
