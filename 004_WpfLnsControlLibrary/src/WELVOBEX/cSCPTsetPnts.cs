@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 
 namespace WELVOBEX
 {
@@ -73,7 +74,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    return Convert.ToDouble(cp[0].ToString());
+                    return Convert.ToDouble(cp[0].ToString(), CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -85,9 +86,9 @@ namespace WELVOBEX
                 try
                 {
 
-                    // ToString is culture-dependent; a decimal comma here would split into an
+                    // ToString uses the invariant culture, so no decimal comma can split into an
                     // extra field on the next parse.
-                    cp[0] = value.ToString();
+                    cp[0] = value.ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -101,7 +102,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    return Convert.ToDouble(cp[1].ToString());
+                    return Convert.ToDouble(cp[1].ToString(), CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -112,7 +113,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    cp[1] = value.ToString();
+                    cp[1] = value.ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -126,7 +127,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    return Convert.ToDouble(cp[2].ToString());
+                    return Convert.ToDouble(cp[2].ToString(), CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -137,7 +138,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    cp[2] = value.ToString();
+                    cp[2] = value.ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -152,7 +153,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    return Convert.ToDouble(cp[3].ToString());
+                    return Convert.ToDouble(cp[3].ToString(), CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -164,7 +165,7 @@ namespace WELVOBEX
                 try
                 {
 
-                    cp[3] = value.ToString();
+                    cp[3] = value.ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -178,7 +179,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    return Convert.ToDouble(cp[4].ToString());
+                    return Convert.ToDouble(cp[4].ToString(), CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -189,7 +190,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    cp[4] = value.ToString();
+                    cp[4] = value.ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -203,7 +204,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    return Convert.ToDouble(cp[5].ToString());
+                    return Convert.ToDouble(cp[5].ToString(), CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -214,7 +215,7 @@ namespace WELVOBEX
             {
                 try
                 {
-                    cp[5] = value.ToString();
+                    cp[5] = value.ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
