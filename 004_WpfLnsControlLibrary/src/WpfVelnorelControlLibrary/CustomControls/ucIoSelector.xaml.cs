@@ -29,10 +29,10 @@ namespace WpfLnsControlLibrary.CustomControls
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
             // Twelve entries: indexes 0 to 6 true, 7 to 11 false.
-            UiArray = new bool[]
+            new bool[]
             {
                 true, true, true, true, true, true, true, false, false, false, false, false
-            };
+            }.CopyTo(UiArray, 0);
         }
     }
 }
