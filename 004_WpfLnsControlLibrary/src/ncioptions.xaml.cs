@@ -33,7 +33,7 @@ namespace WpfLnsControlLibrary
 
             // Each checkbox is named "_" plus its bit number, I + 1. chk_Checked parses that name
             // back, so the bits handled here are 1-based. Row 0 stays empty.
-            for (int I = 0; I < 65; I++)
+            for (int I = 0; I < 64; I++)
             {
                 Label lblBit = new Label();
                 lblBit.Content = "Bit " + I.ToString();
