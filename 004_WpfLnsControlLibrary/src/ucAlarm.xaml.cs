@@ -34,8 +34,7 @@ namespace WpfLnsControlLibrary
         int[] VAV_Alarms = new int[] { 0, 3, 4, 5, 6, 7, 8, 9, 12, 13, 14, 15, 19, 20, 21, 22, 23, 27, 33, 34, 35, 36, 42, 43 };
         /// <summary>
         /// Shared by HHW and CHW. Order is not ascending, so rows appear as 0, 1, 30, 28, 29, 43;
-        /// indices 1 and 30 resolve to pump alarms only when the program type is HHW, so a CHW
-        /// device gets the fan proof alarms for those rows.
+        /// indices 1 and 30 resolve to pump alarms when the program type is HHW or CHW.
         /// </summary>
         int[] HHW_Alarms = new int[] { 0, 1, 30, 28, 29, 43 };
         /// <summary>
@@ -266,9 +265,9 @@ namespace WpfLnsControlLibrary
             switch (indx)
             {
                 case 1:
-                    // Index 1 and index 30 depend on program type: HHW gives pump alarms, every
-                    // other type gives fan proof alarms.
-                    if (device.WhatProgramType == FB_NAMES.HHW)
+                    // Index 1 and index 30 depend on program type: HHW and CHW give pump alarms,
+                    // every other type gives fan proof alarms.
+                    if (device.WhatProgramType == FB_NAMES.HHW || device.WhatProgramType == FB_NAMES.CHW)
                         return ALARM_INFO.Primary_Pump_1_Alarm;
                     else
                         return ALARM_INFO.Supply_Fan_Proof_Alarm;
@@ -329,7 +328,7 @@ namespace WpfLnsControlLibrary
                 case 29:
                     return ALARM_INFO.Pump_2_Failure;
                 case 30:
-                    if (device.WhatProgramType == FB_NAMES.HHW)
+                    if (device.WhatProgramType == FB_NAMES.HHW || device.WhatProgramType == FB_NAMES.CHW)
                         return ALARM_INFO.Primary_Pump_2_Alarm;
                     else
                         return ALARM_INFO.Return_Fan_Proof_Alarm;
