@@ -65,6 +65,11 @@ namespace WpfLnsControlLibrary
         public void initialize()
         {
             device = new WELVOBEX.cCommon().GetActiveQ1Device(this);
+            if (device == null)
+            {
+                lblDeviceName.Content = "ERROR: Device is NULL";
+                return;
+            }
 
             lblPgain.Content = "PGain %per 1" + UNIT_SYMBOL.TEMPERATURE.ToString();
             lblIgain.Content = "IGain %per 1" + UNIT_SYMBOL.TEMPERATURE.ToString();
