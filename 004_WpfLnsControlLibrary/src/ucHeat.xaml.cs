@@ -75,6 +75,9 @@ namespace WpfLnsControlLibrary
 
             // The check box is set from the device's program ID each time the control is
             // initialized. It does not come from a saved user choice.
+            if (device == null)
+                return;
+
             if (new cLnsCommon().ProgramIdToLonmarkName(device.ProgramID) == FB_NAMES.HEAT_PUMP)
             {
                 HideStages.IsChecked = true;                    
