@@ -56,6 +56,7 @@ namespace WpfLnsControlLibrary
             // The device is taken from the active context on each call, and a new cOcc is built on
             // it.
             device = new cCommon().GetActiveQ1Device(this);
+            if (device == null) { lblDeviceName.Content = "ERROR: Device is NULL"; return; }
             occ = new cOcc(ref device);
             try
             { lblDeviceName.Content = "Device: " + device.Name + ", Channel: " + device.Channel; }
