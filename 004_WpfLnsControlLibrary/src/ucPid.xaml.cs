@@ -187,10 +187,14 @@ namespace WpfLnsControlLibrary
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!diProcVal.Value.HasValue || !diFailProcVal.Value.HasValue || !diSetVal.Value.HasValue ||
+                !diFailSetpoint.Value.HasValue || !diKpPid.Value.HasValue || !diKiPid.Value.HasValue ||
+                !diKdPid.Value.HasValue || !diDtPid.Value.HasValue) return;
+
             // set the class variables
             pid.procVar = diProcVal.Value.Value;
-            // Value.Value on an empty input throws InvalidOperationException. There is no catch
-            // here, so an empty field aborts the save before either write call runs.
+            // An empty field ends the save above, before any value is changed or either write
+            // call runs.
             pid.procVarFailover = diFailProcVal.Value.Value;
             pid.setpoint = diSetVal.Value.Value;
             pid.setpointFailover = diFailSetpoint.Value.Value;
@@ -313,7 +317,7 @@ namespace WpfLnsControlLibrary
         private void btnSetpoint_Click(object sender, RoutedEventArgs e)
         {
             // Writes only the setpoint straight to the device, without going through Save.
-            pid._setpoint = diSetVal.Value.Value;
+            if (diSetVal.Value.HasValue) pid._setpoint = diSetVal.Value.Value;
         }
 
         /// <summary>
@@ -328,7 +332,7 @@ namespace WpfLnsControlLibrary
         private void btnSendProcVar_Click(object sender, RoutedEventArgs e)
         {
             // Writes only the process value straight to the device.
-            pid._procVar = diProcVal.Value.Value;
+            if (diProcVal.Value.HasValue) pid._procVar = diProcVal.Value.Value;
         }
 
         /// <summary>
