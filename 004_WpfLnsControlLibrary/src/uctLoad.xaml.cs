@@ -143,8 +143,10 @@ namespace WpfLnsControlLibrary
                 rsUnOccSetSpan.UpperValue = tload.UnOccCool;
                 rsUnOccSetSpan.LowerValue = tload.UnOccHeat;
             }
-            catch
+            catch (Exception ex)
             {
+                btnSave.IsEnabled = false;
+                MessageBox.Show("Unable to read the setpoints from the device: " + ex.Message);
             }
         }
 
@@ -211,7 +213,7 @@ namespace WpfLnsControlLibrary
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // An empty input throws on Value.Value and the catch hides it. Writes that already ran
+            // An empty input throws on Value.Value and the catch reports it. Writes that already ran
             // stay applied, and later ones are skipped.
             try
             {
@@ -240,8 +242,9 @@ namespace WpfLnsControlLibrary
                 // Sends the changeover delay, failover value and min/max/avg type set above.
                 tload.SetAllVariables();
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show("Save did not complete; some values may not have been written: " + ex.Message);
             }     
         }
 
