@@ -492,15 +492,15 @@ namespace AlraRel
                 }
                 else
                 {
-                    // Several ids are joined with AND, so the WHERE clause requires one row to
-                    // equal every id at once.
+                    // Several ids are joined with OR, so a row matching any of them is
+                    // returned.
                     for (var i = 0; i < ids.Length; i++)
                     {
                         //  only insert a specific ID
-                        sql = sql + "ID = @id" + i + " AND ";
+                        sql = sql + "ID = @id" + i + " OR ";
                     }
-                    //  Trim trailing "AND" text.
-                    sql = sql.TrimEnd(new[] { ' ', 'A', 'N', 'D', ' ' });
+                    //  Trim trailing "OR" text.
+                    sql = sql.TrimEnd(new[] { ' ', 'O', 'R', ' ' });
                 }
 
 
@@ -655,10 +655,10 @@ namespace AlraRel
                     for (var i = 0; i < ids.Length; i++)
                     {
                         //  only insert a specific ID
-                        sql = sql + "ID = @id" + i + " AND ";
+                        sql = sql + "ID = @id" + i + " OR ";
                     }
-                    //  Trim trailing "AND" text.
-                    sql = sql.TrimEnd(new[] { ' ', 'A', 'N', 'D', ' ' });
+                    //  Trim trailing "OR" text.
+                    sql = sql.TrimEnd(new[] { ' ', 'O', 'R', ' ' });
                 }
 
 
@@ -787,10 +787,10 @@ namespace AlraRel
                     for (var i = 0; i < ids.Length; i++)
                     {
                         //  only insert a specific ID
-                        sql = sql + "ID = @id" + i + " AND ";
+                        sql = sql + "ID = @id" + i + " OR ";
                     }
-                    //  Trim trailing "AND" text.
-                    sql = sql.TrimEnd(new[] { ' ', 'A', 'N', 'D', ' ' });
+                    //  Trim trailing "OR" text.
+                    sql = sql.TrimEnd(new[] { ' ', 'O', 'R', ' ' });
                 }
 
 
@@ -918,10 +918,10 @@ namespace AlraRel
                     for (var i = 0; i < ids.Length; i++)
                     {
                         //  only insert a specific ID
-                        sql = sql + "ID = @id" + i + " AND ";
+                        sql = sql + "ID = @id" + i + " OR ";
                     }
-                    //  Trim trailing "AND" text.
-                    sql = sql.TrimEnd(new[] { ' ', 'A', 'N', 'D', ' ' });
+                    //  Trim trailing "OR" text.
+                    sql = sql.TrimEnd(new[] { ' ', 'O', 'R', ' ' });
                 }
 
 
