@@ -42,9 +42,19 @@ namespace ScheduleSupport {
 
       switch (Operation.ToLower()) {
         case "get":
-          // Only the first "/holiday" ref is returned. With no matching row, XPathSelectElement
-          // yields null, so the result is null rather than an element.
-          holiday = getHolidays(Convert.ToInt32(holiday.XPathSelectElement("*[@name='ID']").Attribute("value").Value), strDradaDorDbConn).XPathSelectElement("//*[@of='/holiday']");
+          // Only the first "/holiday" ref is returned. With no matching row, or when the query
+          // reports an error, the request comes back with an "err" child instead.
+          XDocument holidayDoc = getHolidays(Convert.ToInt32(holiday.XPathSelectElement("*[@name='ID']").Attribute("value").Value), strDradaDorDbConn);
+          XElement foundHoliday = holidayDoc.XPathSelectElement("//*[@of='/holiday']");
+          if (foundHoliday != null) {
+            holiday = foundHoliday;
+          }
+          else {
+            XElement queryErr = holidayDoc.Root.Element("err");
+            string queryMsg = queryErr != null ? (string)queryErr.Attribute("display") : null;
+            ErrorEl.Add(new XAttribute("display", queryMsg ?? "The Holiday was not found."));
+            holiday.Add(ErrorEl);
+          }
           break;
         case "change":
           changeHoliday(holiday, strDradaDorDbConn);
@@ -53,10 +63,10 @@ namespace ScheduleSupport {
           addHoliday(holiday, strDradaDorDbConn);
           break;
         case "remove":
-          // Split on an empty string gives one empty entry, so Length is never 0 here. A failed
-          // delete returns a single "Error: ..." entry, which is written out as an ID value.
-          string[] returnedIDs = removeHoliday(holiday, strDradaDorDbConn).Split(',');
-          if (returnedIDs.Length > 0) {
+          // An empty result (no rows deleted) or an "Error: ..." result goes to the error branch.
+          string removedIDs = removeHoliday(holiday, strDradaDorDbConn);
+          string[] returnedIDs = removedIDs.Split(',');
+          if (removedIDs.Length > 0 && !removedIDs.StartsWith("Error")) {
             // Clears every field of the request so the reply holds only the deleted IDs, one "int"
             // element per row.
             holiday.Descendants().Remove();
@@ -106,10 +116,8 @@ namespace ScheduleSupport {
           outXMLDoc.Document.Root.Add(ErrorEl);
         }
         try {
-          // If opening or executing failed, dr is still null. This line then throws, and the same
-          // ErrorEl gets a second "display" attribute, which XElement rejects with another
-          // exception.
-          if (dr.HasRows) {
+          // If opening or executing failed, dr is still null and the error is already recorded.
+          if (dr != null && dr.HasRows) {
             XElement lstHoliday = new XElement("list", new XAttribute("name", "holiday"), new XAttribute("displayName", "Holidays"));
             while (dr.Read()) {
               // Column order in the SELECT fixes the ordinals: 0 ID, 1 HolidayName, 2 HolidayDate,
@@ -189,8 +197,7 @@ namespace ScheduleSupport {
               sch.XPathSelectElement("//*[@name='" + name + "']").ReplaceWith(DirtySale);
             }
             catch (Exception e) {
-              ErrorEl.Add(new XAttribute("display", "Error1: " + e.Message));
-              sch.Add(ErrorEl);
+              sch.Add(new XElement("err", new XAttribute("display", "Error1: " + e.Message)));
             }
             finally {
               conn.Dispose();
