@@ -45,11 +45,12 @@ namespace ScheduleSupport
             {
                 case "get":
                     // The ID element must exist and hold an integer, or this throws out of the
-                    // method uncaught. A negative ID lists every override with ID > 0. Only the
-                    // first ref element of the result is returned, so a list collapses to one
-                    // override, and no match yields null.
-                    exception = getOverrides(Convert.ToInt32(exception.XPathSelectElement("*[@name='ID']").Attribute("value").Value), 
-                                             strDradaDorDbConn).XPathSelectElement("//*[@of='/exception']");
+                    // method uncaught. A negative ID returns the whole reply listing every
+                    // override with ID > 0. Otherwise the matching ref element is returned, or
+                    // the whole reply, with any err elements, when nothing matches.
+                    int id = Convert.ToInt32(exception.XPathSelectElement("*[@name='ID']").Attribute("value").Value);
+                    XDocument overrides = getOverrides(id, strDradaDorDbConn);
+                    exception = (id < 0 ? null : overrides.XPathSelectElement("//*[@of='/exception']")) ?? overrides.Root;
 
                     break;
  
@@ -64,11 +65,10 @@ namespace ScheduleSupport
                 case "remove":
                     // removeOverride returns either a comma-joined list of deleted IDs or an
                     // "Error: ..." text. Split always yields at least one element, even for an
-                    // empty string, so the else branch below is never taken; an empty result or an
-                    // error text comes back as a single ID value.
+                    // empty string, so an empty result or an error text is sent to the else branch.
                     String[] arrIds = removeOverride(exception, strDradaDorDbConn).Split(new char[] { ',' });
 
-                    if (arrIds.Length > 0)
+                    if (arrIds[0].Length > 0 && !arrIds[0].StartsWith("Error: "))
                     {
                         // Every child element of the request is cleared so the reply holds only
                         // the ID of each deleted row, one int element per ID.
@@ -245,11 +245,8 @@ namespace ScheduleSupport
                         }
                         catch (Exception e)
                         {
-                            errt.Add(new XAttribute("display", "Error1: " + e.Message));
-                            // The err element is re-added after each failure and keeps its first
-                            // display attribute, so adding a second one throws, which the outer
-                            // catch then reports.
-                            sch.Add(errt);
+                            // Each failure adds its own err element.
+                            sch.Add(new XElement("err", new XAttribute("display", "Error1: " + e.Message)));
                         }
                         finally
                         {
