@@ -48,7 +48,10 @@ namespace ScheduleSupport
 
                 case "getall":
                     {
-                        scheduledPoint = getScheduledPoints(Convert.ToInt32(scheduledPoint.XPathSelectElement("*[@name='ID']").Attribute("value").Value), strDradaDorDbConn).XPathSelectElement("//*[@of='/scheduledPoint']");
+                        XDocument pointDoc = getScheduledPoints(Convert.ToInt32(scheduledPoint.XPathSelectElement("*[@name='ID']").Attribute("value").Value), strDradaDorDbConn);
+                        scheduledPoint = pointDoc.XPathSelectElement("//*[@of='/scheduledPoint']");
+                        // With no matching row the reply itself is returned, carrying any err element.
+                        if (scheduledPoint == null) { scheduledPoint = pointDoc.Root; break; }
                         //load the schedules object
                         IEnumerable<XElement> allowedScheds = from obj in scheduledPoint.Descendants()
                                                               where obj.Name.LocalName == "bool" && obj.Attribute("value").Value != "0"
@@ -157,7 +160,7 @@ namespace ScheduleSupport
                 }
                 try
                 {
-                    if (rdr.HasRows)
+                    if (rdr != null && rdr.HasRows)
                     {
                         XElement scheduleAry = new XElement("list", new XAttribute("name", "scheduledPoint"), new XAttribute("displayName", "Scheduled Points"));
                         while (rdr.Read())
@@ -226,8 +229,7 @@ namespace ScheduleSupport
                         }
                         catch (Exception e)
                         {
-                            err.Add(new XAttribute("display", "Error1: " + e.Message));
-                            sch.Add(err);
+                            sch.Add(new XElement("err", new XAttribute("display", "Error1: " + e.Message)));
                         }
                         finally
                         {
