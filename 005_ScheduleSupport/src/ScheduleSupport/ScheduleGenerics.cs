@@ -24,10 +24,11 @@ namespace ScheduleSupport {
     /// <summary>
     /// Steps forward from searchStart in 10-minute increments over at most checkFor minutes.
     /// Example: checkFor 60 tests searchStart+10 through searchStart+60, six probes. If nothing
-    /// matches, output keeps its previous value, which starts as DateTime.MinValue.
+    /// matches, the result is DateTime.MinValue.
     /// </summary>
     public DateTime nextStartDateTime(int scheduledPointID, DateTime searchStart, int checkFor, string strDradaDorDbConn) {
       compareDate = searchStart;
+      output = DateTime.MinValue;
       bool canProvide = false;
       XElement myScheduledPoint = new XElement("ref", new XAttribute("of", "/scheduledPoint"),
         new XAttribute("op", "getall"), new XElement("int", new XAttribute("value", scheduledPointID), new XAttribute("name", "ID")));
