@@ -59,8 +59,8 @@ namespace ScheduleSupport
                     }
                 case "remove":
                     {
-                        string[] ids = removeSchedule(schedule, strDradaDorDbConn).Split(',');
-                        if (ids.Length > 0)
+                        string[] ids = removeSchedule(schedule, strDradaDorDbConn).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (ids.Length > 0 && !ids[0].StartsWith("Error: "))
                         {
                             schedule.Descendants().Remove();
                             for (int i = 0; i < ids.Length;i++ )
@@ -131,7 +131,7 @@ namespace ScheduleSupport
                 }
                 try
                 {
-                    if (rdr.HasRows)
+                    if (rdr != null && rdr.HasRows)
                     {
                         XElement scheduleAry = new XElement("list", new XAttribute("name", "schedule"), new XAttribute("displayName","Schedules"));
                         while (rdr.Read())
@@ -203,8 +203,8 @@ namespace ScheduleSupport
                         }
                         catch (Exception e)
                         {
-                            err.Add(new XAttribute("display", "Error1: " + e.Message));
-                            sch.Add(err);
+                            err.SetAttributeValue("display", "Error1: " + e.Message);
+                            if (err.Parent == null) { sch.Add(err); }
                         }
                         finally
                         {
@@ -215,8 +215,8 @@ namespace ScheduleSupport
                 }
                 catch (Exception e)
                 {
-                    err.Add(new XAttribute("display", "Error2: " + e.Message));
-                    sch.Add(err);
+                    err.SetAttributeValue("display", "Error2: " + e.Message);
+                    if (err.Parent == null) { sch.Add(err); }
                 }
             }
             return sch;
