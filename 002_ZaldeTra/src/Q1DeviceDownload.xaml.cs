@@ -155,10 +155,10 @@ namespace ZaldeTra
                             try
                             {
                                 // The base name is the xif name cut just before its first "_V", so
-                                // only .apb files starting with that base count. A name without
+                                // only .apb files starting with that base and "_V" count. A name without
                                 // "_V" makes IndexOf return -1 and Substring throw, which the
                                 // outer catch reports and then skips this xif.
-                                if (apbFile.Name.StartsWith(xifFile.Name.Substring(0, xifFile.Name.Length - (xifFile.Name.Length - xifFile.Name.IndexOf("_V")))))
+                                if (apbFile.Name.StartsWith(xifFile.Name.Substring(0, xifFile.Name.Length - (xifFile.Name.Length - xifFile.Name.IndexOf("_V"))) + "_V"))
                                 {
                                     // TrimEnd removes any trailing run of the extension's
                                     // characters, not just the extension itself, so a base name
