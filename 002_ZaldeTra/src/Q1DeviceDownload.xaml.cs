@@ -253,7 +253,7 @@ namespace ZaldeTra
                                 }
                                 catch (Exception ex)
                                 {
-                                    Err = ex.Message;
+                                    Err = Err + " " + ex.Message;
                                     MessageBox.Show(ex.ToString());
 
                                 }
