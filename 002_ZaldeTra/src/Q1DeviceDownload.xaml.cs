@@ -425,14 +425,16 @@ namespace ZaldeTra
             }
             try
             {
-                // Loading runs before commissioning. A successful Commission closes the window.
+                // Loading runs before commissioning, and a failed load skips commissioning. A
+                // successful Commission closes the window.
                 if (upgradeStatus != null && upgradeStatus.Result == 0)
                 {
+                    int loadErrors = 0;
                     if (chkLoadAfterUpgrade.IsChecked == true)
                     {
-                        LoadDevice();
+                        loadErrors = LoadDevice();
                     }
-                    if (chkCommissionAfterUpgrade.IsChecked == true)
+                    if (chkCommissionAfterUpgrade.IsChecked == true && loadErrors == 0)
                     {
                         Commission();
                     }
@@ -523,7 +525,7 @@ namespace ZaldeTra
 
         }
 
-        public void LoadDevice()
+        public int LoadDevice()
         {
             int errorCount = 0;
             try
@@ -574,11 +576,13 @@ namespace ZaldeTra
             catch (Exception ex)
             {
                 MessageBox.Show("Error100: " + ex.ToString());
+                errorCount++;
             }
 
 
             tbProgressLoad.Visibility = System.Windows.Visibility.Hidden;
             btnLoad.Visibility = System.Windows.Visibility.Visible;
+            return errorCount;
         }
 
         private void btnCommission_Click(object sender, RoutedEventArgs e)
