@@ -60,7 +60,7 @@ namespace com.DradaDor.Lon
             set
             {
                 handle = value;
-                OnPropertyChanged(new PropertyChangedEventArgs("Subsystemhandle"));
+                OnPropertyChanged(new PropertyChangedEventArgs("SubsystemHandle"));
             }
         }
 
