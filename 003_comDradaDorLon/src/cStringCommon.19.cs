@@ -80,6 +80,7 @@ namespace com.DradaDor.Lon
                 LcaLonMarkObjects lonMarkObjects = (LcaLonMarkObjects)appInterface.LonMarkObjects;
                 LcaLonMarkObject lcaLonMarkObject = null;
                 int theObjCt = lonMarkObjects.Count;
+                result = "Error LonMark object not found: " + lonMarkObject_ProgName;
                 for (int i = 1; i <= theObjCt; i++)
                 {
                     lcaLonMarkObject = (LcaLonMarkObject)lonMarkObjects[i];
