@@ -8,8 +8,8 @@ namespace com.DradaDor.Lon
 	{
 		/// <summary>
 		/// Sets a config property on one network variable of a named functional block. Returns ""
-		/// on success or when no block matches, "Invalid License" when refused, or "Error " plus
-		/// the exception text; no exception leaves this method.
+		/// on success, "Invalid License" when refused, or "Error " plus the exception text or the
+		/// missing block's name; no exception leaves this method.
 		/// </summary>
 		public string SetConfigValueByNvProgrammaticName (string channelName,string deviceName,string value,string configPropName, string variable_ProgName, string lonMarkObject_ProgName)
 		{
@@ -34,6 +34,7 @@ namespace com.DradaDor.Lon
 				
 				LcaLonMarkObject currentLonMarkObject = null;
 				int num = lonMarkobjects.Count;
+				SetConfigValueByNvProgrammaticName="Error LonMark object not found: " + lonMarkObject_ProgName;
 				// LNS collections are indexed from 1, so the loop runs from 1 through Count
 				// inclusive.
 				for (int i = 1; i <= num; i++) {
@@ -71,7 +72,7 @@ namespace com.DradaDor.Lon
 		{
 			string SetConfigValueByNvProgrammaticNameOpen = "";
 			// Anything other than "Fb" is searched for among the functional blocks; a name that
-			// matches none returns "" with nothing written.
+			// matches none returns an error with nothing written.
 			if(lonMarkObject_ProgName!="Fb"){
 				try {
 					LcaChannel channel = (LcaChannel)channels [channelName];
@@ -83,6 +84,7 @@ namespace com.DradaDor.Lon
 					
 					LcaLonMarkObject currentLonMarkObject = null;
 					int num = lonMarkobjects.Count;
+					SetConfigValueByNvProgrammaticNameOpen="Error LonMark object not found: " + lonMarkObject_ProgName;
 					for (int i = 1; i <= num; i++) {
 						currentLonMarkObject=(LcaLonMarkObject)
 															(lonMarkobjects[i]);
@@ -153,10 +155,12 @@ namespace com.DradaDor.Lon
 				
 				LcaLonMarkObject currentLonMarkObject = null;
 				int num = lonMarkobjects.Count;
+				SetConfigValue="Error LonMark object not found: " + lonMarkObject_ProgName;
 				for (int i = 1; i <= num; i++) {
 					currentLonMarkObject=(LcaLonMarkObject)
 														(lonMarkobjects[i]);
 					if(currentLonMarkObject.ProgrammaticName==lonMarkObject_ProgName){
+						SetConfigValue="";
 						LcaConfigProperties configProperties=(LcaConfigProperties)
 														(currentLonMarkObject.ConfigProperties);
 						int num2 = configProperties.Count;
