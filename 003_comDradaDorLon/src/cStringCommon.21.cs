@@ -11,8 +11,8 @@ namespace com.DradaDor.Lon
         /// <summary>
         /// Sets every config property named configPropName on every LonMark object whose
         /// programmatic name matches. The licence check made by the variable setters is not made
-        /// here. Returns an empty string both on success and when nothing matches, so a missing
-        /// object or property is silent.
+        /// here. Returns an empty string on success and when the object lacks the property, so a
+        /// missing property is silent; a missing object gives an error.
         /// </summary>
         public string SetConfigValueOpen(string configPropName, string channelName, string deviceName, string lonMarkObject_ProgName, string value, int dumbInt)
         {
@@ -25,6 +25,7 @@ namespace com.DradaDor.Lon
                 LcaInterface lcaContainer = (LcaInterface)lcaDevice.Interface;
                 LcaLonMarkObjects lonmarkObjects = (LcaLonMarkObjects)lcaContainer.LonMarkObjects;
                 int count = lonmarkObjects.Count;
+                result = "Error LonMark object not found: " + lonMarkObject_ProgName;
                 // The collections are indexed from 1, and the index is boxed to object because the
                 // indexer takes a variant.
                 for (int i = 1; i <= count; i++)
@@ -32,6 +33,7 @@ namespace com.DradaDor.Lon
                     LcaLonMarkObject lcaLonMarkObject = (LcaLonMarkObject)lonmarkObjects[(object)i];
                     if (lcaLonMarkObject.ProgrammaticName == lonMarkObject_ProgName)
                     {
+                        result = "";
                         LcaConfigProperties configProperties = (LcaConfigProperties)lcaLonMarkObject.ConfigProperties;
                         int propertyCount = configProperties.Count;
                         for (int j = 1; j <= propertyCount; j++)
@@ -54,8 +56,8 @@ namespace com.DradaDor.Lon
         }
         /// <summary>
         /// Writes one network variable on the first LonMark object whose programmatic name matches,
-        /// then stops. An empty string means success or no matching object; "Invalid License" or
-        /// text starting "Error " means failure.
+        /// then stops. An empty string means success; "Invalid License" or text starting "Error "
+        /// means failure.
         /// </summary>
         public string SetVariableValue(string channelName, string deviceName, string value, string variable_ProgName, string lonMarkObject_ProgName)
         {
@@ -78,6 +80,7 @@ namespace com.DradaDor.Lon
                     LcaInterface lcaContainer = (LcaInterface)lcaDevice.Interface;
                     LcaLonMarkObjects lonmarkObjects = (LcaLonMarkObjects)lcaContainer.LonMarkObjects;
                     int count = lonmarkObjects.Count;
+                    result = "Error LonMark object not found: " + lonMarkObject_ProgName;
                     object index;
                     // checked only guards the loop counter; it cannot overflow while count is an
                     // int.
@@ -95,6 +98,7 @@ namespace com.DradaDor.Lon
                                 // returned as an error string.
                                 LcaNetworkVariable nv = (LcaNetworkVariable)nc.ItemByProgrammaticName(variable_ProgName);
                                 nv.Value = value;
+                                result = "";
                                 break;
                             }
                         }
