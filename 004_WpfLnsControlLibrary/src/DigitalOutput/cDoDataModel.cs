@@ -17,8 +17,9 @@ namespace WpfLnsControlLibrary.DigitalOutput
         cLnsCommon lnsCmn = new cLnsCommon();
         /// <summary>
         /// -1 means nothing has been written yet. After Value is set, the getter returns this
-        /// cached number instead of reading the device whenever the output is not assigned. That is
-        /// always the case in OEM format, because IsAssigned is always false there.
+        /// cached number instead of reading the device whenever the output is not assigned, until
+        /// the next device update or override change. In OEM format the output is never assigned,
+        /// because IsAssigned is always false there, and the number is kept.
         /// </summary>
         double returnValue = -1;
 
@@ -37,6 +38,8 @@ namespace WpfLnsControlLibrary.DigitalOutput
         {
             // Any completed variable update refreshes only Value. Other bound properties are not
             // re-read.
+            if (!IsOemFormat)
+                returnValue = -1;
             OnPropertyChange("Value");
         }
 
@@ -580,6 +583,7 @@ namespace WpfLnsControlLibrary.DigitalOutput
                         device.SetVariableValue(FBProgramaticName + "::UCPTioOverrideCmd", value ? "1" : "0");
                     }
                     catch { }
+                    returnValue = -1;
                 }
 
                 // ShowOverrideValue and Value both depend on the override flag.
