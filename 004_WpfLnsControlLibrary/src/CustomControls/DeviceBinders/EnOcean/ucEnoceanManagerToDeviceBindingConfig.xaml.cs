@@ -133,7 +133,8 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.EnOcean
                 }
                 // The hub allows a single target, so every existing binding is removed first. If
                 // that fails, no bind is tried.
-                if (RemoveDevice() && this.BindDevice(slave))
+                bool removed = RemoveDevice();
+                if (removed && this.BindDevice(slave))
                 {
                     bool Found = false;
                     foreach (Controller d in AllDevices.Devices.ToList())
@@ -169,6 +170,10 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.EnOcean
                 }
                 else
                 {
+                    if (removed)
+                    {
+                        this.ConnectedDevice = "Not Connected";
+                    }
                     this.DoneRunningLong();
                 }
             }),System.Windows.Threading.DispatcherPriority.ContextIdle);
