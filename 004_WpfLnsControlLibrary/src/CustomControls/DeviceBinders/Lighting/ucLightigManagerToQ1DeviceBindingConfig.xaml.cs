@@ -76,7 +76,7 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting
                 {
                     foreach (Connection con in c.AvailableConnections)
                     {
-                        if (con.connectionVar.ChannelName == var.ChannelName && con.connectionVar.DeviceName == var.DeviceName && con.connectionVar.ProgrammaticName == var.ProgrammaticName)
+                        if (con.connectionVar != null && con.connectionVar.ChannelName == var.ChannelName && con.connectionVar.DeviceName == var.DeviceName && con.connectionVar.ProgrammaticName == var.ProgrammaticName)
                         {
                             // The first matching connection decides, so a variable offered under
                             // several types is judged by whichever comes first.
