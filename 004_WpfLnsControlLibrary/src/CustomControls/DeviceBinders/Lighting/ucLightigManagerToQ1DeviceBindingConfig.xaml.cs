@@ -25,8 +25,7 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting
         public cLnsVariable HubVariable = null;
         public LIGHTING_CONN_TYPE Filter;
         /// <summary>
-        /// Without a device, AllDevices stays null and UserControl_Loaded will throw on its first
-        /// access.
+        /// Without a device, AllDevices stays null and UserControl_Loaded does nothing.
         /// </summary>
         public ucLightingManagerToQ1DeviceBindingConfig(cQ1Device dev = null)
         {
@@ -114,6 +113,10 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.Lighting
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (AllDevices == null)
+            {
+                return;
+            }
             if (AllDevices.BwWorker.IsBusy)
             {
                 this.RunLong("Finding all the devices that fit the bill. This could take a bit.");
