@@ -111,7 +111,7 @@ namespace WpfLnsControlLibrary.CustomControls
         }
 
         public static readonly DependencyProperty EnableUiProperty =
-            DependencyProperty.Register("EnableUi", typeof(bool), typeof(ucDataPointControlComboBox), new UIPropertyMetadata(true));
+            DependencyProperty.Register("EnableUi", typeof(bool), typeof(ucDataPointControlComboBox), new UIPropertyMetadata(true, (d, e) => ((ucDataPointControlComboBox)d).EnableDisableUi()));
         public bool EnableUi
         {
             get
