@@ -260,7 +260,7 @@ namespace WpfLnsControlLibrary.CustomControls
             set
             {
                 SetValue(EnableUiProperty, value);
-                // As with HeartbeatVisibility, a bound EnableUi bypasses this call. The slider's
+                // A bound EnableUi reaches the slider through the change callback. The slider's
                 // enabled state is also refreshed whenever Value is set.
                 EnableDisableUi();
             }
@@ -269,7 +269,7 @@ namespace WpfLnsControlLibrary.CustomControls
 
         #region ////
         public static readonly DependencyProperty EnableUiProperty = DependencyProperty.Register
-            ("EnableUi", typeof(bool), typeof(ucDataPointControlSlider), new UIPropertyMetadata(true));
+            ("EnableUi", typeof(bool), typeof(ucDataPointControlSlider), new UIPropertyMetadata(true, (d, e) => ((ucDataPointControlSlider)d).EnableDisableUi()));
         #endregion
 
         #region ////
