@@ -58,6 +58,10 @@ namespace WpfLnsControlLibrary
             {
                 lblDeviceName.Content = "ERROR: Device is NULL";
             }
+            if (device == null)
+            {
+                return;
+            }
             updateGUI();
         }
 
