@@ -50,6 +50,10 @@ namespace WpfLnsControlLibrary
                 lblDeviceName.Content = "ERROR: Device is NULL";
             }
 
+            if (device == null)
+            {
+                return;
+            }
             // updateGUI re-enables Save and reads every variable from hum, so it must come after
             // hum is assigned.
             this.updateGUI();
