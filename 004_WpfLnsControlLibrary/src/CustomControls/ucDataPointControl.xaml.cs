@@ -1057,7 +1057,9 @@ namespace WpfLnsControlLibrary.CustomControls
                 else if (IsText)
                 {
                     SetupAsText();
+                    incomming = true;
                     PushValue(Convert.ToString(value));
+                    incomming = false;
 
                 }
                 else if (IsAlarm)
@@ -1086,7 +1088,9 @@ namespace WpfLnsControlLibrary.CustomControls
                 else
                 {
                     SetupAsCombo();
+                    incomming = true;
                     PushValue(Convert.ToString(value));
+                    incomming = false;
                 }
                 EnableDisableUi();
             }
@@ -1555,7 +1559,10 @@ namespace WpfLnsControlLibrary.CustomControls
                 ValueUpdated(this, de);
                 
             }
-            autoDownloadClick.Restart();
+            if (!incomming)
+            {
+                autoDownloadClick.Restart();
+            }
         }
 
         public event EventHandler ValueUpdated;
