@@ -1430,6 +1430,7 @@ namespace ZaldeTra
 
         private void btnRefreshConnections_Click(object sender, RoutedEventArgs e)
         {
+            if (this.bwRefreshConnections.IsBusy) { return; }
             this.dgBindingsAll.Visibility = System.Windows.Visibility.Collapsed;
             this.lblLoadConnections.Visibility = Visibility.Visible;
             this.ClearBindingHubAndTargetCheckBoxes();
@@ -1441,6 +1442,7 @@ namespace ZaldeTra
         /// </summary>
         private void btnRefreshConnections2_Click(object sender, RoutedEventArgs e)
         {
+            if (this.bwRefreshConnections2.IsBusy) { return; }
             LonHook.MakeConnectionTemplates();
             this.rtxtConnectionDetails.Visibility = Visibility.Hidden;
             this.lblLoadingConnections2.Visibility = Visibility.Visible;
