@@ -218,12 +218,17 @@ namespace WpfLnsControlLibrary
 
         #region Save Data
         /// <summary>
-        /// Every editor must hold a value: Value.Value throws on an empty input before anything is
+        /// Every editor must hold a value: an empty input ends the save before anything is
         /// sent. Stage delays are written first, then PID parameters, then the remaining variables.
         /// The setpoint itself isn't saved here; it goes through its own download button.
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiMinOff.Value.HasValue || !iiMinRun.Value.HasValue || !iiStage2Dly.Value.HasValue ||
+                !iiStage3Dly.Value.HasValue || !iiStage4Dly.Value.HasValue || !diSetpointFailover.Value.HasValue ||
+                !iiKpPid.Value.HasValue || !iiKiPid.Value.HasValue || !iiKdPid.Value.HasValue ||
+                !iiDtPid.Value.HasValue) return;
+
             // Stage Delay
             cool.MinOff = iiMinOff.Value.Value;
             cool.MinOn = iiMinRun.Value.Value;
@@ -340,7 +345,7 @@ namespace WpfLnsControlLibrary
         /// </summary>
         private void btnSetpoint_Click(object sender, RoutedEventArgs e)
         {
-            cool._Setpoint = diSetpoint.Value.Value;
+            if (diSetpoint.Value.HasValue) cool._Setpoint = diSetpoint.Value.Value;
         }
 
         #region Setpoint Input Selector
