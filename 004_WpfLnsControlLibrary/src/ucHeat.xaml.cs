@@ -174,9 +174,13 @@ namespace WpfLnsControlLibrary
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Value.Value throws if an input is left empty. Save then stops partway: earlier
-            // fields are already assigned on heat, but nothing is written to the device, because
-            // every write call comes last.
+            // An empty input ends the save here, before any field is assigned on heat or written
+            // to the device.
+            if (!iiMinOff.Value.HasValue || !iiMinRun.Value.HasValue || !iiStage2Dly.Value.HasValue ||
+                !iiStage3Dly.Value.HasValue || !iiStage4Dly.Value.HasValue || !diSetpointFailover.Value.HasValue ||
+                !iiKpPid.Value.HasValue || !iiKiPid.Value.HasValue || !iiKdPid.Value.HasValue ||
+                !iiDtPid.Value.HasValue) return;
+
             heat.MinOff = iiMinOff.Value.Value;
             heat.MinOn = iiMinRun.Value.Value;
 
@@ -311,7 +315,7 @@ namespace WpfLnsControlLibrary
         {
             // The setpoint is sent by its own button. Save never touches Setpoint, only
             // FailOverSetpoint.
-            heat._Setpoint = diSetpoint.Value.Value;
+            if (diSetpoint.Value.HasValue) heat._Setpoint = diSetpoint.Value.Value;
         }
 
         private void btnDischTempSelect_Click(object sender, RoutedEventArgs e)
