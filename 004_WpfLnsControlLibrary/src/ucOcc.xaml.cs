@@ -138,6 +138,9 @@ namespace WpfLnsControlLibrary
         #region Save
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiPerPush.Value.HasValue || !iiTotalTime.Value.HasValue || !iiMaxTimeLimitCool.Value.HasValue ||
+                !iiMaxTimeLimitHeat.Value.HasValue || !diCoolCap.Value.HasValue || !diHeatCap.Value.HasValue) return;
+
             // The combo item's DataContext holds the device enum name, such as OC_OCCUPIED, which
             // is what gets written. With no selection the value is left unchanged.
             try
@@ -145,8 +148,6 @@ namespace WpfLnsControlLibrary
             catch
             { }
             
-            // Value.Value throws if an input is empty, and the save stops before anything is
-            // written to the device.
             occ.PerButtonTime = iiPerPush.Value.Value;
             occ.TotalButtonTime = iiTotalTime.Value.Value;
 
