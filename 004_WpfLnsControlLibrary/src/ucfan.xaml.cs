@@ -199,6 +199,10 @@ namespace WpfLnsControlLibrary
         //Btn Download...
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiKpPid1.Value.HasValue || !iiKiPid1.Value.HasValue || !iiKdPid1.Value.HasValue || !iiDtPid1.Value.HasValue ||
+                !iiFanDelay.Value.HasValue || !diPressSet.Value.HasValue || !iiProofDelay.Value.HasValue ||
+                !diProofSet.Value.HasValue) return;
+
             btnDownloadFanMode_Click(null, null);
             btnDownloadFanType_Click(null, null);
             btnDownloadNumberOfStages_Click(null, null);
@@ -307,6 +311,8 @@ namespace WpfLnsControlLibrary
         #region Btn ValueChanged...
         private void Pid_ValueChanged(object sender, RoutedEventArgs e)
         {
+            if (!iiKpPid1.Value.HasValue || !iiKiPid1.Value.HasValue || !iiKdPid1.Value.HasValue || !iiDtPid1.Value.HasValue) return;
+
             fan.PGain = iiKpPid1.Value.Value;
             fan.IGain = iiKiPid1.Value.Value;
             fan.DGain = iiKdPid1.Value.Value;
@@ -323,7 +329,7 @@ namespace WpfLnsControlLibrary
 
         private void btnPresSet_Click(object sender, RoutedEventArgs e)
         {
-            fan._PressureSetpoint = diPressSet.Value.Value;
+            if (diPressSet.Value.HasValue) fan._PressureSetpoint = diPressSet.Value.Value;
         }
         
         #endregion Btn ValueChanged
