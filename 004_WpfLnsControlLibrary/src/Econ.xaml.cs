@@ -153,8 +153,11 @@ namespace WpfLnsControlLibrary
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
 
-            // Every editor must hold a value, because Nullable.Value throws when one is empty. All
-            // fields are copied into econ first, then written to the device together.
+            // An empty editor ends the save here, before any field is changed. All fields are
+            // copied into econ first, then written to the device together.
+            if (!diMinOADamper.Value.HasValue || !diOATempSetpoint.Value.HasValue || !diOAEnthalpySetpoint.Value.HasValue ||
+                !iiCO2Setpoint.Value.HasValue || !diDcvOADamper.Value.HasValue || !diExhFanSetpoint.Value.HasValue) return;
+
             econ.MinOADamper = diMinOADamper.Value.Value;
             econ.OATempSetpoint = diOATempSetpoint.Value.Value;
             econ.OAEnthalpySetpoint = diOAEnthalpySetpoint.Value.Value;
