@@ -34,10 +34,11 @@ namespace WpfLnsControlLibrary.AlarmProperties
 
         /// <summary>
         /// Writes the delay and threshold into the device alarm settings, then closes the host
-        /// window. Value.Value throws if either input has been cleared to null.
+        /// window. If an input is empty, nothing is saved and the window stays open.
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiDelay.Value.HasValue || !diThreshold.Value.HasValue) return;
             alarms.BldgPressDelay = iiDelay.Value.Value;
             alarms.BldgPressThreshold = diThreshold.Value.Value;
             Window.GetWindow(this).Close();
