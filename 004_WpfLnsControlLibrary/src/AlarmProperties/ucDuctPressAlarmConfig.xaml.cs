@@ -34,11 +34,11 @@ namespace WpfLnsControlLibrary.AlarmProperties
 
         /// <summary>
         /// Saves delay, alarm threshold and maximum duct pressure in that order, then closes the
-        /// window. An empty input throws on Value.Value before later values are written, so earlier
-        /// assignments may already be applied.
+        /// window. If an input is empty, nothing is saved and the window stays open.
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiDelay.Value.HasValue || !diThreshold.Value.HasValue || !diMaxThreshold.Value.HasValue) return;
             alarms.DuctPressDelay = iiDelay.Value.Value;
             alarms.DuctPressThreshold = diThreshold.Value.Value;
             alarms.MaxDuctPressThreshold = diMaxThreshold.Value.Value;
