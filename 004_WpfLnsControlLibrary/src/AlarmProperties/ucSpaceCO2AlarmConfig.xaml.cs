@@ -32,11 +32,12 @@ namespace WpfLnsControlLibrary.AlarmProperties
         }
 
         /// <summary>
-        /// Writes the CO2 delay and threshold, then closes the window. An empty input throws on
-        /// Value.Value.
+        /// Writes the CO2 delay and threshold, then closes the window. If an input is
+        /// empty, nothing is saved and the window stays open.
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiDelay.Value.HasValue || !iiThreshold.Value.HasValue) return;
             alarms.SpaceCO2Delay = iiDelay.Value.Value;
             alarms.SpaceCO2Threshold = iiThreshold.Value.Value;
             Window.GetWindow(this).Close();
