@@ -32,11 +32,12 @@ namespace WpfLnsControlLibrary.AlarmProperties
         }
 
         /// <summary>
-        /// Writes the space temperature delay and threshold, then closes the window. An empty input
-        /// throws on Value.Value.
+        /// Writes the space temperature delay and threshold, then closes the window. If an input
+        /// is empty, nothing is saved and the window stays open.
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiDelay.Value.HasValue || !diThreshold.Value.HasValue) return;
             alarms.SpaceTempDelay = iiDelay.Value.Value;
             alarms.SpaceTempThreshold = diThreshold.Value.Value;
             Window.GetWindow(this).Close();
