@@ -40,6 +40,7 @@ namespace WpfLnsControlLibrary.AlarmProperties
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!iiDelay.Value.HasValue || !diThreshold.Value.HasValue) return;
             if (IsCool)
             {
                 alarms.CoolingDelay = iiDelay.Value.Value;
