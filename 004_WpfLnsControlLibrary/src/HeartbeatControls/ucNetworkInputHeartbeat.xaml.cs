@@ -46,8 +46,9 @@ namespace WpfLnsControlLibrary.HeartbeatControls
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Saves the value as a string and closes the host window; an empty field throws before
-            // anything is written.
+            // Saves the value as a string and closes the host window; an empty field saves nothing
+            // and leaves the window open.
+            if (!diDelay.Value.HasValue) return;
             cmnLns.SetConfigValue(ref device.AppDevice, diDelay.Value.Value.ToString(), "SCPTmaxRcvTime", _netvar);
             Window.GetWindow(this).Close();
         }
