@@ -71,11 +71,14 @@ namespace WpfLnsControlLibrary.HeartbeatControls
         }
 
         /// <summary>
-        /// Value.Value throws if a field was cleared and holds no number; the window then stays
+        /// If a field was cleared and holds no number, nothing is saved and the window stays
         /// open.
         /// </summary>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!diThrottle.Value.HasValue || !diPulse.Value.HasValue || !diHeartbeatFailureTime.Value.HasValue ||
+                !diHeartbeatFailover.Value.HasValue || !diSendValue.Value.HasValue) return;
+
             if (_type == IO_TYPE.DIGITAL_OUT)
             {
                 device.PhysicalDigitalOutputs[_index].MinSendTime = diThrottle.Value.Value;
