@@ -50,6 +50,8 @@ namespace WpfLnsControlLibrary.HeartbeatControls
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!diThrottle.Value.HasValue || !diPulse.Value.HasValue) return;
+
             // Values are written as strings from double.ToString, so they follow the current
             // culture's number format.
             cmnLns.SetConfigValue(ref device.AppDevice, diThrottle.Value.Value.ToString(), "SCPTminSendTime", _netvar);
