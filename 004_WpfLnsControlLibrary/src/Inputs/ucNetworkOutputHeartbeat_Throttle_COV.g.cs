@@ -52,6 +52,7 @@ namespace WpfLnsControlLibrary.Inputs
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!diPulse.Value.HasValue || !diThrottle.Value.HasValue || (oPboard != null && !diDelta.Value.HasValue)) return;
             if (ui != null)
             {
                 ui.MaxSendTime = diPulse.Value.Value;
