@@ -136,6 +136,8 @@ namespace WpfLnsControlLibrary
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!this.diReheatSetpoint.Value.HasValue) return;
+
             this.hum.SpaceHumLowLimit = this.rsRhSetpoints.LowerValue;
             this.hum.SpaceHumHighLimit = this.rsRhSetpoints.UpperValue;
 
