@@ -553,13 +553,13 @@ namespace WpfLnsControlLibrary.CustomControls.DeviceBinders.AirCompressor
 
                         // Snapshots are taken because removing a connection can change the lists
                         // being walked.
-                        var targonets = cLocalNV.TargetVariables.ToList();
-                        for (int jj = 0; jj < targonets.Count; ++jj)
+                        var targets = cLocalNV.TargetVariables.ToList();
+                        for (int jj = 0; jj < targets.Count; ++jj)
                         {
-                            var targonet = targonets[jj];
-                            if (targonet.RemoveMeFromConnections() != "")
+                            var target = targets[jj];
+                            if (target.RemoveMeFromConnections() != "")
                             {
-                                MessageBox.Show(targonet.DeviceName + " was not able to be removed.");
+                                MessageBox.Show(target.DeviceName + " was not able to be removed.");
                             }
                         }
 
