@@ -689,10 +689,10 @@ namespace ZaldeTra
         private void FindCurrentLonDeviceIndex(string strChannel, string strDevice)
         {
 
-            // Each loop pass either returns on a match or resets the selection. The final state is
-            // a match, or -1 with the action buttons disabled when nothing matches or the list is
-            // empty.
+            // The selection is reset first, so it stays -1 with the action buttons disabled when
+            // nothing matches or the list is empty; a matching pass selects the device and returns.
             currentLonDeviceIndex = -1;
+            this.Title = "NetworkManager - Ch: NO CHANNEL Dev: NO DEVICE Index: -1";
             btnCommission.IsEnabled = false;
             btnDeCommission.IsEnabled = false;
             btnCopy.IsEnabled = false;
@@ -739,21 +739,6 @@ namespace ZaldeTra
 
                     
                     return;
-                }
-                else
-                {
-                    currentLonDeviceIndex = -1;
-                    this.Title = "NetworkManager - Ch: NO CHANNEL Dev: NO DEVICE Index: -1";
-                    btnCommission.IsEnabled = false;
-                    btnDeCommission.IsEnabled = false;
-                    btnCopy.IsEnabled = false;
-                    btnPaste.IsEnabled = false;
-                    btnReset.IsEnabled = false;
-                    btnPutOnline.IsEnabled = false;
-                    btnReplace.IsEnabled = false;
-                    btnUpgrade.IsEnabled = false;
-                    btnRemove.IsEnabled = false;
-                    btnLaunchPlugin.IsEnabled = false;
                 }
 
             }
