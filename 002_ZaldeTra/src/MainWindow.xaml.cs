@@ -297,16 +297,7 @@ namespace ZaldeTra
                        
                     }
 
-                    btnCommission.IsEnabled = false;
-                    btnDeCommission.IsEnabled = false;
-                    btnCopy.IsEnabled = false;
-                    btnPaste.IsEnabled = false;
-                    btnReset.IsEnabled = false;
-                    btnPutOnline.IsEnabled = false;                   
-                    btnReplace.IsEnabled = false;
-                    btnUpgrade.IsEnabled = false;
-                    btnRemove.IsEnabled = false;
-                    btnLaunchPlugin.IsEnabled = false;
+                    DisableDeviceButtons();
                 }
 
             }
@@ -686,13 +677,11 @@ namespace ZaldeTra
             }
         }
 
-        private void FindCurrentLonDeviceIndex(string strChannel, string strDevice)
+        /// <summary>
+        /// Turns off the buttons that act on the selected device.
+        /// </summary>
+        private void DisableDeviceButtons()
         {
-
-            // The selection is reset first, so it stays -1 with the action buttons disabled when
-            // nothing matches or the list is empty; a matching pass selects the device and returns.
-            currentLonDeviceIndex = -1;
-            this.Title = "NetworkManager - Ch: NO CHANNEL Dev: NO DEVICE Index: -1";
             btnCommission.IsEnabled = false;
             btnDeCommission.IsEnabled = false;
             btnCopy.IsEnabled = false;
@@ -703,6 +692,16 @@ namespace ZaldeTra
             btnUpgrade.IsEnabled = false;
             btnRemove.IsEnabled = false;
             btnLaunchPlugin.IsEnabled = false;
+        }
+
+        private void FindCurrentLonDeviceIndex(string strChannel, string strDevice)
+        {
+
+            // The selection is reset first, so it stays -1 with the action buttons disabled when
+            // nothing matches or the list is empty; a matching pass selects the device and returns.
+            currentLonDeviceIndex = -1;
+            this.Title = "NetworkManager - Ch: NO CHANNEL Dev: NO DEVICE Index: -1";
+            DisableDeviceButtons();
             for (int i = 0; i < LonAppDevices.Count; i++)
             {
                 if (LonAppDevices[i].Channel == strChannel && LonAppDevices[i].Name == strDevice)
