@@ -487,7 +487,7 @@ namespace ZaldeTra
 
         private List<T> SnapshotOnUiThread<T>(System.Collections.IEnumerable source)
         {
-            return (List<T>)Dispatcher.Invoke(new Func<List<T>>(() => source.Cast<T>().ToList()));
+            return Dispatcher.Invoke(() => source.Cast<T>().ToList());
         }
 
         /// <summary>
