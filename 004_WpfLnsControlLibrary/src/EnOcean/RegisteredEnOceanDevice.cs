@@ -96,15 +96,13 @@ namespace WpfLnsControlLibrary.EnOcean
                 return;
             }
             deviceIsDirty = false;
-            if (string.IsNullOrEmpty(_DeviceID))
+            // The DeviceID getter reads the stored ID when none is cached yet.
+            try
             {
-                try
-                {
-                    _DeviceID = DeviceID;
-                }
-                catch
-                {
-                }
+                _DeviceID = DeviceID;
+            }
+            catch
+            {
             }
             // The last eight characters of the ID are taken in pairs from the right, and any
             // missing pair stays "00". For "0185A3F2" the pairs are "01","85","A3","F2"; for
