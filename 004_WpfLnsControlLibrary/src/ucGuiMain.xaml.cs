@@ -908,7 +908,7 @@ namespace WpfLnsControlLibrary
 					{
 						// Connection Timeout=2 keeps this probe short; the Save To SQL button
 						// stays collapsed unless a connection opens.
-						sqlConn.ConnectionString = "Initial Catalog=DradaDor;data source=127.0.0.1;persist security info=False;user id=sa;pwd=YOUR_DB_PASSWORD;packet size=4096;Connection Timeout=2";
+						sqlConn.ConnectionString = sett.DradaDorDbConn + ";Connection Timeout=2";
 						sqlConn.Open();
 
 						bwe.Result = true;
@@ -1719,7 +1719,7 @@ namespace WpfLnsControlLibrary
 			{
 				using (SqlConnection sqlConn = new SqlConnection())
 				{
-					sqlConn.ConnectionString = "Initial Catalog=DradaDor;data source=127.0.0.1;persist security info=False;user id=sa;pwd=YOUR_DB_PASSWORD;packet size=4096";
+					sqlConn.ConnectionString = sett.DradaDorDbConn;
 
 					try
 					{

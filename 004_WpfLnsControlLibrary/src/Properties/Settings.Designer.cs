@@ -561,5 +561,15 @@ namespace WpfLnsControlLibrary.Properties {
                 this["dockLayoutOEM"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
+        [global::System.Configuration.DefaultSettingValueAttribute("Initial Catalog=DradaDor;data source=127.0.0.1;persist security info=False;user id=sa;pwd=YOUR_DB_PASSWORD;packet size=4096")]
+        public string DradaDorDbConn {
+            get {
+                return ((string)(this["DradaDorDbConn"]));
+            }
+        }
     }
 }
