@@ -134,16 +134,16 @@ namespace WpfLnsControlLibrary.CustomControls
             {
                 try
                 {
-                    // The first three characters are treated as the flow prefix; names shorter
-                    // than three throw and leave the name box empty.
-                    string _flow = value.Substring(0, 3);
+                    // The first three characters are treated as the flow prefix; a null name
+                    // throws and leaves the name box empty.
+                    string _flow = value.Substring(0, Math.Min(3, value.Length));
                     if ((_flow.ToLower() == "nvi") || (_flow.ToLower() == "nvo"))
                         txtFlow.Content = _flow;
                     else
-                        txtFlow.Content = "";
-                    // Only the part after the three-character prefix is editable; a prefix other
-                    // than nvi or nvo is dropped from view but still cut off.
-                    _name.Text = value.Substring(3);
+                        txtFlow.Content = _flow = "";
+                    // Only the part after an nvi or nvo prefix is editable; any other name is
+                    // shown whole.
+                    _name.Text = value.Substring(_flow.Length);
                 }
                 catch
                 {
@@ -159,8 +159,8 @@ namespace WpfLnsControlLibrary.CustomControls
             // name.
             string newvarname = txtFlow.Content?.ToString() + _name.Text;
 
-            // An empty name makes Substring throw here, since no guard precedes it.
-            if ((new WELVOBEX.cCommon().IsNum(newvarname.Substring(0, 1))) || // Can't start with a number
+            if (newvarname.Length == 0 || // Can't be empty
+                (new WELVOBEX.cCommon().IsNum(newvarname.Substring(0, 1))) || // Can't start with a number
                 newvarname.Contains(' ') || // Can't have whitespaces
                 newvarname.Contains('.') || // Can't have dots
                 newvarname.Contains('/') || // Can't have forward slash
