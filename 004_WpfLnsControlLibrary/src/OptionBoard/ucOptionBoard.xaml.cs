@@ -53,8 +53,12 @@ namespace WpfLnsControlLibrary.OptionBoard
             AssignmentSelector.Initialize(IO_TYPE.OPTION_BOARD, indexId);
             AssignmentSelector.txtLabelContainter.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
             
-            // This runs outside the try, so a null device throws here even after the error label
-            // was set.
+            // A null device has no board to bind; the panel is shown with the label set above.
+            if (device == null)
+            {
+                Visibility = Visibility.Visible;
+                return;
+            }
             DataContext = device.PhysicalOptionBoard;
 
             cOptionBoardDataModel optionBoard = device.PhysicalOptionBoard;
