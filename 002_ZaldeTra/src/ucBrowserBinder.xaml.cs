@@ -1268,6 +1268,12 @@ namespace ZaldeTra
         {
             if (dev != null)
             {
+                // The Device tab buttons act on the selected device even when a summary read
+                // below fails.
+                currentDevice = dev;
+                btnPutOnline.Content = "Put " + dev.DeviceName + " Online";
+                btnPutOffline.Content = "Put " + dev.DeviceName + " Offline";
+
                 try
                 {
                     FlowDocument flwDoc = new FlowDocument();
@@ -1328,12 +1334,6 @@ namespace ZaldeTra
 
                     flwDoc.Blocks.Add(pr1);
                     rtxtDeviceDetails.Document = flwDoc;
-
-                    // currentDevice is set only when the whole summary was built without error.
-                    // The Device tab buttons act on the last device that succeeded.
-                    currentDevice = dev;
-                    btnPutOnline.Content = "Put " + dev.DeviceName + " Online";
-                    btnPutOffline.Content = "Put " + dev.DeviceName + " Offline";
                    
                 }
                 catch (Exception)
