@@ -102,9 +102,9 @@ namespace com.DradaDor.Lon
 
 
         /// <summary>
-        /// Any assignment, true or false, runs the removal straight away, before screens are told.
-        /// The returned text is not kept. If the access layer throws, the new value is already
-        /// stored and no notice is raised.
+        /// Assigning true runs the removal straight away, before screens are told; false keeps the
+        /// connection. The returned text is not kept. If the access layer throws, the new value is
+        /// already stored and no notice is raised.
         /// </summary>
         public Boolean RemoveFromConnections
         {
@@ -115,7 +115,7 @@ namespace com.DradaDor.Lon
             set
             {
                 removeFromConnections = value;
-                RemoveMeFromConnections();
+                if (value) RemoveMeFromConnections();
 
                 OnPropertyChanged(new PropertyChangedEventArgs("RemoveFromConnections"));
             }
