@@ -198,9 +198,9 @@ namespace com.DradaDor.Lon
 
             foreach (XElement prop in deviceData.Elements().ToList())
             {
-                // Elements without child elements are skipped entirely, including the Nv value
-                // write below.
-                if (prop.HasElements)
+                // Elements with neither child elements nor a saved Value are skipped entirely, so
+                // an Nv without properties still gets its saved value written below.
+                if (prop.HasElements || prop.Attribute("Value") != null)
                 {
                     foreach (XElement pro in prop.Elements("Cp").ToList())
                     {
