@@ -20,6 +20,7 @@ namespace com.DradaDor.Lon
             LnsDataObject ldo;
             int i;
             List<string> list;
+            bool writeFailed = false;
             try
             {
                 if(o != null)
@@ -34,9 +35,9 @@ namespace com.DradaDor.Lon
                             ldo.lnsDataPointObject.SourceOptions = (int)EnlsDataPointSourceOptions.lsdpSrcNone;
                         if (o.GetType() == typeof(cLnsVariable))
                         {
-                            // A failed network write is swallowed; the cached value is updated
-                            // anyway.
-                            try { ldo.lnsDataPointObject.FormattedValue = what; } catch { }
+                            // A failed network write returns "Error" and keeps the cached value;
+                            // a "#4030" error counts as done, as in the catch below.
+                            try { ldo.lnsDataPointObject.FormattedValue = what; } catch (Exception ex) { if (ex.Message.Contains("#4030") == false) return "Error"; }
                             (o as cLnsVariable).VariableValue = what;
                         }
                         else if (o.GetType() == typeof(cLnsConfigProp))
@@ -55,8 +56,9 @@ namespace com.DradaDor.Lon
                                     if(ldo != null)
                                     {
                                         // Only elements that differ from the cached list are
-                                        // written to the network, but the cache is replaced with
-                                        // the whole new list.
+                                        // written to the network. An element whose write fails
+                                        // keeps its cached value, and "Error" is returned once
+                                        // the cache holds what the device has.
                                         if(list[i] != (o as cLnsConfigProp).ConfigPropValueList[i])
                                         {
                                             try
@@ -65,15 +67,24 @@ namespace com.DradaDor.Lon
                                                     ldo.lnsDataPointObject.SourceOptions = (int)EnlsDataPointSourceOptions.lsdpSrcNone;
                                                 ldo.lnsDataPointObject.FormattedValue = list[i];
                                             }
-                                            catch { }
+                                            catch (Exception ex)
+                                            {
+                                                if (ex.Message.Contains("#4030") == false)
+                                                {
+                                                    list[i] = (o as cLnsConfigProp).ConfigPropValueList[i];
+                                                    writeFailed = true;
+                                                }
+                                            }
                                         }
                                     }
                                 }
                                 (o as cLnsConfigProp).ConfigPropValueList = list;
+                                if (writeFailed)
+                                    return "Error";
                             }
                             else
                             {
-                                try { ldo.lnsDataPointObject.FormattedValue = what; } catch { }
+                                try { ldo.lnsDataPointObject.FormattedValue = what; } catch (Exception ex) { if (ex.Message.Contains("#4030") == false) return "Error"; }
                                 (o as cLnsConfigProp).ConfigPropValue = what;
                             }
                         }
