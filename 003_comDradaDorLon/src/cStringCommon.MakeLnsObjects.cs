@@ -223,14 +223,13 @@ namespace com.DradaDor.Lon
                                         {
                                             // A config property that inherits its type is given
                                             // the variable's format. Each config property's data
-                                            // object is built with the variable's format held in
-                                            // format, not with cp_format.
+                                            // object is built with the property's own format.
                                             if (cp.TypeInherits == 1)
                                                 format = cp.FormatName = format;
                                         }
 
                                         cLnsConfigProp config = new cLnsConfigProp(cp.Name, cp.Handle, nv.VariableIndex, DeviceHandle, ChannelHandle, -1);
-                                        LnsDataObject d_cp = new LnsDataObject(cp.GetDataPoint(0, 1), nv.ProgrammaticName + "::" + config.ConfigPropName, format);
+                                        LnsDataObject d_cp = new LnsDataObject(cp.GetDataPoint(0, 1), nv.ProgrammaticName + "::" + config.ConfigPropName, cp.FormatName);
                                         LnsDataObjects.Add(d_cp);
                                         nv.ConfigProps.Add(config);
                                     }
