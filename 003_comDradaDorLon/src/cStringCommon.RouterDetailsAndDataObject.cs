@@ -34,15 +34,15 @@ namespace com.DradaDor.Lon
                         Echelon.LNS.Interop.LcaRouter lnsRouter = lnsRouters[lnsRouterIndex];
                         Echelon.LNS.Interop.LcaRouterSide routerDetails = lnsRouter.NearSide;
                         Echelon.LNS.Interop.LcaRouterSide remoteRouterDetails = lnsRouter.FarSide;
-                        // Both sides' DetailInfo is read before the name comparison, so it is
-                        // fetched for every router scanned. If a read throws, the search ends with
-                        // an empty document.
-                        Echelon.LNS.Interop.LcaDetailInfo routerInfo = routerDetails.DetailInfo;
-                        Echelon.LNS.Interop.LcaDetailInfo remoteRouterInfo = remoteRouterDetails.DetailInfo;
                         // The comparison is exact and case-sensitive. The first matching router in
                         // subsystem order wins, and later duplicates are never reported.
                         if (lnsRouter._Name == RouterName)
                         {
+                            // Both sides' DetailInfo is read only for the matching router, so
+                            // other routers are not queried. If a read throws, the search ends
+                            // with an empty document.
+                            Echelon.LNS.Interop.LcaDetailInfo routerInfo = routerDetails.DetailInfo;
+                            Echelon.LNS.Interop.LcaDetailInfo remoteRouterInfo = remoteRouterDetails.DetailInfo;
                             p.Inlines.Add(new Bold(new Run("Router Name: ")));
                             // Each value ends with "\r\n" inside a single Paragraph, so every
                             // label and value pair renders as its own line.
