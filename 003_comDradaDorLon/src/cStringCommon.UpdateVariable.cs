@@ -48,6 +48,10 @@ namespace com.DradaDor.Lon
                                 // "1^2^3" for a dimension of 3. Fewer elements than the dimension
                                 // throws and returns "Error".
                                 list = what.Split(new char[] {'^'}).ToList<string>();
+                                // An array not read yet is read first, as GetVariableValue does,
+                                // so each element is compared with what the device holds.
+                                if ((o as cLnsConfigProp).ConfigPropValueList.Count < 1)
+                                    UpdateVariableValue(who);
                                 for(i = 0; i < (o as cLnsConfigProp).Dimension; i++)
                                 {
                                     // Each element has its own data point, reached as who plus
