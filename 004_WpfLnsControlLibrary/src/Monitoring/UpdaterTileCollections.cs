@@ -61,7 +61,7 @@ namespace WpfLnsControlLibrary.Monitoring
         public StageControlTileCollection(object updater) {
             if (updater is List<StageControllerWidgetV2Updater>)
             {
-                // One color per stage, so at most four stages are supported.
+                // Four colors, taken in turn, so a fifth stage starts again at the first.
                 MetroTileColor[] sc_color = new MetroTileColor[] { MetroTileColor.Green1, MetroTileColor.Orange1, MetroTileColor.Yellow, (MetroTileColor)6};
                 int ctr = 1;
                 foreach (var device in (updater as List<StageControllerWidgetV2Updater>).ToList())
@@ -74,7 +74,7 @@ namespace WpfLnsControlLibrary.Monitoring
                     this.Add(new ucEllalixMetroTile()
                     {
                         Title = device.StageName,
-                        TileColor = sc_color[ctr - 1],
+                        TileColor = sc_color[(ctr - 1) % sc_color.Length],
                         MonitoredValues = monitoredValues ,
                         ImageSource = new BitmapImage(new Uri("/WpfLnsControlLibrary;component/images/Metro/Meter-02.png", UriKind.Relative)),
                         AppType = typeof(ucStageControl),
