@@ -137,11 +137,11 @@ namespace  WpfLnsControlLibrary
 			{
 				try
 				{
-					// Bit 12 is also the first bit of the fan-proof pair used by SFanAlarmType, so
-					// writing either property changes what the other reads.
+					// Bit 34, as on the other controllers; bits 12 and 13 are the fan-proof pair
+					// used by SFanAlarmType.
 					cSNVT_State_64BitString lmos = new cSNVT_State_64BitString(device.GetVariableValue(device.WhatProgramType.ToString() + "::UCPTlmoOptions"));
-					//Links dont get bit 12 set.
-					if(lmos.GetBit(12))
+					//Links dont get bit 34 set.
+					if(lmos.GetBit(34))
 					{
 						return 1;
 					}
@@ -159,7 +159,7 @@ namespace  WpfLnsControlLibrary
 				// Any value other than exactly 1 clears the bit. The whole option word is read,
 				// one bit changed and written back, so the other option bits are resent as read.
 				// There is no try, so a failed read or write reaches the caller.
-				lmos.SetBit(12, value == 1);
+				lmos.SetBit(34, value == 1);
 				device.SetVariableValue(device.WhatProgramType.ToString() + "::UCPTlmoOptions", lmos.CombineArray());
 			}
 		}
