@@ -107,6 +107,16 @@ namespace Tests
             Assert.Same(EnOceanTelegramType.UNI_TEACH, packet.TelegramType);
         }
 
+        [Theory]
+        // ERP1 4BS: dBm follows the subtelegram count and destination id, before the security level.
+        [InlineData(FourBsData, "-75dBm")]
+        // ERP2 VLD (header 0x24), payload 01 64 07: dBm follows the telegram's CRC and the subtelegram count.
+        [InlineData("0 85 0 9 2 10 0 36 1 2 3 4 1 100 7 0 1 60 0", "-60dBm")]
+        public void Rssi_IsTheDbmByteOfTheOptionalData(string raw, string rssi)
+        {
+            Assert.Equal(rssi, new EnOceanPacket(raw).RSSI);
+        }
+
         [Fact]
         public void FrameWithoutSyncByte_IsRefused()
         {

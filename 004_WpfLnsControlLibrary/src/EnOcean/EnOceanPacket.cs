@@ -571,7 +571,8 @@ namespace WpfLnsControlLibrary.EnOcean
                         }
                         else if (TelegramType == EnOceanTelegramType.VLD || TelegramType == EnOceanTelegramType.UNI_TEACH)
                         {
-                            rssiIndex = 6 + DataLength + 2;
+                            // DataLength 9 reads index 16.
+                            rssiIndex = 6 + DataLength + 1;
                         }
                         else
                         {
@@ -582,7 +583,7 @@ namespace WpfLnsControlLibrary.EnOcean
                     {
                         if (TelegramType == EnOceanTelegramType.FOUR_BS)
                         {
-                            rssiIndex = 22;
+                            rssiIndex = 21;
                         }
                         else if (TelegramType == EnOceanTelegramType.VLD || TelegramType == EnOceanTelegramType.UNI_TEACH)
                         {
