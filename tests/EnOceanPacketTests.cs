@@ -100,11 +100,19 @@ namespace Tests
         }
 
         [Fact]
-        public void Erp1UniversalTeachIn_IsKnownAsSuch()
+        public void Erp1UniversalTeachIn_FindsTheVldProfileAndTheSenderAfterThePayload()
         {
-            var packet = new EnOceanPacket("1 85 0 13 7 1 0 212 160 2 70 0 18 1 210 1 2 3 4 0 0");
+            var profiles = Profiles();
+            profiles.Add(new EnOceanProfile { TelegramType = EnOceanTelegramType.VLD, FunctionName = "Electronic switches", TypeName = "Type 0x12", FunctionHex = "0x01", TypeHex = "0x12", EEP = "D2-01-12" });
+            // ERP1 RORG D4; payload ends type 0x12, func 0x01, RORG D2; sender 01020304; 70 dB down.
+            var packet = new EnOceanPacket("1 85 0 13 7 1 0 212 160 2 70 0 18 1 210 1 2 3 4 0 1 255 255 255 255 70 0 0") { EnOceanProfiles = profiles };
+            packet.SetEEPinfo();
 
             Assert.Same(EnOceanTelegramType.UNI_TEACH, packet.TelegramType);
+            Assert.Equal("01020304", packet.DeviceID);
+            Assert.Equal("A0 02 46 00 12 01 D2", packet.TeachDataString);
+            Assert.Equal("D2-01-12", packet.EEP);
+            Assert.Equal("-70dBm", packet.RSSI);
         }
 
         [Theory]

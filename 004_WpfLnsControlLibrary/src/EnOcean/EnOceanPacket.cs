@@ -138,15 +138,11 @@ namespace WpfLnsControlLibrary.EnOcean
             {
                 //Deafult ERP2
                 int deviceIDindex = 7;
-                // ERP1 ids start at index 8, or at 11 when DataLength is 10.
+                // ERP1 ids follow the payload, so they start at index 8 when DataLength is 7, 11
+                // when it is 10, and 14 when it is 13.
                 if (PacketType == EnOceanPacketType.ERP1)
                 {
-                    deviceIDindex = 8;
-                    
-                    if (DataLength == 10)
-                    {
-                        deviceIDindex = 11;
-                    }
+                    deviceIDindex = DataLength + 1;
                 }
                 else if (PacketType == EnOceanPacketType.ERP2)
                 {
@@ -344,11 +340,11 @@ namespace WpfLnsControlLibrary.EnOcean
                     {
                         _DataHexString = formattedHexBytes[7] + " " + formattedHexBytes[8] + " " + formattedHexBytes[9] + " " + formattedHexBytes[10];
                     }
-                    else if (TelegramType == EnOceanTelegramType.VLD)
+                    else if (TelegramType == EnOceanTelegramType.VLD || TelegramType == EnOceanTelegramType.UNI_TEACH)
                     {
-                        // The ERP1 VLD payload is DataLength minus 6 bytes starting at index 7;
-                        // DataLength 10 gives bytes 7..10. A DataLength below 6 makes the array
-                        // size negative and throws.
+                        // The ERP1 VLD and teach-in payload is DataLength minus 6 bytes starting at
+                        // index 7; DataLength 10 gives bytes 7..10. A DataLength below 6 makes the
+                        // array size negative and throws.
                         int vldDataLen = DataLength - 6;
                         string[] dataArray = new string[vldDataLen];                        
                         Array.Copy(formattedHexBytes.ToArray(), 7, dataArray, 0, vldDataLen);
@@ -384,7 +380,8 @@ namespace WpfLnsControlLibrary.EnOcean
                 {
                     int vldDataLen = DataLength - (2 + IDLength);
                     string[] dataArray = new string[vldDataLen];
-                    Array.Copy(formattedHexBytes.ToArray(), 7 + IDLength, dataArray, 0, vldDataLen);
+                    // ERP1 IDLength is 4, so its payload is DataLength minus 6 bytes from index 7.
+                    Array.Copy(formattedHexBytes.ToArray(), PacketType == EnOceanPacketType.ERP1 ? 7 : 7 + IDLength, dataArray, 0, vldDataLen);
                     _TeachDataString = string.Join(" ", dataArray);
 
                     // The function number comes from the second-to-last payload byte. Only VLD
