@@ -36,7 +36,7 @@ namespace WpfLnsControlLibrary
             for (int I = 0; I < 64; I++)
             {
                 Label lblBit = new Label();
-                lblBit.Content = "Bit " + I.ToString();
+                lblBit.Content = "Bit " + (I + 1).ToString();
                 gdMain.Children.Add(lblBit);
                 lblBit.VerticalAlignment = System.Windows.VerticalAlignment.Center;
                 Grid.SetRow(lblBit, I + 1);
