@@ -90,8 +90,8 @@ namespace WELVOBEX
             {
                 try
                 {
-                    OnPropertyChange("control");
                     unvtPid[0 + newTypeAdd] = value.ToString();
+                    OnPropertyChange("control");
                 }
                 catch
                 {}
@@ -191,10 +191,10 @@ namespace WELVOBEX
             {
                 try
                 {
-                    OnPropertyChange("pGain");
                     // Rounds to whole hundredths with Math.Round's default to-even rule. 1.234 is
                     // stored as "123" and 0.125 as "12".
                     unvtPid[4 + newTypeAdd] = Math.Round(value * 100.0, 0).ToString();
+                    OnPropertyChange("pGain");
                 }
                 catch
                 { }
