@@ -1453,8 +1453,8 @@ namespace ZaldeTra
         private void btnDeleteConnection_Click(object sender, RoutedEventArgs e)
         {
 
-            // Walks up from the clicked Delete button to its row. The row's cLnsBinding is only
-            // marked for removal here; no network call is made.
+            // Walks up from the clicked Delete button to its row. Setting the row's cLnsBinding
+            // RemoveFromConnections to true removes the connection from the network.
             for (Visual v = sender as Visual; v != null; v = VisualTreeHelper.GetParent(v) as Visual)
             {
                 if (v is DataGridRow)
