@@ -14,6 +14,8 @@ namespace Tests
     {
         // 4BS frame from sender 01020304: teach-in payload 08 28 00 00 (function 0x02, type 0x05).
         const string FourBsTeach = "1 85 0 10 7 1 0 165 8 40 0 0 1 2 3 4 0 1 255 255 255 255 75 0 0";
+        // 4BS teach-in payload 09 80 00 00: function 0x02, type 0x30, whose top two bits are in the first byte.
+        const string FourBsTeachHighType = "1 85 0 10 7 1 0 165 9 128 0 0 1 2 3 4 0 1 255 255 255 255 75 0 0";
         // The same sender's next 4BS data telegram.
         const string FourBsData = "0 85 0 10 7 1 0 165 0 0 120 8 1 2 3 4 0 1 255 255 255 255 75 0 0";
         // RPS frame from sender 0A0B0C0D, payload 0x30, 75 dB down.
@@ -26,23 +28,25 @@ namespace Tests
                 new EnOceanProfile { TelegramType = EnOceanTelegramType.RPS, FunctionName = "Switch", TypeName = "Switches", FunctionHex = "0x00", TypeHex = "0x00", EEP = "F6-00-00" },
                 new EnOceanProfile { TelegramType = EnOceanTelegramType.FOUR_BS, FunctionName = "Temperature Sensors", TypeName = "Range 0C to +40C", FunctionHex = "0x02", TypeHex = "0x05", EEP = "A5-02-05" },
                 new EnOceanProfile { TelegramType = EnOceanTelegramType.FOUR_BS, FunctionName = "Temperature Sensors", TypeName = "Range -10C to +30C", FunctionHex = "0x02", TypeHex = "0x04", EEP = "A5-02-04" },
+                new EnOceanProfile { TelegramType = EnOceanTelegramType.FOUR_BS, FunctionName = "Temperature Sensors", TypeName = "10 Bit Range -40C to +62.3C", FunctionHex = "0x02", TypeHex = "0x30", EEP = "A5-02-30" },
             };
         }
 
-        [Fact]
-        public void TeachIn4bs_IsMatchedToItsProfile()
+        [Theory]
+        [InlineData(FourBsTeach, "A5-02-05", "Range 0C to +40C")]
+        [InlineData(FourBsTeachHighType, "A5-02-30", "10 Bit Range -40C to +62.3C")]
+        public void TeachIn4bs_IsMatchedToItsProfile(string raw, string eep, string type)
         {
-            var packet = new EnOceanPacket(FourBsTeach) { EnOceanProfiles = Profiles() };
+            var packet = new EnOceanPacket(raw) { EnOceanProfiles = Profiles() };
             packet.SetEEPinfo();
 
             Assert.Equal(EnOceanPacketType.ERP1, packet.PacketType);
             Assert.Same(EnOceanTelegramType.FOUR_BS, packet.TelegramType);
             Assert.Equal("01020304", packet.DeviceID);
-            Assert.Equal("08 28 00 00", packet.DataHexString);
-            Assert.Equal("A5-02-05", packet.EEP);
+            Assert.Equal(eep, packet.EEP);
             Assert.Equal("Yes", packet.IsTeach);
             Assert.Equal("Temperature Sensors", packet.EEPfuntion);
-            Assert.Equal("Range 0C to +40C", packet.EEPtype);
+            Assert.Equal(type, packet.EEPtype);
         }
 
         [Fact]

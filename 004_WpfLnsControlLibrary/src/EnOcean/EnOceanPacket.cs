@@ -444,7 +444,7 @@ namespace WpfLnsControlLibrary.EnOcean
                         {
                             if ((this.DataBytes[0] & (0x01 << i)) != 0x00)
                             {
-                                byte typebit = (byte)(0x01 << (i + 6));
+                                byte typebit = (byte)(0x01 << (i + 5));
                                 typeNumberbit |= typebit;
                             }
                         }
