@@ -88,7 +88,7 @@ namespace ZaldeTra
 
         private void openLns()
         {
-
+            errorCount = 0;
 
             try
             {
